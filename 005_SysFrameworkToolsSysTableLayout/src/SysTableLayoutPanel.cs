@@ -1,0 +1,18 @@
+using System.Windows.Forms;
+using SysFramework.Tools.SysEventOnOff;
+
+namespace SysFramework.Tools.SysTableLayout
+{
+    /// <summary>
+    /// Adds no behaviour; layout rules come entirely from TableLayoutPanel.
+    /// </summary>
+    public class SysTableLayoutPanel : TableLayoutPanel
+    {
+        /// <summary>
+        /// Parameterless constructor lets the designer create it.
+        /// </summary>
+        public SysTableLayoutPanel()
+        {
+        }
+    }
+}
