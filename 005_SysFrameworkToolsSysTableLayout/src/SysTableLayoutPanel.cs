@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using SysFramework.Tools.SysEventOnOff;
 
 namespace SysFramework.Tools.SysTableLayout
 {

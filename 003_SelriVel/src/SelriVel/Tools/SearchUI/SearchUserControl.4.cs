@@ -409,7 +409,7 @@ namespace SelriVel.Tools.SearchUI
           if (CustomTabSearchResult.TabPages.Count > 0)
           {
             DialogResult dr = SysUtil.ShowAlert(MessageClass.PRODUCT_NAME, MessageClass.ANOTHER_RESULT_OPEN,
-                                                Choice.YESNO, IconType.INFORMATION);
+                                                Choice.YesNo, IconType.Information);
             if (dr == DialogResult.Yes)
             {
               if (btnSaveResult_Click())
@@ -699,7 +699,7 @@ namespace SelriVel.Tools.SearchUI
           if (m_searchState == enumSearchState.Running)
           {
             DialogResult dr = SysUtil.ShowAlert(MessageClass.PRODUCT_NAME, MessageClass.SEARCH_BUSY_MESSAGE,
-                                                Choice.YESNO, IconType.INFORMATION);
+                                                Choice.YesNo, IconType.Information);
             if (dr == DialogResult.Yes)
             {
               StopSearch(true);
@@ -719,8 +719,8 @@ namespace SelriVel.Tools.SearchUI
             {
               if (CustomTabSearchResult.TabPages.Count > 0)
               {
-                dr = SysUtil.ShowAlert(MessageClass.PRODUCT_NAME, MessageClass.ANOTHER_RESULT_OPEN, Choice.YESNO,
-                                       IconType.INFORMATION);
+                dr = SysUtil.ShowAlert(MessageClass.PRODUCT_NAME, MessageClass.ANOTHER_RESULT_OPEN, Choice.YesNo,
+                                       IconType.Information);
                 if (dr == DialogResult.Yes)
                 {
                   // After a successful save the UI and filters are cleared. The method still
@@ -990,14 +990,14 @@ namespace SelriVel.Tools.SearchUI
         m_savedResult_name = p_name;
         if (m_objBusinessLogicLayer.SaveSearchResult(p_name, p_note))
         {
-          SysUtil.ShowAlert(MessageClass.PRODUCT_NAME, MessageClass.SAVE_SUCCESSFULL, Choice.OK, IconType.INFORMATION);
+          SysUtil.ShowAlert(MessageClass.PRODUCT_NAME, MessageClass.SAVE_SUCCESSFULL, Choice.OK, IconType.Information);
           // The Saved state together with a non-empty name is what lets the next search or open
           // skip the save prompt.
           m_searchState = enumSearchState.Saved;
         }
         else
         {
-          SysUtil.ShowAlert(MessageClass.PRODUCT_NAME, MessageClass.SAVE_FAIL, Choice.OK, IconType.ERROR);
+          SysUtil.ShowAlert(MessageClass.PRODUCT_NAME, MessageClass.SAVE_FAIL, Choice.OK, IconType.Error);
         }
       }
       catch (Exception ex)
@@ -1018,7 +1018,7 @@ namespace SelriVel.Tools.SearchUI
           {
             //no saved results
             SysUtil.ShowAlert(MessageClass.PRODUCT_NAME, MessageClass.m_strNoSavedReults, Choice.OK,
-                              IconType.INFORMATION);
+                              IconType.Information);
           }
           else
           {
