@@ -59,6 +59,8 @@ namespace EmlReadeerTest.Tests
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EmlReadeerTest.exe");
             Process first = Process.Start(new ProcessStartInfo(host, "\"" + exe + "\"") { UseShellExecute = false });
             Process second = null;
+            string before = Windows();
+            int windowsBefore = Count(before, "\"Splash\"") + Count(before, "\"PrinoVex MSG Viewer Pro\"");
             try
             {
                 WaitForWindow("\"Splash\"");
@@ -66,7 +68,7 @@ namespace EmlReadeerTest.Tests
                 WaitForWindow("\"PrinoVex EML Viewer\"");
                 Assert.False(second.HasExited);
                 string windows = Windows();
-                Assert.Equal(1, Count(windows, "\"Splash\"") + Count(windows, "\"PrinoVex MSG Viewer Pro\""));
+                Assert.Equal(windowsBefore + 1, Count(windows, "\"Splash\"") + Count(windows, "\"PrinoVex MSG Viewer Pro\""));
             }
             finally
             {

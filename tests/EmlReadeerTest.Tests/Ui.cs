@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Runtime.ExceptionServices;
 using System.Threading;
@@ -18,6 +19,8 @@ namespace EmlReadeerTest.Tests
 
         static Ui()
         {
+            // The program's data folder (index, previews) goes to a folder of the test run's own.
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), "eml-tests-" + Guid.NewGuid().ToString("N")));
             var ready = new ManualResetEvent(false);
             Control marshal = null;
             var thread = new Thread(() =>
