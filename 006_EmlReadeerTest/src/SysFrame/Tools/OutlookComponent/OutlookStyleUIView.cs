@@ -172,6 +172,7 @@ namespace SysFrame.Tools.OutlookComponent
 			m_btnUpgradeToPro.Click += new EventHandler(m_btnUpgradeToPro_Click);
 			m_btnOpenFiles.Click += new EventHandler(m_btnOpenFiles_Click);
 			m_btnOpenFolder.Click += new EventHandler(m_btnOpenFolder_Click);
+			m_btnExportAsPDF.Click += new EventHandler(m_btnExportAsPDF_Click);
 			m_toolStrip.Items.AddRange(new ToolStripItem[] { m_btnOpenFiles, m_btnOpenFolder, m_btnExportAsPDF, m_btnUpgradeToPro });
 			m_toolStrip.Dock = DockStyle.Top;
 
