@@ -410,6 +410,7 @@ namespace SysFrame.Tools.OutlookComponent
 				m_lvMails.BeginUpdate();
 				m_lvMails.Items.Clear();
 				m_lvMails.Items.AddRange(m_dictFolderItems[l_objFolder.m_objFolderID.GetUniqueFolderID()]);
+				m_lvMails.SelectedItems.Clear();
 				m_lvMails.EndUpdate();
 				m_previewTabControl.SetObjectToView(null);
 			}
