@@ -52,7 +52,7 @@ namespace PrinoVex.ISearch.EMLSearch
             try
             {
                 IndexFolderPath = f_IndexFolderPath;
-                m_Analyzer = new StandardAnalyzer(Lucene.Net.Util.Version.LUCENE_30);
+                m_Analyzer = new StandardAnalyzer(LuceneVersion.LUCENE_30);
                 #region Code for create new index folder
 
                 // A missing folder is created fresh; an existing one is appended to so earlier
@@ -61,7 +61,7 @@ namespace PrinoVex.ISearch.EMLSearch
                 {
                     indexDirInfo = new DirectoryInfo(IndexFolderPath);
                     m_Directory = FSDirectory.Open(indexDirInfo);
-                    writer = new IndexWriter(m_Directory, m_Analyzer, true, Lucene.Net.Index.IndexWriter.MaxFieldLength.UNLIMITED);
+                    writer = new IndexWriter(m_Directory, new IndexWriterConfig(LuceneVersion.LUCENE_48, m_Analyzer) { OpenMode = OpenMode.CREATE, MergePolicy = new LogByteSizeMergePolicy() });
                 }
                 else
                 {
@@ -69,7 +69,7 @@ namespace PrinoVex.ISearch.EMLSearch
                     {
                         indexDirInfo = new DirectoryInfo(IndexFolderPath);
                         m_Directory = FSDirectory.Open(indexDirInfo);
-                        writer = new IndexWriter(m_Directory, m_Analyzer, false, Lucene.Net.Index.IndexWriter.MaxFieldLength.UNLIMITED);
+                        writer = new IndexWriter(m_Directory, new IndexWriterConfig(LuceneVersion.LUCENE_48, m_Analyzer) { OpenMode = OpenMode.APPEND, MergePolicy = new LogByteSizeMergePolicy() });
                     }
                     catch (LockObtainFailedException)
                     {
@@ -77,17 +77,17 @@ namespace PrinoVex.ISearch.EMLSearch
                         indexDirInfo = new DirectoryInfo(IndexFolderPath);
                         m_Directory = FSDirectory.Open(indexDirInfo);
                         IndexWriter.Unlock(m_Directory);
-                        writer = new IndexWriter(m_Directory, m_Analyzer, false, Lucene.Net.Index.IndexWriter.MaxFieldLength.UNLIMITED);
+                        writer = new IndexWriter(m_Directory, new IndexWriterConfig(LuceneVersion.LUCENE_48, m_Analyzer) { OpenMode = OpenMode.APPEND, MergePolicy = new LogByteSizeMergePolicy() });
                     }
                 }
 
 
                 //Setting Writer properties
-                writer.MergeFactor = 100;
+                ((LogMergePolicy)writer.Config.MergePolicy).MergeFactor = 100;
                 // MaxMergeDocs stops merging into segments above 100000 documents, so large
                 // indexes keep several segments.
-                writer.MaxMergeDocs = 100000;
-                writer.SetRAMBufferSizeMB(10.0);
+                ((LogMergePolicy)writer.Config.MergePolicy).MaxMergeDocs = 100000;
+                writer.Config.RAMBufferSizeMB = 10.0;
                 // The map is static, so every IndexClass instance sees and competes for the same
                 // entries.
                 lock (lockObj)
@@ -165,7 +165,7 @@ namespace PrinoVex.ISearch.EMLSearch
                 if (writer != null)
                 {
                     writer.Commit();
-                    writer.Optimize();
+                    writer.ForceMerge(1);
                 }
             }
             catch (Exception ex)
@@ -206,10 +206,10 @@ namespace PrinoVex.ISearch.EMLSearch
                 // flushing.
                 if (writer != null)
                 {
-                    writer.Close();
+                    writer.Dispose();
                     if (m_dir != null)
                     {
-                        m_dir.Close();
+                        m_dir.Dispose();
                     }
                 }
             }
@@ -309,7 +309,7 @@ namespace PrinoVex.ISearch.EMLSearch
                 // serialisable type.
                 if (DocId != null)
                 {
-                    doc.Add(new Lucene.Net.Documents.Field(MessageClass.DocID, ObjectToByteArray(DocId), Lucene.Net.Documents.Field.Store.YES));
+                    doc.Add(new StoredField(MessageClass.DocID, ObjectToByteArray(DocId)));
                 }
                 if (!string.IsNullOrEmpty(FilePath))
                 {
@@ -366,7 +366,7 @@ namespace PrinoVex.ISearch.EMLSearch
                                 // Dates are stored at second resolution, e.g. 2014-03-05 09:07:02
                                 // becomes 20140305090702, so string order equals time order for
                                 // range queries.
-                                doc.Add(new Lucene.Net.Documents.Field(item.Key.ToString(), DateTools.DateToString(Convert.ToDateTime(item.Value), DateTools.Resolution.SECOND), Lucene.Net.Documents.Field.Store.YES, Lucene.Net.Documents.Field.Index.NOT_ANALYZED));
+                                doc.Add(new Lucene.Net.Documents.Field(item.Key.ToString(), DateTools.DateToString(Convert.ToDateTime(item.Value), DateResolution.SECOND), Lucene.Net.Documents.Field.Store.YES, Lucene.Net.Documents.Field.Index.NOT_ANALYZED));
                             }
                         }
                         catch (Exception ex)
@@ -442,7 +442,7 @@ namespace PrinoVex.ISearch.EMLSearch
 
             try
             {
-                analyzer = new StandardAnalyzer(Lucene.Net.Util.Version.LUCENE_30);
+                analyzer = new StandardAnalyzer(LuceneVersion.LUCENE_30);
                 mergNeStrutFldr = Path.Combine(rootIndexFolderPath, MessageClass.MergedIndexFolderName);
                 if (!System.IO.Directory.Exists(mergNeStrutFldr))
                 {
@@ -501,7 +501,7 @@ namespace PrinoVex.ISearch.EMLSearch
                     {
                         indexDir = new DirectoryInfo(toIndex);
                         fsDir = FSDirectory.Open(indexDir);
-                        writer = new IndexWriter(fsDir, analyzer, true, Lucene.Net.Index.IndexWriter.MaxFieldLength.UNLIMITED);
+                        writer = new IndexWriter(fsDir, new IndexWriterConfig(LuceneVersion.LUCENE_48, analyzer) { OpenMode = OpenMode.CREATE });
                     }
                     else
                     {
@@ -509,7 +509,7 @@ namespace PrinoVex.ISearch.EMLSearch
                         {
                             indexDir = new DirectoryInfo(toIndex);
                             fsDir = FSDirectory.Open(indexDir);
-                            writer = new IndexWriter(fsDir, analyzer, false, Lucene.Net.Index.IndexWriter.MaxFieldLength.UNLIMITED);
+                            writer = new IndexWriter(fsDir, new IndexWriterConfig(LuceneVersion.LUCENE_48, analyzer) { OpenMode = OpenMode.APPEND });
                         }
                         catch (LockObtainFailedException)
                         {
@@ -517,11 +517,11 @@ namespace PrinoVex.ISearch.EMLSearch
                             indexDir = new DirectoryInfo(toIndex);
                             fsDir = FSDirectory.Open(indexDir);
                             IndexWriter.Unlock(fsDir);
-                            writer = new IndexWriter(fsDir, analyzer, false, Lucene.Net.Index.IndexWriter.MaxFieldLength.UNLIMITED);
+                            writer = new IndexWriter(fsDir, new IndexWriterConfig(LuceneVersion.LUCENE_48, analyzer) { OpenMode = OpenMode.APPEND });
                         }
                     }
 
-                    writer.SetRAMBufferSizeMB(50.0);
+                    writer.Config.RAMBufferSizeMB = 50.0;
 
 
                     Lucene.Net.Store.Directory[] dir = null;
@@ -535,8 +535,8 @@ namespace PrinoVex.ISearch.EMLSearch
                                 dir = new Lucene.Net.Store.Directory[1];
                                 di = new DirectoryInfo(toBeMergedIndexPath[i]);
                                 dir[0] = FSDirectory.Open(di);
-                                writer.AddIndexesNoOptimize(dir);
-                                dir[0].Close();
+                                writer.AddIndexes(dir);
+                                dir[0].Dispose();
                                 dir = null;
                                 // Only merged sources are queued for deletion; failed ones stay on
                                 // disk.
@@ -546,14 +546,14 @@ namespace PrinoVex.ISearch.EMLSearch
                             {
                                 if (dir != null && dir[0] != null)
                                 {
-                                    dir[0].Close();
+                                    dir[0].Dispose();
                                 }
                                 dir = null;
                                 MessageClass.ObjLogger.Error(m_ClassName + " - > mergeIndex:: " + ex.StackTrace + ex.Message);
                             }
                         }
-                        writer.Close();
-                        fsDir.Close();
+                        writer.Dispose();
+                        fsDir.Dispose();
                         writer = null;
                         fsDir = null;
 
@@ -702,7 +702,7 @@ namespace PrinoVex.ISearch.EMLSearch
                 // Expects e.g. "03/05/2014 09:07:02:PM"; colon before AM/PM and a 12-hour clock.
                 // Failure gives an empty string.
                 DateTime dt = DateTime.ParseExact(p_dateString, "MM/dd/yyyy hh:mm:ss:tt", CultureInfo.InvariantCulture);
-                dtString = DateTools.DateToString(dt, DateTools.Resolution.MINUTE);
+                dtString = DateTools.DateToString(dt, DateResolution.MINUTE);
             }
             catch (Exception ex)
             {

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 
 using System.Collections;
-using ISearch;
+using static PrinoVex.ISearch.ISearch;
 using System.IO;
 using System.Threading;
 using TORTEZA.SysMessagingItems;
@@ -125,15 +125,16 @@ namespace PrinoVex.ISearch.EMLSearch
                 int MailsCount = 0;
                 int AttachCount = 0;
 
-                // Waits only if work is still outstanding and no stop was requested. On a stop, it
+                // Waits while work is still outstanding and no stop was requested. On a stop, it
                 // commits whatever has been indexed so far without waiting.
-                if (m_objWorkerCount.ActiveWorkerCount != 0 && !m_objWorkerCount.StopIndex)
+                while (m_objWorkerCount.ActiveWorkerCount != 0 && !m_objWorkerCount.StopIndex)
                 {
                     // Reset comes before the wait, so a Set left over from an earlier point when
                     // the count reached zero does not release the wait too early. Workers Set the
-                    // event when their decrement reaches zero.
+                    // event when their decrement reaches zero; the count is checked again at least
+                    // every 100 ms, so a Set that falls between the check and Reset is not lost.
                     m_objWorkerCount.AllWorkerCompletedEvent.Reset();
-                    m_objWorkerCount.AllWorkerCompletedEvent.WaitOne();
+                    m_objWorkerCount.AllWorkerCompletedEvent.WaitOne(100);
                 }
 
                 // Both indexes are committed only after the wait above, so documents from workers
@@ -310,9 +311,10 @@ namespace PrinoVex.ISearch.EMLSearch
                 AttachmentObj = objIndexPoolData.AttachmentFieldObj;
                 FolderID = objIndexPoolData.FolderID;
                 #endregion //Data Copy
-                // Email types are matched case-sensitively and contacts case-insensitively. Any
-                // other item type is indexed with an empty fingerprint.
-                if (Fields["ItemType"] != null && Fields["ItemType"].ToString() == ItemType.EMail.ToString())
+                // Mails ("MAIL", the text that the regular expression search compares) and contacts
+                // are matched case-insensitively. Any other item type is indexed with an empty
+                // fingerprint.
+                if (Fields["ItemType"] != null && Fields["ItemType"].ToString().ToUpper() == MessagingItemType.MAIL.ToString())
                 {
                     hashcode = getEMLHashCode(Fields, AttachmentObj);
                 }
@@ -701,8 +703,9 @@ namespace PrinoVex.ISearch.EMLSearch
                             {
                                 // The image check is a substring test against the ImagesExt list,
                                 // and the filter lookup is case-insensitive. Either match sends
-                                // the attachment to the log instead of the index.
-                                if (MessageClass.ImagesExt.ToLower().Contains(fileExt.ToLower()) || !m_SupportedFilterList.Contains(fileExt.ToLower()))
+                                // the attachment to the log instead of the index. Without a filter
+                                // list (no registry, as under Mono) only images are left out.
+                                if (MessageClass.ImagesExt.ToLower().Contains(fileExt.ToLower()) || (m_SupportedFilterList != null && !m_SupportedFilterList.Contains(fileExt.ToLower())))
                                 {
                                     MessageClass.ObjLogger.Error("--- IFilter not Found for FileName:: " + AttachmentFileName);
                                     continue;

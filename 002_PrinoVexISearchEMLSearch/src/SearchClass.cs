@@ -30,7 +30,8 @@ namespace PrinoVex.ISearch.EMLSearch
     using Lucene.Net.Util;
 
     using Contrib.Regex;
-    using Lucene.Net.QueryParsers;
+    using Lucene.Net.QueryParsers.Classic;
+    using static PrinoVex.ISearch.ISearch;
 
     using System.Linq;
 
@@ -44,7 +45,7 @@ namespace PrinoVex.ISearch.EMLSearch
 
         private Analyzer m_Analyzer = null;
 
-        private MultiSearcher m_SearcherPM = null;
+        private IndexSearcher m_SearcherPM = null;
 
         private IndexSearcher indexSearcher = null;
 
@@ -144,14 +145,14 @@ namespace PrinoVex.ISearch.EMLSearch
 
                 // The analyzer must match the LUCENE_30 version passed to QueryParser in
                 // SearchConcept.
-                this.m_Analyzer = new StandardAnalyzer(Lucene.Net.Util.Version.LUCENE_30);
+                this.m_Analyzer = new StandardAnalyzer(LuceneVersion.LUCENE_30);
 
                 string[] m_FolderPath = this.getSearchFolderPath(this.m_IndexFolderPath, isAttachSearch, p_Params.DicFilterObj);
 
                 // Blank paths and folders that fail to open leave their slot null, and each
                 // failure is logged on its own. A null folder list from getSearchFolderPath throws
                 // here and is caught below.
-                Searchable[] s = new Searchable[m_FolderPath.Length];
+                IndexReader[] s = new IndexReader[m_FolderPath.Length];
 
                 for (int i = 0; i < m_FolderPath.Length; i++)
                 {
@@ -165,9 +166,7 @@ namespace PrinoVex.ISearch.EMLSearch
                             // opened. SearchConcept only checks it for null.
                             this.m_Directory = FSDirectory.Open(dirInfo);
 
-                            // The second argument, false, opens the searcher in read-write mode
-                            // rather than read-only.
-                            s[i] = new IndexSearcher(m_Directory, false);
+                            s[i] = DirectoryReader.Open(m_Directory);
                         }
                     }
                     catch (Exception ex)
@@ -176,7 +175,7 @@ namespace PrinoVex.ISearch.EMLSearch
                     }
                 }
 
-                this.m_SearcherPM = new MultiSearcher(s);
+                this.m_SearcherPM = new IndexSearcher(new MultiReader(s.Where(r => r != null).ToArray()));
 
                 if (p_Params.objSearchMode == SearchMode.EXACTMATCH)
                 {
@@ -322,7 +321,7 @@ namespace PrinoVex.ISearch.EMLSearch
 
                     // The empty default field means every clause must name its field explicitly,
                     // as Operand1.
-                    parser = new QueryParser(Lucene.Net.Util.Version.LUCENE_30, "", this.m_Analyzer);
+                    parser = new QueryParser(LuceneVersion.LUCENE_30, "", this.m_Analyzer);
 
                     // Sender and recipient filters come first, each as a required " +( ... )"
                     // group. The free-text filters follow inside a separate required " + ( ... )"
@@ -455,7 +454,7 @@ namespace PrinoVex.ISearch.EMLSearch
                                     // 20200102000000000 - 1 = 20200101999999999. That value is not
                                     // a valid time, but it has the same length, so it still sorts
                                     // lexically just below the original.
-                                    string tempDateFrom = DateTools.DateToString(Convert.ToDateTime(objFilters[i].Operand2), DateTools.Resolution.MILLISECOND);
+                                    string tempDateFrom = DateTools.DateToString(Convert.ToDateTime(objFilters[i].Operand2), DateResolution.MILLISECOND);
 
                                     long l = 0;
 
@@ -466,7 +465,7 @@ namespace PrinoVex.ISearch.EMLSearch
                                         tempDateFrom = Convert.ToString(l - 1);
                                     }
 
-                                    string tempDateTo = DateTools.DateToString(Convert.ToDateTime(objFilters[i].Operand3), DateTools.Resolution.MILLISECOND);
+                                    string tempDateTo = DateTools.DateToString(Convert.ToDateTime(objFilters[i].Operand3), DateResolution.MILLISECOND);
 
                                     if (long.TryParse(tempDateTo, out l))
                                     {
@@ -483,7 +482,7 @@ namespace PrinoVex.ISearch.EMLSearch
                                     // term range '*' is compared as a literal character, not as a
                                     // wildcard. The date clause is a MUST on boolQuery, beside the
                                     // parsed text query rather than inside it.
-                                    Query query1 = new TermRangeQuery(objFilters[i].Operand1, tempDateFrom + "*", tempDateTo + "*", true, true);
+                                    Query query1 = TermRangeQuery.NewStringRange(objFilters[i].Operand1, tempDateFrom + "*", tempDateTo + "*", true, true);
 
                                     boolQuery.Add(query1, Lucene.Net.Search.Occur.MUST);
                                 }
@@ -569,7 +568,7 @@ namespace PrinoVex.ISearch.EMLSearch
 
                                 string MD5 = null;
 
-                                MD5 = System.Convert.ToString(hitDocument.Get(MessageClass.MD5));
+                                MD5 = System.Convert.ToString(hitDocument.Get(MessageClass.EMLHashCode));
 
                                 ItemIDObj = this.ByteArrayToObject(hitDocument.GetBinaryValue(MessageClass.DocID));
 
@@ -871,7 +870,7 @@ namespace PrinoVex.ISearch.EMLSearch
 
                                 object ItemIDObj = this.ByteArrayToObject(hitDocument.GetBinaryValue(MessageClass.DocID));
 
-                                object MD5Obj = hitDocument.Get(MessageClass.MD5);
+                                object MD5Obj = hitDocument.Get(MessageClass.EMLHashCode);
 
                                 string MD5 = System.Convert.ToString(MD5Obj);
 
@@ -1120,7 +1119,7 @@ namespace PrinoVex.ISearch.EMLSearch
         /// search loops that exception is caught per hit, so only that hit is dropped.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private object ByteArrayToObject(byte[] arrBytes)
+        private object ByteArrayToObject(BytesRef arrBytes)
         {
             using (MemoryStream memStream = new MemoryStream())
             {
@@ -1130,7 +1129,7 @@ namespace PrinoVex.ISearch.EMLSearch
 
                 // The stream must be rewound after writing, or Deserialize would start reading at
                 // the end.
-                memStream.Write(arrBytes, 0, arrBytes.Length);
+                memStream.Write(arrBytes.Bytes, arrBytes.Offset, arrBytes.Length);
 
                 memStream.Seek(0, System.IO.SeekOrigin.Begin);
 
@@ -1371,7 +1370,7 @@ namespace PrinoVex.ISearch.EMLSearch
             {
                 DateTime dt = DateTime.ParseExact(p_dateString, "MM/dd/yyyy hh:mm:ss:tt", System.Globalization.CultureInfo.InvariantCulture);
 
-                strDate = DateTools.DateToString(dt, DateTools.Resolution.MINUTE);
+                strDate = DateTools.DateToString(dt, DateResolution.MINUTE);
             }
             catch (Exception ex)
             {
