@@ -57,5 +57,14 @@ namespace TORTEZA.SysMessagingItems
             }
             FileSize = AsArray.Length;
         }
+
+        /// <summary>
+        /// A copy that shares the content, for a reader that clears AsArray once it is done (the
+        /// search engine's indexer does).
+        /// </summary>
+        public Attachment Clone()
+        {
+            return (Attachment)MemberwiseClone();
+        }
     }
 }

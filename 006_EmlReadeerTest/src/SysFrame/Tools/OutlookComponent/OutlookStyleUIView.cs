@@ -142,6 +142,7 @@ namespace SysFrame.Tools.OutlookComponent
 			try
 			{
 				InitializeComponent();
+				InitializeIndex();
 			}
 			catch (Exception ex)
 			{
@@ -364,7 +365,8 @@ namespace SysFrame.Tools.OutlookComponent
 		}
 
 		/// <summary>
-		/// One row per file; a file that holds no mail keeps its path and shows no preview.
+		/// One row per file; a file that holds no mail keeps its path and shows no preview. The mails
+		/// are queued for indexing.
 		/// </summary>
 		private ListViewItem[] ReadMails(Folder p_objFolder, string[] p_arrFilePaths, int p_intFirstNumber)
 		{
@@ -384,6 +386,7 @@ namespace SysFrame.Tools.OutlookComponent
 					l_lstItems.Add(new ListViewItem(new string[] { string.Empty, Path.GetFileName(l_strFilePath), string.Empty, string.Empty }) { Tag = l_strFilePath });
 				}
 			}
+			IndexMails(p_objFolder, l_lstItems);
 			return l_lstItems.ToArray();
 		}
 
