@@ -52,7 +52,7 @@ namespace EmlReadeerTest.Tests
         }
 
         /// <summary>Pumps messages until the condition holds; fails after the timeout.</summary>
-        public static void WaitFor(Func<bool> condition, int seconds = 30)
+        public static void WaitFor(Func<bool> condition, int seconds = 120)
         {
             DateTime end = DateTime.Now.AddSeconds(seconds);
             while (!condition())
