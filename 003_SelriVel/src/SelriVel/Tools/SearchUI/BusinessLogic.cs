@@ -7,21 +7,15 @@ using System.Threading;
 using System.Windows.Forms;
 using System.IO;
 using SelriVel.UI.MailPreview;
-using CG = CorporateGlobe.NETGridview;
 using System.Drawing;
-using CheckBoxInDataGridView;
 using SelriVel.Tools.SearchUI.ProcessResultItem;
 using System.Text.RegularExpressions;
 using System.Data;
 using SearchEngineInterface = PrinoVex.ISearch.ISearch;
-using CommonWindowsFormsControls;
-using SearchCommon = SelriVel.Tools.SearchUI.UserControls.ColumnChooser.SavedResults;
 using PrinoVex.ISearch;
 using Filter = PrinoVex.ISearch.ISearch.Filter;
-using THREAD_POOL;
-using SelriVel.Tools.SearchUI.UserControls.ColumnChooser;
-using SelriVel.Tools.SearchUI.UserControls.AdvanceSearch;
-using SelriVel.Tools.SearchUI.UserControls.PreDefinedSearch;
+using static SelriVel.Tools.SearchUI.UserControls.AdvanceSearch;
+using static SelriVel.Tools.SearchUI.UserControls.PreDefinedSearch;
 using Microsoft.Win32;
 using System.Text;
 #endregion
@@ -3759,6 +3753,9 @@ namespace SelriVel.Tools.SearchUI
                 {
                     return false;
                 }
+                // Every ProcessResult counts down, so the count starts here: one for each load
+                // queued below and one that this method holds until all are queued.
+                MessageClass.KeywordLoadCount = 1;
 
                 if (objKeywordSearchResult != null && objKeywordSearchResult.MailResult != null && objKeywordSearchResult.MailResult.Length > 0)
                 {
@@ -3780,6 +3777,10 @@ namespace SelriVel.Tools.SearchUI
                     ThreadPool.QueueUserWorkItem(new WaitCallback(m_ProcessAttachmentResult.ProcessResult), objKeywordSearchResult.AttachmentResult);
                 }
 
+                if (System.Threading.Interlocked.Decrement(ref MessageClass.KeywordLoadCount) == 0)
+                {
+                    MessageClass.KeywordLoadEvwnt.Set();
+                }
                 MessageClass.KeywordLoadEvwnt.WaitOne();
                 return true;
             }

@@ -1,6 +1,5 @@
 namespace SelriVel.Tools.SearchUI
 {
-    using PrinoVex.MailPreviewHandler;
     using System;
 
     /// <summary>

@@ -12,7 +12,6 @@ namespace SelriVel.Tools.SearchUI
     using System.Text;
     using System.Windows.Forms;
     using Classes;
-    using SelriVel.Tools.SearchUI.Source.Classes;
     using PrinoVex.ISearch;
     using TORTEZA.MailExaminerCommon;
     using System.IO;

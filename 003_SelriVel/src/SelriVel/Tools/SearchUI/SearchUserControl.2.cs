@@ -8,20 +8,10 @@ using System.Text.RegularExpressions;
 using System.Drawing;  
 using System.Windows.Forms;
 
-using SysFramework.Tools.LocalLibrary;
-using MailExaminerCommon;
 using SelriVel.Tools.SearchUI.Classes;
-using SelriVel.Tools.SearchUI.CustomControls;
-using SysFramework.Components;
-using SysFramework.Localization;
 using SysFramework.Tools.SysMVPCommon;
-using SelriVel.Tools.SearchUI.BusinessLogicLayer;
-using SelriVel.Tools.SearchUI.PresenterLayer;
 using SysFramework.Widgets.SysMessagingPreviewList;
 using SysFramework.Widgets.SysMessagingPreviewList.TabControls;
-using SysFramework.Widgets.SysMessagingPreviewList.Classes;
-using SelriVel.Tools.SearchUtil;
-using SelriVel.Tools.SearchUI.Globals;
 
 namespace SelriVel.Tools.SearchUI
 {
@@ -256,6 +246,16 @@ namespace SelriVel.Tools.SearchUI
         /// </summary>
         public event GetFieldsToSearchInDelegate GetFieldsToSearchInEvent;
 
+        /// <summary>
+        /// Raised when a saved search is chosen, before it replaces the results shown.
+        /// </summary>
+        public event SavedSearchResultsEventHandler OnCloseSearchEvent_SavedResults;
+
+        /// <summary>
+        /// Raised when the saved search has started to open.
+        /// </summary>
+        public event SavedSearchResultsEventHandler OnOpenSearchEvent_SavedResults;
+
         #endregion Events.
 
         #region Functions
@@ -301,11 +301,11 @@ namespace SelriVel.Tools.SearchUI
         /// </summary>
         private string m_PreviouslySelectedMailsEmlFilePath = String.Empty;
 
-        private readonly string m_TabPage_AdvanceSearch = "tabPage_AdvanceSearch";
+        private string m_TabPage_AdvanceSearch = "tabPage_AdvanceSearch";
 
-        private readonly string m_TabPage_PreDefinedSearch = "tabPage_PreDefined";
+        private string m_TabPage_PreDefinedSearch = "tabPage_PreDefined";
 
-        private readonly string m_TabPage_GeneralSearch = "tabPage_GeneralSearch";
+        private string m_TabPage_GeneralSearch = "tabPage_GeneralSearch";
 
         private Color m_Control_Default_Color = Color.FromArgb(227, 239, 255);
         #endregion Private-Members
@@ -336,10 +336,12 @@ namespace SelriVel.Tools.SearchUI
 
                 // Set Search category related background workers
                 m_AdvanceSearchBackGroundWorker = new BackgroundWorker();
+                m_AdvanceSearchBackGroundWorker.WorkerSupportsCancellation = true;
                 m_AdvanceSearchBackGroundWorker.DoWork += new DoWorkEventHandler(m_AdvanceSearchBackGroundWorker_DoWork);
                 m_AdvanceSearchBackGroundWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(m_AdvanceSearchBackGroundWorker_RunWorkerCompleted);
 
                 m_PreDefinedSearchBackGroundWorker = new BackgroundWorker();
+                m_PreDefinedSearchBackGroundWorker.WorkerSupportsCancellation = true;
                 m_PreDefinedSearchBackGroundWorker.DoWork += new DoWorkEventHandler(m_PreDefinedSearchBackGroundWorker_DoWork);
                 m_PreDefinedSearchBackGroundWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(m_PreDefinedSearchBackGroundWorker_RunWorkerCompleted);
 
@@ -574,6 +576,7 @@ namespace SelriVel.Tools.SearchUI
                 // Any running search is stopped on the worker thread before a new one is queued.
                 // This keeps two searches from writing results at the same time.
                 StopSearch(false);
+                e.Cancel = m_PreDefinedSearchBackGroundWorker.CancellationPending;
             }
             catch (Exception ex)
             {

@@ -8,22 +8,11 @@ using System.IO;
 using System.Threading;
 using System.Runtime.CompilerServices;
 using System.Data;
-using SysFramework.UIComponents.DisplayWidgets.SimpleTreeListView;
 using SysFramework.Widgets.SysMessagingPreviewList.TabControls;
-using SYSLocalLibrary;
 using TORTEZA.MailExaminerCommon;
-using SysFramework.Parsers;
-using SysFramework.Persistence.DB.Schema_ForensicPortal;
-using SysFramework.Persistence.DB.Schema_MS;
 using SysFramework.Tools.SysMVPCommon;
-using SysFramework.UIComponents.ExtendedControls;
-using SysFramework.UIComponents.ProgressStatus;
-using PrinoVex.OLE.AXDSOFramer;
 using PrinoVex.ISearch;
 using SelriVel.Tools.SearchUI.UserControls;
-using SelriVel.Tools.SearchUI.UserControls.Filters;
-using SelriVel.Tools.SearchUI.Common;
-using PrinoVex.ISearch.COM;
 namespace SelriVel.Tools.SearchUI
 {
     public partial class SearchUserControl : MVPUserControlView

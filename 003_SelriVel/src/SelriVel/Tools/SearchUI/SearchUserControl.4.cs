@@ -8,51 +8,12 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
-using CG.Grid.Rows;
-using SelriVel.Tools.Result;
-using SelriVel.Tools.Result.Helpers;
 using SelriVel.Tools.SearchUI;
-using SelriVel.Tools.SearchUI.Helpers;
-using SelriVel.Tools.SearchUI.Localization;
-using SelriVel.Tools.SearchUI.MessageQueue;
-using SelriVel.Tools.SearchUI.Utils;
-using SelriVel.Tools.SearchUI.ViewHelper;
 using log4net;
 using SysFramework.Tools;
-using SysFramework.Tools.FileManagement;
-using SysFramework.Tools.HelperClasses;
-using SysFramework.Tools.LocalDBManager.DataObjectsDefinition;
-using SysFramework.Tools.SysCommon;
-using SysFramework.Tools.SysFileReaders.Common;
-using SysFramework.Tools.SysMessagingItems.Accounts;
-using SysFramework.Tools.SysMessagingItems.Attachments;
-using SysFramework.Tools.SysMessagingItems.Contacts;
-using SysFramework.Tools.SysMessagingItems.Documents;
-using SysFramework.Tools.SysMessagingItems.Messages;
 using SysFramework.Tools.SysMVPCommon;
-using SysFramework.Tools.SysUtil;
-using SysFramework.Tools.SysUtil.Exceptions;
-using SysFramework.Tools.SysUtil.LogProject;
 using SysFramework.Widgets.SysMessagingPreviewList.TabControls;
-using SysMQFramework.SysMQ.Commands;
-using SysMQFramework.SysMQ.Constants;
-using SysMQFramework.SysMQ.MQEventArgs;
-using SysMQFramework.SysMQ.Responses;
-using SysMQFramework.SysMQ.Subscribers;
-using SysMQFramework.SysMQ.TopicPublisher;
-using SysMVP.CommonFramework.MessageQueue;
-using SysMVP.CommonFramework.MessageQueue.Commands;
-using SysMVP.CommonFramework.MessageQueue.Responses;
 using PrinoVex.ISearch;
-using PrinoVex.SearchUI;
-using PrinoVex.SearchUI.ControlsSearchUI;
-using PrinoVex.SearchUI.Controlss;
-using PrinoVex.SearchUI.HelperClasses;
-using PrinoVex.Tools.CommonInformation;
-using PrinoVex.Tools.Constants;
-using PrinoVex.Tools.HelperClass;
-using EMAIL_ATTACHMENTS = SysFramework.Tools.LocalDBManager.DataObjectsDefinition.EMAIL_ATTACHMENTS;
-using SYSMESSAGINGITEMS = SysFramework.Tools.LocalDBManager.DataObjectsDefinition.SYSMESSAGINGITEMS;
 
 namespace SelriVel.Tools.SearchUI
 {
@@ -527,6 +488,7 @@ namespace SelriVel.Tools.SearchUI
         // This passes false, so the business layer stop runs synchronously on this worker thread,
         // and the completed handler begins the new search only after the old one has stopped.
         StopSearch(false);
+        e.Cancel = backgroundWorkerStartSearch.CancellationPending;
       }
       catch (Exception ex)
       {
@@ -549,7 +511,7 @@ namespace SelriVel.Tools.SearchUI
           UpdateUI_SearchStarted();
           QueryBuilderClass objQueryBuilder = StartQueryBuilding();
 
-          if (OnPostingSearchDetailsObject != null)
+          if (AddLogEvent != null)
           {
             objSearchDetails = GetSearchDetailsObject(objQueryBuilder);
             if (objSearchDetails != null)
@@ -557,7 +519,7 @@ namespace SelriVel.Tools.SearchUI
               objSearchDetails.objSearchIn = GetSearchInObject();
               objSearchDetails.objSearchType = SearchType.General;
             }
-            OnPostingSearchDetailsObject(objSearchDetails);
+            AddLogEvent(objSearchDetails);
           }
           StartSearchParams startSearchParams = new StartSearchParams();
           startSearchParams.objQueryBuilders = new ArrayList();
@@ -681,9 +643,9 @@ namespace SelriVel.Tools.SearchUI
       // This starts from null so that, when nothing handles OnGettingFolderIdArray, the query
       // builder receives null rather than an array left over from before.
       m_folderIdArray = null;
-      if (OnGettingFolderIdArray != null)
+      if (OnGetFolderID != null)
       {
-        OnGettingFolderIdArray(out m_folderIdArray);
+        OnGetFolderID(out m_folderIdArray);
       }
     }
 

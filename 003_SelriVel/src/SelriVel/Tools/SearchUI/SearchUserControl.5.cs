@@ -11,12 +11,8 @@ using System.Text;
 using PrinoVex;
 using SysFramework.Tools;
 using SysFramework.Tools.SysMVPCommon;
-using PreviewList;
-using LocalLibrary;
-using MessagingItems;
 using log4net;
 using SelriVel.Tools.SearchUI;
-using VerticalLabel;
 using PrinoVex.ISearch;
 
 namespace SelriVel.Tools.SearchUI
@@ -51,12 +47,12 @@ namespace SelriVel.Tools.SearchUI
                 else
                 {
                     Exception exp = new Exception("BackgroundWorker for OpenSavedResult is busy");
-                    this.LogError(CLASS_NAME, "m_SavedSearchResultsForm_OpenResultClickEvent", exp);
+                    LogError(CLASS_NAME, "m_SavedSearchResultsForm_OpenResultClickEvent", exp);
                 }
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "m_SavedSearchResultsForm_OpenResultClickEvent", ex);
+                LogError(CLASS_NAME, "m_SavedSearchResultsForm_OpenResultClickEvent", ex);
             }
         }
 
@@ -72,7 +68,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "bgWorkerOpenSavedResult_RunWorkerCompleted", ex);
+                LogError(CLASS_NAME, "bgWorkerOpenSavedResult_RunWorkerCompleted", ex);
             }
         }
 
@@ -111,9 +107,24 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "bgWorkerOpenSavedResult_DoWork", ex);
+                LogError(CLASS_NAME, "bgWorkerOpenSavedResult_DoWork", ex);
             }
 
+        }
+
+        /// <summary>
+        /// Opens the saved search: its filters come back and its results fill the result tabs.
+        /// </summary>
+        private void displaySavedResult(string p_name)
+        {
+            try
+            {
+                m_objBusinessLogicLayer.OpenSearchResult(p_name);
+            }
+            catch (Exception ex)
+            {
+                LogError(CLASS_NAME, "displaySavedResult", ex);
+            }
         }
 
         /// <summary>
@@ -134,7 +145,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "toolStripButtonSearchSettings_Click", ex);
+                LogError(CLASS_NAME, "toolStripButtonSearchSettings_Click", ex);
             }
         }
 
@@ -162,7 +173,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "registerEvents_SearchSettingsForm", ex);
+                LogError(CLASS_NAME, "registerEvents_SearchSettingsForm", ex);
             }
         }
 
@@ -182,7 +193,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "m_searchSettingsForm_OnCancelButtonClickEvent", ex);
+                LogError(CLASS_NAME, "m_searchSettingsForm_OnCancelButtonClickEvent", ex);
             }
         }
 
@@ -205,7 +216,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "m_searchSettingsForm_OnCancelButtonClickEvent", ex);
+                LogError(CLASS_NAME, "m_searchSettingsForm_OnCancelButtonClickEvent", ex);
             }
         }
 
@@ -237,7 +248,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(this.CLASS_NAME, METHOD_NAME, ex);
+                LogError(CLASS_NAME, METHOD_NAME, ex);
             }
         }
 
@@ -376,7 +387,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "SearchPanel_Select", ex);
+                LogError(CLASS_NAME, "SearchPanel_Select", ex);
             }
         }
 
@@ -406,7 +417,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "SaveCurrentTabColor", ex);
+                LogError(CLASS_NAME, "SaveCurrentTabColor", ex);
             }
         }
 
@@ -430,7 +441,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "GetCurrentTabColor", ex);
+                LogError(CLASS_NAME, "GetCurrentTabColor", ex);
             }
             return returnValue;
         }
@@ -452,7 +463,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "SearchPanel_DeSelect", ex);
+                LogError(CLASS_NAME, "SearchPanel_DeSelect", ex);
             }
         }
 
@@ -469,7 +480,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "control_Click", ex);
+                LogError(CLASS_NAME, "control_Click", ex);
             }
         }
 
@@ -487,7 +498,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "closeSearchResultsToolStripMenuItem_Click", ex);
+                LogError(CLASS_NAME, "closeSearchResultsToolStripMenuItem_Click", ex);
             }
         }
 
@@ -529,7 +540,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "stopSearchToolStripMenuItem_Click", ex);
+                LogError(CLASS_NAME, "stopSearchToolStripMenuItem_Click", ex);
             }
         }
 
@@ -541,7 +552,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError("SearchUserControl (FilterControls)", "startSearchToolStripMenuItem_Click", ex);
+                LogError("SearchUserControl (FilterControls)", "startSearchToolStripMenuItem_Click", ex);
             }
         }
 
@@ -563,7 +574,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "GetSavedSearchResultStoreName", ex);
+                LogError(CLASS_NAME, "GetSavedSearchResultStoreName", ex);
             }
             return returnvalue;
 
@@ -588,7 +599,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "GetSelectedItem", ex);
+                LogError(CLASS_NAME, "GetSelectedItem", ex);
             }
             // An empty list, never null, is returned when reading the selection fails.
             return objSelectedItemsArrayList;
@@ -618,7 +629,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "GetCurrentSelectedItem", ex);
+                LogError(CLASS_NAME, "GetCurrentSelectedItem", ex);
             }
             // An empty list, never null, is returned on failure.
             return objSelectedItemsArrayList;
@@ -643,7 +654,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "CloseSearch", ex);
+                LogError(CLASS_NAME, "CloseSearch", ex);
             }
         }
 
@@ -674,7 +685,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "closeSearch", ex);
+                LogError(CLASS_NAME, "closeSearch", ex);
             }
         }
 
@@ -704,7 +715,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "RegisterControlEvents", ex);
+                LogError(CLASS_NAME, "RegisterControlEvents", ex);
             }
         }
 
@@ -744,7 +755,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "RegisterControlEvents", ex);
+                LogError(CLASS_NAME, "RegisterControlEvents", ex);
             }
         }
 
@@ -762,7 +773,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "ControlBorder_Paint", ex);
+                LogError(CLASS_NAME, "ControlBorder_Paint", ex);
             }
         }
 
@@ -804,7 +815,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "ControlPaintEvent", ex);
+                LogError(CLASS_NAME, "ControlPaintEvent", ex);
             }
         }
 
@@ -834,7 +845,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "ControlMouseLeave", ex);
+                LogError(CLASS_NAME, "ControlMouseLeave", ex);
             }
         }
 
@@ -865,7 +876,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "ControlMouseEnter", ex);
+                LogError(CLASS_NAME, "ControlMouseEnter", ex);
             }
         }
 
@@ -936,7 +947,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "toolStripButtonAutoPreview_Click", ex);
+                LogError(CLASS_NAME, "toolStripButtonAutoPreview_Click", ex);
             }
             finally
             {
@@ -972,7 +983,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "setState_toolStripButtonAutoPreview", ex);
+                LogError(CLASS_NAME, "setState_toolStripButtonAutoPreview", ex);
             }
         }
 
@@ -988,7 +999,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "txtSearchString_KeyPress", ex);
+                LogError(CLASS_NAME, "txtSearchString_KeyPress", ex);
             }
         }
 
@@ -1001,12 +1012,12 @@ namespace SelriVel.Tools.SearchUI
         {
             try
             {
-                if (this.BeginSearch != null)
+                if (this.OnSearchClick != null)
                 {
                     // The handler fills p_ResultArray; the C# compiler requires an out parameter
                     // to be assigned on every path, which the final line does when no handler is
                     // attached or an exception is caught.
-                    this.BeginSearch(p_Params, out p_ResultArray);
+                    this.OnSearchClick(p_Params, out p_ResultArray);
 
                     if (p_ResultArray != null)
                     {
@@ -1041,7 +1052,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "StartSearch_Click", ex);
+                LogError(CLASS_NAME, "StartSearch_Click", ex);
             }
             // Reached only when no handler is attached or an exception was thrown; callers must
             // expect null here.
@@ -1060,7 +1071,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "BusinessLogicLayer_OnStopSearchEngine", ex);
+                LogError(CLASS_NAME, "BusinessLogicLayer_OnStopSearchEngine", ex);
             }
         }
 
@@ -1084,7 +1095,7 @@ namespace SelriVel.Tools.SearchUI
             }
             catch (Exception ex)
             {
-                this.LogError(CLASS_NAME, "Request_SearchResult", ex);
+                LogError(CLASS_NAME, "Request_SearchResult", ex);
             }
             return null;
         }

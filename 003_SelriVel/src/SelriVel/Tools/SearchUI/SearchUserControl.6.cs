@@ -10,9 +10,7 @@ using System.Threading;
 using SysFramework.Tools.SysMVPCommon;
 using SysFramework.Widgets.SysMessagingPreviewList.TabControls;
 using TORTEZA.SysMessagingItems;
-using SelriVel.UI.Attachment;
 using SelriVel.UI.MailPreview;
-using SelriVel.Tools.ISearch;
 using SelriVel.Tools.SearchUI;
 using System.Security.Permissions;
 using CG.Controls.Grid;
@@ -81,9 +79,9 @@ namespace SelriVel.Tools.SearchUI
                 }
 
                 // The releaser runs before the UI update, and only when a listener has been set.
-                if (m_SearchCompletedReleaser != null)
+                if (OnSearchCompleted != null)
                 {
-                    m_SearchCompletedReleaser();
+                    OnSearchCompleted();
                 }
 
                 updateUI_searchCompleted();
@@ -200,9 +198,9 @@ namespace SelriVel.Tools.SearchUI
 
                 // The start releaser is signalled on the UI thread before the state is set to
                 // Running.
-                if (m_SearchStartedReleaser != null)
+                if (OnSearchStarted != null)
                 {
-                    m_SearchStartedReleaser();
+                    OnSearchStarted();
                 }
 
                 m_searchState = enumSearchState.Running;
@@ -499,9 +497,9 @@ namespace SelriVel.Tools.SearchUI
         [MethodImpl(MethodImplOptions.NoInlining)]
         ContextMenuStrip f_listViewForResults_OnContextMenuRequest()
         {
-            if (m_ContextMenuStripRequest != null)
+            if (OngettingContextMenuObj != null)
             {
-                return m_ContextMenuStripRequest();
+                return OngettingContextMenuObj();
             }
 
             return null;

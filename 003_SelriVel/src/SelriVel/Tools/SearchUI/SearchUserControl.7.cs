@@ -7,20 +7,12 @@ using System.IO.IsolatedStorage;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using System.Windows.Forms;
-using Microsoft.Office.Interop.Excel;
-using SelriVel.Tools.MailExaminer;
-using SelriVel.Tools.MailExaminer.Constants;
 using SysFramework.Tools.SysMVPCommon;
 using PrinoVex.ISearch;
-using PrinoVex.ISearch.ModelClasses;
-using PrinoVex.ISearch.ModelClasses.Contracts;
-using PrinoVex.ISearch.ModelClasses.Enums;
 using System.Drawing;
 using SelriVel.UI.MailPreview;
 using SysFramework.Widgets.SysMessagingPreviewList.TabControls;
-using SysFramework.Widgets.SysMessagingPreviewList.ListViews;
 using System.Runtime.CompilerServices;
-using SysFramework.Widgets.SysMessagingItems;
 
 namespace SelriVel.Tools.SearchUI
 {
@@ -179,8 +171,8 @@ namespace SelriVel.Tools.SearchUI
 
                 if (isPreviewBusy)
                 {
-                    if (m_OnLeaveBusyState != null)
-                        m_OnLeaveBusyState();
+                    if (OnHideProcessing != null)
+                        OnHideProcessing();
                 }
 
                 // Invoke blocks until the UI thread has re-enabled the result list for this item
@@ -203,8 +195,8 @@ namespace SelriVel.Tools.SearchUI
         {
             try
             {
-                if (m_OnEnterBusyState != null)
-                    m_OnEnterBusyState();
+                if (OnShowProcessing != null)
+                    OnShowProcessing();
 
                 this.Invoke(new delegate_enableResultSet(this.disableResultSet_UI), p_itemType);
             }
@@ -369,8 +361,8 @@ namespace SelriVel.Tools.SearchUI
             try
             {
                 //Leave busy state - i.e. go in ready state
-                if (m_OnLeaveBusyState != null)
-                    m_OnLeaveBusyState();
+                if (OnHideProcessing != null)
+                    OnHideProcessing();
 
                 EnableResultSet(p_tableName);
             }
@@ -509,8 +501,8 @@ namespace SelriVel.Tools.SearchUI
             try
             {
                 //Entering busy state - i.e. some operation is going on
-                if (m_OnEnterBusyState != null)
-                    m_OnEnterBusyState();
+                if (OnShowProcessing != null)
+                    OnShowProcessing();
 
                 DisableResultSet(p_tableName);
             }
@@ -598,8 +590,8 @@ namespace SelriVel.Tools.SearchUI
 
                 if (m_objBusinessLogicLayer != null)
                 {
-                    if (m_OnEnterBusyStateForKeywordResults != null)
-                        m_OnEnterBusyStateForKeywordResults();
+                    if (OnProcessKeywordStart != null)
+                        OnProcessKeywordStart();
 
                     ControlVisibility(false);
                     m_objBusinessLogicLayer.ProcessKeyWordSearchResult(keyword, path);
@@ -618,8 +610,8 @@ namespace SelriVel.Tools.SearchUI
                 // happens only when the business layer exists.
                 ControlVisibility(true);
 
-                if (m_OnLeaveBusyStateForKeywordResults != null)
-                    m_OnLeaveBusyStateForKeywordResults();
+                if (OnProcessKeywordComplete != null)
+                    OnProcessKeywordComplete();
             }
         }
 
@@ -658,9 +650,9 @@ namespace SelriVel.Tools.SearchUI
             // both. Cancelling with both empty does nothing.
             if (!String.IsNullOrEmpty(frmObj.CSVFileName) || !String.IsNullOrEmpty(frmObj.KeywordList))
             {
-                if (m_OnAddKeyWordBtnClick != null)
+                if (KeywordCSVNameAndKeywordList != null)
                 {
-                    m_OnAddKeyWordBtnClick(frmObj.CSVFileName, frmObj.KeywordList);
+                    KeywordCSVNameAndKeywordList(frmObj.CSVFileName, frmObj.KeywordList);
                 }
             }
         }
@@ -1019,6 +1011,56 @@ namespace SelriVel.Tools.SearchUI
             public string SubCategory;
             public string RegexTemplate;
         }
+
+        public enum SearchType
+        {
+            General,
+            Advance,
+            PreDefined,
+            Both
+        }
+
+        public enum Conjunction
+        {
+            NONE,
+            AND,
+            OR
+        }
+
+        /// <summary>
+        /// What BusinessLogic.StartSearch and StartRegularExprSearch run.
+        /// </summary>
+        public class StartSearchParams
+        {
+            public System.Collections.ArrayList objQueryBuilders;
+            public ISearch.SearchMode objSearchMode;
+            public SearchType searchType;
+            public List<object> folderIdArray;
+            public List<string> RegexFieldNames;
+        }
+
+        /// <summary>
+        /// A search as AddLogEvent reports it: its fields and words, where and how it looked.
+        /// </summary>
+        public class SearchDetails
+        {
+            public Dictionary<string, FieldDetails> objDictFilterDetails;
+            public SearchIn objSearchIn;
+            public SearchType objSearchType;
+        }
+
+        private delegate void delegate_update();
+        private delegate string delegate_getGlobalFilter();
+        private delegate void delegate_LoadFilters(string p_name, QueryBuilderClass p_objQueryBuilder);
+        private delegate void delegate_createDataTable(DataTableWithPaging p_dataTableWithPaging, Dictionary<string, ClassDataTable.GridViewHeaderDetails> p_visibleColumnsDictionary);
+        private delegate void delegate_RowSelectionChanged(object p_item);
+        private delegate System.Collections.ArrayList delegate_getSelectedItem();
+        private delegate void delegate_enableResultSet(string p_tableName);
+        private delegate void delegate_showProgressIndicatorImage(bool p_enable);
+        private delegate void delegate_dataTableUpdated(int p_start, int p_end);
+        private delegate void DisableControlsOnStartSearchDelegate(SearchType p_searchType);
+        private delegate void NoParamDelegate();
+        private delegate void SelectSearchTabDelegate(TabPage p_TabPage);
         #endregion Private Methods
 
         #region Events

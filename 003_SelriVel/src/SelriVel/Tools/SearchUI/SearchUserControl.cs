@@ -8,8 +8,6 @@ using System.Timers;
 
 using SysFramework.Tools.SysMVPCommon;
 
-using SelriVel.Tools.Search;
-using SelriVel.Tools.Search.Classes;
 
 using CG.Controls.Grid;
 using SelriVel.Tools.SearchUI.Classes;
@@ -57,7 +55,6 @@ namespace SelriVel.Tools.SearchUI
         /// it.
         /// </summary>
         private int m_referenceCountProgressIndicator;
-        private object m_ProgressIndicatorLock;
         private TabControl CustomTabSearchResult;
         private Button btnSearchProgress;
         private Label lblNoResult;
@@ -73,7 +70,6 @@ namespace SelriVel.Tools.SearchUI
         /// </summary>
         private List<Object> m_folderIdArray = null;
 
-        private string m_savedResult_name = string.Empty;
         private enumSearchState m_searchState;
 
         private Button btnOpenSavedResult;
@@ -91,9 +87,7 @@ namespace SelriVel.Tools.SearchUI
         private ToolStripButton btnCloseSearchResults;
         private ToolStripButton btnOpenSavedSearchResults;
         private ToolStripButton btnSaveSearchResult;
-        private string m_gridViewHeadersFileName = string.Empty;
         private ContextMenuStrip m_GridViewContextMenu;
-        private string m_PreviouslySelectedMailsEmlFilePath = string.Empty;
         private string m_PreviewFolderPath = string.Empty;
 
         /// <summary>
@@ -126,11 +120,7 @@ namespace SelriVel.Tools.SearchUI
         private NonFlickerSplitContainer splitContainer1;
 
         private float m_Control_Prev_ExpansionHeight;
-        private string m_TabPage_AdvanceSearch;
-        private string m_TabPage_PreDefinedSearch;
-        private string m_TabPage_GeneralSearch;
         private BackgroundWorker bgWorkerOpenSavedResult;
-        private System.Drawing.Color m_Control_Default_Color;
         private PictureBox pictureBoxShowProgress;
 
         private Panel pnlFilter;

@@ -1,6 +1,5 @@
 #region using directives
 
-using CoreTools;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -9,7 +8,6 @@ using CG.Controls.Grid.Data;
 using CG.Controls.Grid.Columns;
 using CG.Controls.Grid.Filter;
 using CG.Controls.Grid.Render;
-using CG.Controls.Grid.Topline;
 using System.IO;
 using System.Data;
 using System.Runtime.CompilerServices;

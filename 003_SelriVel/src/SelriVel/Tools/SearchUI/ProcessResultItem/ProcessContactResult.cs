@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 
 using SelriVel.Tools.SearchUI;
-using TORTEZA.SearchUI;
 
 namespace SelriVel.Tools.SearchUI.ProcessResultItem
 {

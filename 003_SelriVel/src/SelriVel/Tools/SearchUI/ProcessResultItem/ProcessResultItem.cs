@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Threading;
 
 using SelriVel.Tools.SearchUI;
-using TORTEZA.SearchUI;
 using PrinoVex.ISearch;
 using TORTEZA.SysMessagingItems;
 

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
+using SelriVel.UI.MailPreview;
 using SysFramework.Tools.SysButton;
 using SysFramework.Tools.SysPictureBox;
 using TORTEZA.SysMessagingItems;
@@ -46,6 +48,11 @@ namespace SysFramework.Widgets.SysMessagingPreviewList.TabControls
 
         public delegate void ShowProcessing(string p_itemType);
 
+        /// <summary>
+        /// The searched words to highlight, by field name; "" holds those of every field.
+        /// </summary>
+        public delegate Dictionary<string, HighlightTokens[]> GetHighlightTokens();
+
         #endregion
 
         protected const string CLASS_NAME = "SysPreviewTabControl";
@@ -63,6 +70,8 @@ namespace SysFramework.Widgets.SysMessagingPreviewList.TabControls
         public event HideProcessing OnHideProcessing;
 
         public event ShowProcessing OnShowProcessing;
+
+        public event GetHighlightTokens OnGetHighlightTokens;
 
         private static readonly log4net.ILog m_objLogFile = log4net.LogManager.GetLogger(typeof(SysPreviewTabControl));
 
@@ -295,6 +304,7 @@ namespace SysFramework.Widgets.SysMessagingPreviewList.TabControls
             m_txtNormalHeader.Text = "From: " + m_objMail.SenderName + " <" + m_objMail.SenderEmailAddress + ">\r\nTo: " + m_objMail.To
                 + "\r\nCc: " + m_objMail.CC + "\r\nDate: " + m_objMail.Date + "\r\nSubject: " + m_objMail.Subject;
             m_rtbNormalBody.Text = m_objMail.Body;
+            HighlightBody();
             string l_strHtml = m_objMail.HTMLBody;
             if (OnGetHighlightedHtmlBody != null && !string.IsNullOrEmpty(l_strHtml))
             {
@@ -346,6 +356,36 @@ namespace SysFramework.Widgets.SysMessagingPreviewList.TabControls
                     { "Content type", p_objAttachment.ContentType },
                     { "Embedded message", p_objAttachment.IsEmbeded.ToString() } });
             }
+        }
+
+        /// <summary>
+        /// Marks the searched words of the body (or of every field) in the body view: bold, on their
+        /// token's colour.
+        /// </summary>
+        private void HighlightBody()
+        {
+            Dictionary<string, HighlightTokens[]> l_dicTokens = OnGetHighlightTokens == null ? null : OnGetHighlightTokens();
+            HighlightTokens[] l_arrTokens;
+            if (l_dicTokens == null || !(l_dicTokens.TryGetValue("Body", out l_arrTokens) || l_dicTokens.TryGetValue(string.Empty, out l_arrTokens)))
+            {
+                return;
+            }
+            // The box keeps its formatting only once it has its window.
+            IntPtr l_ptrHandle = m_rtbNormalBody.Handle;
+            foreach (HighlightTokens l_objToken in l_arrTokens)
+            {
+                string l_strPattern = l_objToken.objRegexTemplate == RegularExpressionTemplate.RegularExpression ? l_objToken.value : Regex.Escape((l_objToken.value ?? string.Empty).Trim('"'));
+                foreach (Match l_objMatch in Regex.Matches(m_rtbNormalBody.Text, l_strPattern, RegexOptions.IgnoreCase))
+                {
+                    if (l_objMatch.Length > 0)
+                    {
+                        m_rtbNormalBody.Select(l_objMatch.Index, l_objMatch.Length);
+                        m_rtbNormalBody.SelectionBackColor = l_objToken.color;
+                        m_rtbNormalBody.SelectionFont = new Font(m_rtbNormalBody.Font, FontStyle.Bold);
+                    }
+                }
+            }
+            m_rtbNormalBody.Select(0, 0);
         }
 
         private void m_lvAttachments_ItemSelectionChanged(object sender, ListViewItemSelectionChangedEventArgs e)

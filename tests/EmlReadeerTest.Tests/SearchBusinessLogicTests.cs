@@ -1,0 +1,119 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using PrinoVex.ISearch;
+using SysMessagingItems;
+using SelriVel.Tools.SearchUI;
+using SelriVel.Tools.SearchUI.ProcessResultItem;
+using TORTEZA.SysMessagingItems;
+using Xunit;
+
+namespace EmlReadeerTest.Tests
+{
+    public class SearchBusinessLogicTests
+    {
+        private static readonly FolderID s_folder = new FolderID("r", "m", "f");
+
+        /// <summary>
+        /// A general search for the keyword in one folder, as the panel starts it.
+        /// </summary>
+        private static void Search(BusinessLogic p_objLogic, string p_strKeyword)
+        {
+            var query = new QueryBuilderClass { m_globalFilter = p_strKeyword };
+            query.AddFolderAndReaderFiltersToFiltersList(new List<object> { s_folder });
+            p_objLogic.StartSearch(new SearchUserControl.StartSearchParams { objQueryBuilders = new ArrayList { query }, searchType = SearchUserControl.SearchType.General, objSearchMode = ISearch.SearchMode.General });
+        }
+
+        /// <summary>
+        /// Answers the item searches with one result per mail given (attachment searches with none)
+        /// and returns the mail tables that fill, each once its rows are in.
+        /// </summary>
+        private static List<ProcessResultItem> Answer(BusinessLogic p_objLogic, Dictionary<string, Mail> p_dicMails, ManualResetEvent p_objFilled)
+        {
+            var tables = new List<ProcessResultItem>();
+            p_objLogic.OnSearchClick += (SearchParams p, out ISearch.Result[] r) =>
+            {
+                bool l_blnAttachments = p.DicFilterObj[ISearch.SearchFilterItem.ITEM_INCLUDE].Any(f => f.Operand1 == "ATTACHMENT");
+                r = l_blnAttachments ? new ISearch.Result[0] : p_dicMails.Keys.Select(s => new ISearch.Result { ItemID = new MailID(s_folder, s), MD5 = s }).ToArray();
+            };
+            p_objLogic.OnGetResultObject += id => p_dicMails[((MailID)id).m_strGenericID];
+            p_objLogic.OnDataTableCreated += (table, columns) =>
+            {
+                if (!tables.Contains(table))
+                {
+                    tables.Add((ProcessResultItem)table);
+                    table.OnDataTableUpdated += (start, end) => p_objFilled.Set();
+                }
+            };
+            return tables;
+        }
+
+        /// <summary>
+        /// Mails by subject; the subject is also their ID in the folder.
+        /// </summary>
+        private static Dictionary<string, Mail> Mails(params string[] p_arrSubjects)
+        {
+            string dir = TestMails.NewFolder();
+            return p_arrSubjects.ToDictionary(s => s, s => new Mail(TestMails.Report(dir, s), new MailID(s_folder, s)));
+        }
+
+        [Fact]
+        public void AKeywordSearchSendsTheKeywordWithTheFolderAndItemType()
+        {
+            var logic = new BusinessLogic();
+            var sent = new List<SearchParams>();
+            logic.OnSearchClick += (SearchParams p, out ISearch.Result[] r) => { sent.Add(p); r = null; };
+            Search(logic, "budget");
+            SearchParams mails = sent.Single(p => p.DicFilterObj[ISearch.SearchFilterItem.ITEM_INCLUDE][0].Operand1 == "");
+            Assert.Equal("budget", mails.DicFilterObj[ISearch.SearchFilterItem.ITEM_INCLUDE][0].Operand2);
+            Assert.Equal("MAIL", mails.DicFilterObj[ISearch.SearchFilterItem.ITEM_TYPE][0].Operand2);
+            Assert.Equal(s_folder.GetUniqueFolderID(), mails.DicFilterObj[ISearch.SearchFilterItem.FOLDERNAME][0].Operand2);
+            Assert.Equal(ISearch.SearchMode.General, mails.objSearchMode);
+            Assert.Contains(sent, p => p.DicFilterObj[ISearch.SearchFilterItem.ITEM_INCLUDE][0].Operand1 == "ATTACHMENT");
+        }
+
+        [Fact]
+        public void FoundResultsFillAMailTableWithOneRowPerResult()
+        {
+            var logic = new BusinessLogic();
+            var mails = Mails("First", "Second");
+            var filled = new ManualResetEvent(false);
+            List<ProcessResultItem> tables = Answer(logic, mails, filled);
+            var rows = new List<object>();
+            logic.OnDataTableCreated += (table, columns) => table.OnRowInserted += (position, row) => rows.Add(((MailID)row["ItemID"]).m_strGenericID);
+            Search(logic, "quarterly");
+            Assert.True(filled.WaitOne(10000));
+            Assert.Equal("Mail", tables.Single().TableName);
+            Assert.Equal(MessagingItemType.MAIL, tables.Single().ResultItemType);
+            Assert.Equal(new[] { "First", "Second" }, rows);
+            Assert.Equal(2, tables.Single().TotalItemsFoundCount);
+        }
+
+        [Fact]
+        public void SavedResultsComeBackUnderTheirName()
+        {
+            MessageClass.m_SavedResultsFileName = Path.Combine(TestMails.NewFolder(), "saved.bin");
+            var logic = new BusinessLogic();
+            var mails = Mails("First", "Second");
+            var filled = new ManualResetEvent(false);
+            Answer(logic, mails, filled);
+            Search(logic, "quarterly");
+            Assert.True(filled.WaitOne(10000));
+            Assert.True(logic.SaveSearchResult("quarter", "a note"));
+
+            var reopened = new BusinessLogic();
+            Assert.Equal(new[] { "quarter" }, reopened.getSavedResultsNameList());
+            string keyword = null;
+            reopened.OnLoadFilters += (name, query) => keyword = query.m_globalFilter;
+            filled.Reset();
+            List<ProcessResultItem> tables = Answer(reopened, mails, filled);
+            Assert.True(reopened.OpenSearchResult("quarter"));
+            Assert.Equal("quarterly", keyword);
+            Assert.True(filled.WaitOne(10000));
+            Assert.Equal(new[] { "First", "Second" }, tables.Single().m_ResultArray.Select(r => ((MailID)r.ItemID).m_strGenericID));
+        }
+    }
+}
