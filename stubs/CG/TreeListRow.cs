@@ -177,7 +177,7 @@ namespace CG.Controls.Grid.Cells
 	}
 
 	/// <summary>
-	/// A check box; its value is true when it is checked.
+	/// A check box; its value is true (or CheckState.Checked) when it is checked.
 	/// </summary>
 	public class CheckBoxCell : TreeListCell
 	{
@@ -187,7 +187,7 @@ namespace CG.Controls.Grid.Cells
 
 		public CheckState CheckState
 		{
-			get { return true.Equals(Value) ? CheckState.Checked : CheckState.Unchecked; }
+			get { return true.Equals(Value) || CheckState.Checked.Equals(Value) ? CheckState.Checked : CheckState.Unchecked; }
 		}
 	}
 }
