@@ -77,6 +77,11 @@ namespace SysFrame.Tools.OutlookComponent
 		}
 
 		/// <summary>
+		/// The text fields that IndexFolder writes, where a keyword with no field is looked for.
+		/// </summary>
+		internal static readonly string[] m_arrIndexedTextFields = { "Subject", "SenderName", "SenderEmailAddress", "To", "CC", "Body" };
+
+		/// <summary>
 		/// Indexes each mail's text fields, its date and its attachments into the folder's index.
 		/// The engine keys its open indexes by the ID given in one table for the whole process, so
 		/// the window gives the folder's index path, which no other window has.

@@ -194,12 +194,13 @@ namespace SysFrame.Tools.OutlookComponent
 			m_splitContent = new SplitContainer { Dock = DockStyle.Fill };
 			m_splitContent.Panel1.Controls.Add(m_lvMails);
 			m_splitContent.Panel2.Controls.Add(m_previewTabControl);
-			m_splitMain = new SplitContainer { Dock = DockStyle.Fill, Visible = false, FixedPanel = FixedPanel.Panel1, SplitterDistance = 170 };
+			m_splitMain = new SplitContainer { Dock = DockStyle.Fill, FixedPanel = FixedPanel.Panel1 };
 			m_splitMain.Panel1.Controls.Add(m_treeFolders);
 			m_splitMain.Panel2.Controls.Add(m_splitContent);
 
-			Controls.Add(m_splitMain);
+			// The welcome image lies over the panes until something is opened.
 			Controls.Add(m_picWelcome);
+			Controls.Add(m_splitMain);
 			Controls.Add(m_toolStrip);
 			ResumeLayout(false);
 			PerformLayout();
@@ -212,6 +213,7 @@ namespace SysFrame.Tools.OutlookComponent
 				m_btnExportAsPDF.Visible = ExportAsPDF;
 				m_btnUpgradeToPro.Image = UpgradeToProImage;
 				m_btnUpgradeToPro.Visible = !SysUtil.IsFullVersion();
+				m_splitMain.SplitterDistance = 170;
 				m_previewTabControl.TabsVisibility = new SysPreviewTabControl.TabsVisibilityDetails
 				{
 					NormalMailView = NormalMailView,
@@ -229,6 +231,10 @@ namespace SysFrame.Tools.OutlookComponent
 					Directory.CreateDirectory(AppDataFolder);
 					SysPreviewTabControl.Image_NoPreviewAvailableFilePath = Path.Combine(AppDataFolder, "NoPreviewAvailable.png");
 					NoPreviewAvailablePath.Save(SysPreviewTabControl.Image_NoPreviewAvailableFilePath);
+				}
+				if (ShowExNavigationSearchPanel)
+				{
+					InitializeSearchPanel();
 				}
 				if (!string.IsNullOrEmpty(m_strFilePathToOpen))
 				{
@@ -378,6 +384,7 @@ namespace SysFrame.Tools.OutlookComponent
 				try
 				{
 					Mail l_objMail = new Mail(l_strFilePath, l_objMailID);
+					m_dictMails[l_objMailID.GetUniqueID()] = l_objMail;
 					string l_strFrom = string.IsNullOrEmpty(l_objMail.SenderName) ? l_objMail.SenderEmailAddress : l_objMail.SenderName;
 					l_lstItems.Add(new ListViewItem(new string[] { l_strFrom, l_objMail.Subject, l_objMail.Date.ToString("g"), (l_objMail.Size / 1024 + 1) + " KB" }) { Tag = l_objMail });
 				}
@@ -394,7 +401,6 @@ namespace SysFrame.Tools.OutlookComponent
 		private void ShowFolder(TreeNode p_objNode)
 		{
 			m_picWelcome.Visible = false;
-			m_splitMain.Visible = true;
 			if (m_treeFolders.SelectedNode == p_objNode)
 			{
 				m_treeFolders_AfterSelect(m_treeFolders, new TreeViewEventArgs(p_objNode));

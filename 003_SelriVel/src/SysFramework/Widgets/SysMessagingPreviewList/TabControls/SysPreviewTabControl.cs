@@ -272,6 +272,14 @@ namespace SysFramework.Widgets.SysMessagingPreviewList.TabControls
             }
             if (m_objAttachment != null && m_objMail == null)
             {
+                if (m_objAttachment.ContentType.StartsWith("text/", StringComparison.OrdinalIgnoreCase))
+                {
+                    // A text file shows its text, with the searched words marked.
+                    m_txtNormalHeader.Text = m_objAttachment.FileName;
+                    m_rtbNormalBody.Text = Encoding.UTF8.GetString(m_objAttachment.AsArray);
+                    HighlightBody();
+                    AddIf(l_lstTabs, m_TabsVisibility.NormalMailView, m_tabNormal);
+                }
                 m_txtHex.Text = ToHexDump(m_objAttachment.AsArray);
                 AddIf(l_lstTabs, m_TabsVisibility.HexView, m_tabHex);
             }
