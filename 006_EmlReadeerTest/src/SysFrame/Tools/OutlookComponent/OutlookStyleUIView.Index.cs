@@ -4,6 +4,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using PrinoVex.ISearch;
@@ -46,6 +47,12 @@ namespace SysFrame.Tools.OutlookComponent
 			m_objEMLSearch = new PrinoVex.ISearch.EMLSearch.EMLSearch();
 			m_objEMLSearch.EventGetIndexAttachmentData += new ISearch.GetIndexAttachmentData(m_objEMLSearch_EventGetIndexAttachmentData);
 			m_objEMLSearch.EventIndexComplete += new ISearch.IndexComplete(m_objEMLSearch_EventIndexComplete);
+			// Lucene.Net's .NET Framework build copies byte arrays with Buffer.MemoryCopy, which
+			// Mono 6.8 gets wrong where the two ranges overlap, so the index it writes is corrupt
+			// (its terms dictionary cannot be read); it is made to copy them with Array.Copy.
+			Assembly l_objLucene = typeof(Lucene.Net.Util.BytesRef).Assembly;
+			l_objLucene.GetType("Lucene.Net.Support.Arrays+ArrayCopier`1").MakeGenericType(typeof(byte)).GetField("Default").SetValue(null,
+				Activator.CreateInstance(l_objLucene.GetType("Lucene.Net.Support.Arrays+SystemArrayCopyArrayCopier`1").MakeGenericType(typeof(byte))));
 		}
 
 		/// <summary>
