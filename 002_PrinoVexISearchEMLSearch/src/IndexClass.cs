@@ -32,6 +32,7 @@ namespace PrinoVex.ISearch.EMLSearch
         Analyzer m_Analyzer = null;
         DirectoryInfo indexDirInfo;
         static object lockObj = new object();
+        static object finalizerLockObj = new object();
         static Dictionary<string, IndexObject> DicIndexObject = new Dictionary<string, IndexObject>();
         internal enum IndexFileType
         {
@@ -285,8 +286,13 @@ namespace PrinoVex.ISearch.EMLSearch
                         // Forcing a collection after each attachment releases parser handles
                         // before the file is deleted below.
                         objPdfParser = null;
-                        GC.Collect();
-                        GC.WaitForPendingFinalizers();
+                        // Mono's finalizer thread wakes one waiter when its round ends and leaves
+                        // the others waiting, so the attachment workers wait one at a time.
+                        lock (finalizerLockObj)
+                        {
+                            GC.Collect();
+                            GC.WaitForPendingFinalizers();
+                        }
                     }
                     #endregion
                     try
