@@ -44,19 +44,18 @@ namespace EmlReadeerTest.Tests
         }
 
         /// <summary>
-        /// Mono names its own process after the assembly but every other Mono process
-        /// "mono-sgen", so two plain "mono EmlReadeerTest.exe" never see each other. A copy of
-        /// the Mono binary named EmlReadeerTest makes both report that name, as on Windows.
+        /// Both starts go through the launcher that the README names: the Mono binary that the
+        /// build puts beside the program as EmlReadeerTest, so that both processes carry that name.
         /// </summary>
         [Fact]
         public void SecondInstanceShowsTheAlreadyRunningAlertInsteadOfAWindow()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "single-instance-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
+            // The program's own output folder, bin/<configuration>/net48 at the top of the checkout.
+            string testOutput = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/');
+            string configuration = Path.GetFileName(Path.GetDirectoryName(testOutput));
+            string dir = Path.GetFullPath(Path.Combine(testOutput, "../../../../../bin", configuration, "net48"));
             string host = Path.Combine(dir, "EmlReadeerTest");
-            File.Copy(ResolveMono(), host, true);
-            Process.Start("chmod", "+x " + host).WaitForExit();
-            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EmlReadeerTest.exe");
+            string exe = Path.Combine(dir, "EmlReadeerTest.exe");
             Process first = Process.Start(new ProcessStartInfo(host, "\"" + exe + "\"") { UseShellExecute = false });
             Process second = null;
             string before = Windows();
@@ -74,7 +73,6 @@ namespace EmlReadeerTest.Tests
             {
                 first.Kill();
                 if (second != null && !second.HasExited) second.Kill();
-                Directory.Delete(dir, true);
             }
         }
 
@@ -89,15 +87,6 @@ namespace EmlReadeerTest.Tests
             Assert.Equal(3, back.m_objFolderID.m_FolderType);
             Assert.Null(JournalID.GetJournalIDObject("R1_MB_J42"));
             Assert.Null(JournalID.GetJournalIDObject("no-separator"));
-        }
-
-        private static string ResolveMono()
-        {
-            var info = new ProcessStartInfo("readlink", "-f /usr/bin/mono") { UseShellExecute = false, RedirectStandardOutput = true };
-            using (Process p = Process.Start(info))
-            {
-                return p.StandardOutput.ReadToEnd().Trim();
-            }
         }
 
         private static string Windows()
