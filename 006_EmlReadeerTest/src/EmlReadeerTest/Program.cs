@@ -50,8 +50,9 @@ namespace EmlReadeerTest
 					Application.Run(new EMLViewerProMainForm(text));
 				}
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				new Logger.ExceptionLogger("").LogError("Program", "Main", ex);
 			}
 		}
 
