@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -114,6 +115,56 @@ namespace EmlReadeerTest.Tests
             Assert.Equal("quarterly", keyword);
             Assert.True(filled.WaitOne(10000));
             Assert.Equal(new[] { "First", "Second" }, tables.Single().m_ResultArray.Select(r => ((MailID)r.ItemID).m_strGenericID));
+        }
+
+        [Fact]
+        public void TheOfficeCleanupEndsOnlyTheProcessesThatThisProgramStarted()
+        {
+            string excel = Path.Combine(TestMails.NewFolder(), "EXCEL");
+            File.Copy("/bin/sleep", excel);
+            Process own = Process.Start(new ProcessStartInfo(excel, "60") { UseShellExecute = false });
+            // The second, started through a shell that exits at once, stands for one the user opened.
+            var shell = new ProcessStartInfo("/bin/sh", "-c \"'" + excel + "' 60 >/dev/null 2>&1 & echo $!\"") { UseShellExecute = false, RedirectStandardOutput = true };
+            int users;
+            using (Process sh = Process.Start(shell))
+            {
+                users = int.Parse(sh.StandardOutput.ReadLine());
+                sh.WaitForExit();
+            }
+            try
+            {
+                foreach (int id in new[] { own.Id, users })
+                {
+                    for (int i = 0; i < 100 && File.ReadAllText("/proc/" + id + "/comm").Trim() != "EXCEL"; i++)
+                    {
+                        Thread.Sleep(50);
+                    }
+                }
+                new BusinessLogic().KillAllRelatedSubProcesses();
+                Assert.True(own.WaitForExit(5000));
+                Thread.Sleep(500);
+                string stat = File.Exists("/proc/" + users + "/stat") ? File.ReadAllText("/proc/" + users + "/stat") : "";
+                Assert.Matches(@"\) [RS] ", stat);
+            }
+            finally
+            {
+                if (!own.HasExited)
+                {
+                    own.Kill();
+                }
+                try { Process.GetProcessById(users).Kill(); } catch (ArgumentException) { }
+            }
+        }
+
+        [Fact]
+        public void DeletingAMailFileKeepsOneUnderTheDestinationFolder()
+        {
+            MessageClass.str_DestinationPath = TestMails.NewFolder();
+            string dir = Path.Combine(MessageClass.str_DestinationPath, "case");
+            Directory.CreateDirectory(dir);
+            string mail = TestMails.Report(dir);
+            new BusinessLogic().DeleteFile(mail);
+            Assert.True(File.Exists(mail));
         }
     }
 }

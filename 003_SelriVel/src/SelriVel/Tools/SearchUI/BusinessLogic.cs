@@ -211,21 +211,21 @@ namespace SelriVel.Tools.SearchUI
                     #region This is used for kill Excel Processes
                     if (proccess.ProcessName.ToString().Equals("EXCEL"))
                     {
-                        proccess.Kill();
+                        KillIfSubProcess(proccess);
                     }
                     #endregion This is used for kill Excel Processes
 
                     #region This is used for kill Word Processes
                     if (proccess.ProcessName.Equals("WINWORD"))
                     {
-                        proccess.Kill();
+                        KillIfSubProcess(proccess);
                     }
                     #endregion This is used for kill Word Processes
 
                     #region This is used for kill Powerpoint Processes
                     if (proccess.ProcessName.Equals("POWERPNT"))
                     {
-                        proccess.Kill();
+                        KillIfSubProcess(proccess);
                     }
                     #endregion                    
                 }
@@ -233,6 +233,31 @@ namespace SelriVel.Tools.SearchUI
             catch (Exception ex)
             {
                 SearchUserControl.LogError(CLASS_NAME, "ShowAttachmentPreview", ex);
+            }
+        }
+
+        /// <summary>
+        /// Ends the process only when this program started it: its parent id, the fourth field of
+        /// /proc/[id]/stat, is this program's. Where that file is missing nothing shows the process
+        /// as ours, so it is left. A failure is logged and the caller goes on with the next process.
+        /// </summary>
+        private void KillIfSubProcess(System.Diagnostics.Process p_process)
+        {
+            try
+            {
+                string l_strStatPath = "/proc/" + p_process.Id + "/stat";
+                if (File.Exists(l_strStatPath))
+                {
+                    string l_strStat = File.ReadAllText(l_strStatPath);
+                    if (l_strStat.Substring(l_strStat.LastIndexOf(')') + 2).Split(' ')[1] == System.Diagnostics.Process.GetCurrentProcess().Id.ToString())
+                    {
+                        p_process.Kill();
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                SearchUserControl.LogError(CLASS_NAME, "KillIfSubProcess", ex);
             }
         }
 
@@ -1382,7 +1407,7 @@ namespace SelriVel.Tools.SearchUI
 
                         if (highlightTokenArray != null)
                         {
-                            htmlBody = FindAndHighlightTokens(p_bodyContent, highlightTokenArray);
+                            htmlBody = FindAndHighlightTokens(htmlBody, highlightTokenArray);
                         }
                     }
                 }
@@ -2249,7 +2274,7 @@ namespace SelriVel.Tools.SearchUI
                     //Only delete with proper directory
                     if (objInfo.Extension.ToLower().Equals(".eml"))
                     {
-                        if (!objInfo.Directory.Parent.Name.Equals(MessageClass.str_DestinationPath))
+                        if (!objInfo.Directory.Parent.FullName.Equals(MessageClass.str_DestinationPath))
                         {
                             File.Delete(FilePath);
                         }
@@ -2755,7 +2780,7 @@ namespace SelriVel.Tools.SearchUI
                 HighlightTokens[] highTokenArray = this.getTokenArray("Body", MessagingItemType.MAIL);
 
                 SortedDictionary<int, string> listOfTokenPositions = null;
-                if(MessageClass.m_SearchTypeWhenSearchWasClicked == SearchUserControl.SearchType.PreDefined)
+                if(MessageClass.m_SearchTypeWhenSearchWasClicked == SearchUserControl.SearchType.PreDefined || MessageClass.m_SearchTypeWhenSearchWasClicked == SearchUserControl.SearchType.Advance)
                 {
                     
                     listOfTokenPositions = getHighlightTokenPositionsForRegexSearch(p_CompleteString, highTokenArray);
@@ -2986,6 +3011,7 @@ namespace SelriVel.Tools.SearchUI
                                 strNegativeLookBehindForHTMLHeader = @"(?<!<[Hh][Ee][Aa][Dd]*$[Hh][Ee][Aa][Dd]>*)";
 
                                 MatchCollection matchCollection = Regex.Matches(strModifiedOriginalText, highlightTokens.value.Trim(new char[] { '\\' }).Trim(new char[] { '"' }), RegexOptions.IgnoreCase);
+                                List<string> listReplacedHeads = new List<string>();
                                 
                                 foreach (Match objMatch in matchCollection)
                                 {
@@ -2998,6 +3024,12 @@ namespace SelriVel.Tools.SearchUI
                                         strMatchedString = strMatchedString.Replace("</a>", " ");
                                         replacementHead = strMatchedString.Replace("\\", @"\\");
                                         replacementHead = replacementHead.Trim();
+                                        // Replace wraps every occurrence, so a text that an earlier match wrapped is not wrapped again.
+                                        if (listReplacedHeads.Contains(replacementHead))
+                                        {
+                                            continue;
+                                        }
+                                        listReplacedHeads.Add(replacementHead);
                                         string searchStringHead = "<span style=background-color:" + System.Drawing.ColorTranslator.ToHtml(MessageClass.m_textHighlightColor) + ">" + replacementHead + "</span>";
                                         strModifiedOriginalText = strModifiedOriginalText.Replace(replacementHead, searchStringHead);
                                         strMatchedString = null;
@@ -3024,7 +3056,7 @@ namespace SelriVel.Tools.SearchUI
                                 {
                                     if (CheckIfMatchIsValid(strModifiedOriginalText, highlightTokens.value.Trim(new char[] { '\\' }).Trim(new char[] { '"' }), objMatch.Index, objMatch.Length, highlightTokens.objRegexTemplate) == false)
                                     {
-                                        return strModifiedOriginalText;
+                                        continue;
                                     }
                                     strMatchedString = objMatch.Value;
                                     intIndexOfMatchedString = objMatch.Index;
@@ -3042,7 +3074,7 @@ namespace SelriVel.Tools.SearchUI
                                     Match objMatch = objMatches[objMatches.Count - 1];
                                     if (CheckIfMatchIsValid(strModifiedOriginalText, highlightTokens.value.Trim(new char[] { '\\' }).Trim(new char[] { '"' }), objMatch.Index, objMatch.Length, highlightTokens.objRegexTemplate) == false)
                                     {
-                                        return strModifiedOriginalText;
+                                        continue;
                                     }
 
                                     strMatchedString = objMatch.Value;
@@ -3176,7 +3208,7 @@ namespace SelriVel.Tools.SearchUI
                         {
                             if (strReturnValue.Contains(">"))
                             {
-                                strReturnValue = strReturnValue.Replace(strReturnValue.Substring(strReturnValue.IndexOf("<"), strReturnValue.IndexOf(">") + 1), "");
+                                strReturnValue = strReturnValue.Replace(strReturnValue.Substring(strReturnValue.IndexOf("<"), strReturnValue.IndexOf(">") - strReturnValue.IndexOf("<") + 1), "");
                             }
                             else
                             {
@@ -3256,7 +3288,7 @@ namespace SelriVel.Tools.SearchUI
                         {
                             break;
                         }
-                        str = str.Replace(str.Substring(tagStartPosition, tagEndPosition + 1), "");
+                        str = str.Replace(str.Substring(tagStartPosition, tagEndPosition - tagStartPosition + 1), "");
                         str = str.TrimStart();
                     }
                     if (!string.IsNullOrEmpty(str))
@@ -3325,7 +3357,7 @@ namespace SelriVel.Tools.SearchUI
                         }
                         else
                         {
-                            str = str.Replace(str.Substring(tagStartPosition, tagEndPosition + 1), "");
+                            str = str.Replace(str.Substring(tagStartPosition, tagEndPosition - tagStartPosition + 1), "");
                             str = str.Trim();
                         }
                     }
@@ -3653,10 +3685,10 @@ namespace SelriVel.Tools.SearchUI
                 str = System.Text.RegularExpressions.Regex.Replace(str, @"(<head>).*(</head>)", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                 str = System.Text.RegularExpressions.Regex.Replace(str, @"<( )*script([^>])*>", "<script>", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                 str = System.Text.RegularExpressions.Regex.Replace(str, @"(<( )*(/)( )*script( )*>)", "</script>", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                str = System.Text.RegularExpressions.Regex.Replace(str, @"(<script>).*(</script>)", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                str = System.Text.RegularExpressions.Regex.Replace(str, @"(<script>).*?(</script>)", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                 str = System.Text.RegularExpressions.Regex.Replace(str, @"<( )*style([^>])*>", "<style>", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                 str = System.Text.RegularExpressions.Regex.Replace(str, @"(<( )*(/)( )*style( )*>)", "</style>", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                str = System.Text.RegularExpressions.Regex.Replace(str, @"(<style>).*(</style>)", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                str = System.Text.RegularExpressions.Regex.Replace(str, @"(<style>).*?(</style>)", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                 str = System.Text.RegularExpressions.Regex.Replace(str, @"<( )*td([^>])*>", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                 str = System.Text.RegularExpressions.Regex.Replace(str, @"<( )*br( )*>", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                 str = System.Text.RegularExpressions.Regex.Replace(str, @"<( )*li( )*>", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
