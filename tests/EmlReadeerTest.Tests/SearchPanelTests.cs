@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -210,6 +211,38 @@ namespace EmlReadeerTest.Tests
                 host.Click("btnOpenSavedSearchResults");
                 Assert.Equal(new[] { "quarter|two mails" }, listed.Select(i => i.Text + "|" + i.SubItems[1].Text));
                 Ui.WaitFor(() => host.Find<TextBox>("txtSearchString").Text == "quarterly");
+                host.WaitForResults(2, 4);
+                host.Form.Close();
+            });
+        }
+
+        /// <summary>
+        /// Asked whether to save before a new search, the user saves, but the storage folder is
+        /// gone: the save fails, so the new search does not start and the results stay.
+        /// </summary>
+        [Fact]
+        public void ResultsWhoseSaveFailsBeforeANewSearchAreKept()
+        {
+            Ui.Run(() =>
+            {
+                var host = new Host("First", "Second");
+                host.Search("quarterly");
+                host.WaitForResults(2, 4);
+                Directory.Delete(host.Panel.AppStoragePath, true);
+                Ui.AnswerNextDialog(host.Form, prompt =>
+                {
+                    Ui.AnswerNextDialog(prompt, dialog =>
+                    {
+                        Ui.AnswerNextDialog(dialog, failed => failed.Close());
+                        Find<TextBox>(dialog, "txtName").Text = "quarter";
+                        Find<Button>(dialog, "btnOk").PerformClick();
+                    });
+                    prompt.DialogResult = DialogResult.Yes;
+                });
+                host.Search("budget");
+                DateTime end = DateTime.Now.AddSeconds(3);
+                Ui.WaitFor(() => host.SearchesFor("budget").Any() || DateTime.Now > end);
+                Assert.Empty(host.SearchesFor("budget"));
                 host.WaitForResults(2, 4);
                 host.Form.Close();
             });

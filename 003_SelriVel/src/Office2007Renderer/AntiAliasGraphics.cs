@@ -63,6 +63,7 @@ namespace Office2007Renderer
             Region clipRegion = _old.Clone();
             clipRegion.Intersect(path);
             _g.Clip = clipRegion;
+            clipRegion.Dispose();
         }
 
         public UseClipping(Graphics g, Region region)
@@ -73,12 +74,14 @@ namespace Office2007Renderer
             Region clipRegion = _old.Clone();
             clipRegion.Intersect(region);
             _g.Clip = clipRegion;
+            clipRegion.Dispose();
         }
 
         public void Dispose()
         {
             // Dispose reinstates the saved clip region.
             _g.Clip = _old;
+            _old.Dispose();
         }
     }
 }

@@ -858,9 +858,16 @@ namespace SelriVel.Tools.SearchUI
 
         // The existing names are passed to the dialog, presumably so that it can check the new
         // name against them.
-        m_FormAcceptSearchResultName = new AcceptSearchResultName(savedResultsNameList);
+        AcceptSearchResultName l_objForm = m_FormAcceptSearchResultName = new AcceptSearchResultName(savedResultsNameList);
         registerEvents_FormAcceptSearchResultName(true);
         m_FormAcceptSearchResultName.ShowDialog();
+        // Closed with the window box, the form is still set and its handlers attached.
+        if (m_FormAcceptSearchResultName != null)
+        {
+          registerEvents_FormAcceptSearchResultName(false);
+          m_FormAcceptSearchResultName = null;
+        }
+        l_objForm.Dispose();
       }
       catch (Exception ex)
       {
@@ -947,11 +954,11 @@ namespace SelriVel.Tools.SearchUI
     {
       try
       {
-        // The name is stored before the save outcome is known, so it stays set even when
-        // SaveSearchResult fails.
-        m_savedResult_name = p_name;
+        // The name is stored only when SaveSearchResult succeeds, so a failed save leaves no name
+        // that would count as saved.
         if (m_objBusinessLogicLayer.SaveSearchResult(p_name, p_note))
         {
+          m_savedResult_name = p_name;
           SysUtil.ShowAlert(MessageClass.PRODUCT_NAME, MessageClass.SAVE_SUCCESSFULL, Choice.OK, IconType.Information);
           // The Saved state together with a non-empty name is what lets the next search or open
           // skip the save prompt.

@@ -142,6 +142,13 @@ namespace SelriVel.Tools.SearchUI
 
                 //DisPlay Search Settings Form
                 m_searchSettingsForm.ShowDialog();
+                // Closed with the window box, the form is still set and its handlers attached.
+                if (m_searchSettingsForm != null)
+                {
+                    registerEvents_SearchSettingsForm(false);
+                    m_searchSettingsForm.Dispose();
+                    m_searchSettingsForm = null;
+                }
             }
             catch (Exception ex)
             {
@@ -769,6 +776,8 @@ namespace SelriVel.Tools.SearchUI
                 int lineWidth = 3;
                 g.DrawRectangle(p, new System.Drawing.Rectangle(f_control.Location.X, f_control.Location.Y,
                 f_control.Width + lineWidth / 2, f_control.Height + lineWidth / 2));
+                p.Dispose();
+                g.Dispose();
                 
             }
             catch (Exception ex)
@@ -781,7 +790,7 @@ namespace SelriVel.Tools.SearchUI
         {
             try
             {
-                if (sender is TextBox || sender is Button || sender is ToolStrip || sender is MenuStrip)
+                if (sender is TextBox || sender is Button || sender is ToolStrip || sender is MenuStrip || sender is Panel)
                 {
                     IntPtr intPtr = GetFocus();
                     Control control = Control.FromHandle(intPtr);

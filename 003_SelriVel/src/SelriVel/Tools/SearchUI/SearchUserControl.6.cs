@@ -321,7 +321,7 @@ namespace SelriVel.Tools.SearchUI
                         l_objSelectedTabPage = CustomTabSearchResult.SelectedTab;
                         int l_intIndex = -1;
                         // The existing page is taken out and put back so the tab control picks up
-                        // its changes. When it sat at an index above 0, it goes back to that same
+                        // its changes. When it sat in the tab control, it goes back to that same
                         // position.
                         if (CustomTabSearchResult.TabPages.Contains(l_objTabPage))
                         {
@@ -340,7 +340,7 @@ namespace SelriVel.Tools.SearchUI
                             CustomTabSearchResult.TabPages.Clear();
                             // Example: if the page was at index 2 of A, B, X, C, then A and B are
                             // added first, then X, then C.
-                            if (0 < l_intIndex)
+                            if (0 <= l_intIndex)
                             {
                                 for (int i = 0; i < l_intIndex; i++)
                                 {
@@ -356,7 +356,7 @@ namespace SelriVel.Tools.SearchUI
                             }
 
                             CustomTabSearchResult.TabPages.Add(l_objTabPage);
-                            if (0 < l_intIndex)
+                            if (0 <= l_intIndex)
                             {
                                 for (int i = l_intIndex; i < l_objTabPageList.Count; i++)
                                 {
@@ -828,8 +828,8 @@ namespace SelriVel.Tools.SearchUI
                 if (p_objAttachment != null)
                 {
                     // The visible tabs depend on the kind of item inside the attachment. Embedded
-                    // messages use the attachment tab settings and other types use the mail tab
-                    // settings.
+                    // messages use the attachment tab settings, contacts these with the contact
+                    // tabs added, and other types use the mail tab settings.
                     switch (p_objAttachment.Attachment_ID.m_objItemType)
                     {
                         case IPMClassType.ContactItem:
@@ -847,6 +847,7 @@ namespace SelriVel.Tools.SearchUI
                             l_tabTeVis.MIMEView = m_AttachmentTabsVisibility.MIMEView;
                             l_tabTeVis.NormalMailView = m_AttachmentTabsVisibility.NormalMailView;
                             l_tabTeVis.RTFView = m_AttachmentTabsVisibility.RTFView;
+                            m_AttachmentPreviewTabControl.ShowTabs(l_tabTeVis);
                             break;
                         case IPMClassType.EmbeddedMsg:
                             m_AttachmentPreviewTabControl.ShowTabs(m_AttachmentTabsVisibility);

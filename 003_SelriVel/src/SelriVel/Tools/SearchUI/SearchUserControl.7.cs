@@ -655,6 +655,7 @@ namespace SelriVel.Tools.SearchUI
                     KeywordCSVNameAndKeywordList(frmObj.CSVFileName, frmObj.KeywordList);
                 }
             }
+            frmObj.Dispose();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -19,6 +19,7 @@ namespace SysFramework.Tools.SysButton
 
         protected override void OnMouseMove(MouseEventArgs e)
         {
+            base.OnMouseMove(e);
             if (e.Button == MouseButtons.Left)
             {
                 if (m_parent != null && m_movable)

@@ -107,11 +107,11 @@ namespace SysFramework.Tools.SysPanel
         }
 
         /// <summary>
-        /// base.OnMouseMove is never called here, so MouseMove handlers on this panel are not
-        /// raised.
+        /// base.OnMouseMove is called first, so MouseMove handlers on this panel are raised.
         /// </summary>
         protected override void OnMouseMove(MouseEventArgs e)
         {
+            base.OnMouseMove(e);
             if (e.Button == MouseButtons.Left && m_parent != null && m_movable)
             {
                 // Offsets the top-level control by the cursor's distance from the press point. For
