@@ -1,6 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Data;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -58,6 +61,41 @@ namespace EmlReadeerTest.Tests
         {
             string dir = TestMails.NewFolder();
             return p_arrSubjects.ToDictionary(s => s, s => new Mail(TestMails.Report(dir, s), new MailID(s_folder, s)));
+        }
+
+        /// <summary>
+        /// A result table whose items have every flag set.
+        /// </summary>
+        private sealed class FlaggedTable : ClassDataTable
+        {
+            protected override object tryGetPropertyValue(object p_objectToInsert, string p_propertyName)
+            {
+                return true;
+            }
+        }
+
+        [Fact]
+        public void AnIconColumnOfASetFlagHoldsThePngIconOnce()
+        {
+            var png = new MemoryStream();
+            new Bitmap(4, 4).Save(png, ImageFormat.Png);
+            Image icon = Image.FromStream(png);
+            var once = new MemoryStream();
+            icon.Save(once, ImageFormat.Png);
+            Dictionary<string, Image> icons = MessageClass.m_HeaderColNamesAndTheirImages;
+            MessageClass.m_HeaderColNamesAndTheirImages = new Dictionary<string, Image> { { "HasAttachment", icon } };
+            try
+            {
+                var table = new DataTable();
+                table.Columns.Add("HasAttachment", typeof(byte[]));
+                DataRow row = table.NewRow();
+                new FlaggedTable().InsertValuesInDataTableRow(ref row, null, Mails("budget")["budget"]);
+                Assert.Equal(once.ToArray(), (byte[])row["HasAttachment"]);
+            }
+            finally
+            {
+                MessageClass.m_HeaderColNamesAndTheirImages = icons;
+            }
         }
 
         [Fact]

@@ -1,3 +1,5 @@
+using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -7,6 +9,9 @@ using System.Threading;
 using System.Windows.Forms;
 using PrinoVex.ISearch;
 using SelriVel.Tools.SearchUI;
+using SelriVel.Tools.SearchUI.Classes;
+using SelriVel.Tools.SearchUI.UserControls;
+using SysMessagingItems;
 using SysFramework.Widgets.SysMessagingPreviewList.TabControls;
 using TORTEZA.SysMessagingItems;
 using Xunit;
@@ -278,6 +283,70 @@ namespace EmlReadeerTest.Tests
                 host.Click("toolStripBtn_AddKeywords");
                 Assert.Equal("|invoice,refund", keywords);
                 host.Form.Close();
+            });
+        }
+
+        /// <summary>
+        /// The advanced search tab on a form with one row, its rows offering the fields and match
+        /// templates given (the lists come from protected files, which read as empty here).
+        /// </summary>
+        private static AdvanceSearch Advanced(Form p_form)
+        {
+            var search = new AdvanceSearch { Dock = DockStyle.Fill };
+            var presenter = (AdvanceSearchPresenter)typeof(AdvanceSearch).GetField("m_AdvanceSearchPresenter", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(search);
+            presenter.m_SearchFields = new[] { "Subject", "Body", "To" }.Select(n => new AdvanceSearchPresenter.SearchField { Name = n, DisplayName = n, Type = "string" }).ToList();
+            typeof(AdvanceSearchPresenter).GetField("m_RegExpTemplates", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(presenter, new[] { "Contains", "StartsWith" }.ToDictionary(n => n, n => new AdvanceSearchPresenter.RegExpTemplate { Name = n, DisplayName = n }));
+            p_form.Controls.Add(search);
+            p_form.Show();
+            search.ResetValues();
+            return search;
+        }
+
+        private static void Click(Control p_control)
+        {
+            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(p_control, new object[] { EventArgs.Empty });
+        }
+
+        private static string[] Expressions(ArrayList p_arrQueries)
+        {
+            return p_arrQueries.Cast<QueryBuilderClass>().SelectMany(q => q.m_filtersFromUI[MessagingItemType.MAIL][FilterType.None].Cast<ISearch.Filter>()).Select(f => f.Operand2).ToArray();
+        }
+
+        [Fact]
+        public void AdvancedRowsStillSearchAfterAMiddleRowIsDeleted()
+        {
+            Ui.Run(() =>
+            {
+                var form = new Form();
+                AdvanceSearch search = Advanced(form);
+                Click(Find<PictureBox>(form, "pict_AddCriteria_1"));
+                Click(Find<PictureBox>(form, "pict_AddCriteria_2"));
+                Find<TextBox>(form, "txt_Val_1").Text = "budget";
+                Find<TextBox>(form, "txt_Val_2").Text = "invoice";
+                Find<TextBox>(form, "txt_Val_3").Text = "figures";
+                Click(Find<PictureBox>(form, "pict_DeleteCriteria_2"));
+                List<string> regex;
+                Assert.Equal(new[] { "budget", "figures" }, Expressions(search.GenerateQueryBuilderClass(out regex)).OrderBy(e => e));
+                form.Close();
+            });
+        }
+
+        [Fact]
+        public void AdvancedQueriesBuiltOffTheWindowThreadNameTheirRegexFields()
+        {
+            Ui.Run(() =>
+            {
+                var form = new Form();
+                AdvanceSearch search = Advanced(form);
+                Find<ComboBox>(form, "comboBox_RegExpTemplates_1").SelectedIndex = 1;
+                Find<TextBox>(form, "txt_Val_1").Text = "quarterly";
+                List<string> regex = null;
+                var building = new Thread(() => search.GenerateQueryBuilderClass(out regex)) { IsBackground = true };
+                building.Start();
+                Ui.WaitFor(() => !building.IsAlive);
+                Assert.Equal(new[] { "Subject_StartsWith" }, regex);
+                form.Close();
             });
         }
     }

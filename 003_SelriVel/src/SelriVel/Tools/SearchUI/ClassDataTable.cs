@@ -165,7 +165,7 @@ namespace SelriVel.Tools.SearchUI
                         if (imageIn.RawFormat.Equals(System.Drawing.Imaging.ImageFormat.Png))
                             imageIn.Save(ms, imageIn.RawFormat);
 
-                        if (imageIn.RawFormat.Equals(System.Drawing.Imaging.ImageFormat.Bmp))
+                        else if (imageIn.RawFormat.Equals(System.Drawing.Imaging.ImageFormat.Bmp))
                             imageIn.Save(ms, System.Drawing.Imaging.ImageFormat.Bmp);
                         else if (imageIn.RawFormat.Equals(System.Drawing.Imaging.ImageFormat.Emf))
                             imageIn.Save(ms, System.Drawing.Imaging.ImageFormat.Emf);

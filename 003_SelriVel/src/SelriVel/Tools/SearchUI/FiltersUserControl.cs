@@ -136,9 +136,15 @@ namespace SelriVel.Tools.SearchUI
                 {
                     if (this.flowLayoutPanelFilters.Controls.Count > 0)
                     {
-                        // Rows are removed but not disposed before init recreates the builder,
+                        // Rows are removed and disposed before init recreates the builder,
                         // dictionary, menu and default rows.
+                        Control[] rows = new Control[this.flowLayoutPanelFilters.Controls.Count];
+                        this.flowLayoutPanelFilters.Controls.CopyTo(rows, 0);
                         this.flowLayoutPanelFilters.Controls.Clear();
+                        foreach (Control row in rows)
+                        {
+                            row.Dispose();
+                        }
                     }
                 }
 
@@ -830,8 +836,8 @@ namespace SelriVel.Tools.SearchUI
                         else if (m_objQueryBuilder.isBooleanFilter(FilterPanel.Name, _ItemType))
                         {
                             // Boolean rows go back to their first item.
-                            FilterPanel.Controls[ControlNames.SearchWord.ToString()].Text = ((ComboBox)(object)FilterPanel.Controls[ControlNames.SearchWord.ToString()]).Items[0].ToString();
-                            ((ComboBox)(object)FilterPanel.Controls[ControlNames.SearchWord.ToString()]).SelectedIndex = 0;
+                            FilterPanel.Controls[m_NamingConvention_ComboBox + FilterPanel.Name].Text = ((ComboBox)(object)FilterPanel.Controls[m_NamingConvention_ComboBox + FilterPanel.Name]).Items[0].ToString();
+                            ((ComboBox)(object)FilterPanel.Controls[m_NamingConvention_ComboBox + FilterPanel.Name]).SelectedIndex = 0;
                             ((ComboBox)(object)FilterPanel.Controls[ControlNames.Conjunction.ToString()]).SelectedIndex = 0;
                         }
                         else if (FilterPanel.Controls.ContainsKey(ControlNames.SearchWord.ToString()))

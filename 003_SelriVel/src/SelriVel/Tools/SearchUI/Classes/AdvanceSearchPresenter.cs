@@ -171,9 +171,9 @@ namespace SelriVel.Tools.SearchUI.Classes
                 {
                     objSearchDetails = new SearchUserControl.SearchDetails();
                     objSearchDetails.objDictFilterDetails = new Dictionary<string, SearchUserControl.FieldDetails>();
-                    // Row ids can have gaps after deletions. A missing row gives null controls,
-                    // and the ToString call on a null value ends in the catch, which returns the
-                    // details gathered so far.
+                    // Row ids run from 1 without gaps, as a deletion renumbers the rows after it.
+                    // A missing row gives null controls, and the ToString call on a null value
+                    // ends in the catch, which returns the details gathered so far.
                     for (int i = 1; i <= lastUsedControlID; i++)
                     {
                         
@@ -608,7 +608,10 @@ namespace SelriVel.Tools.SearchUI.Classes
                  arr = new ArrayList();
                 if (m_AdvanceSearchUserControl.flowLayoutPnl_AdvanceSearch.InvokeRequired)
                 {
-                    arr = (ArrayList)m_AdvanceSearchUserControl.flowLayoutPnl_AdvanceSearch.Invoke(new QueryBuilderClassDelegate(GenerateQueryBuilderClass), new object[] { RegexFieldNames });
+                    object[] args = new object[] { RegexFieldNames };
+                    arr = (ArrayList)m_AdvanceSearchUserControl.flowLayoutPnl_AdvanceSearch.Invoke(new QueryBuilderClassDelegate(GenerateQueryBuilderClass), args);
+                    // The out value comes back in the argument array.
+                    RegexFieldNames = (List<string>)args[0];
                 }
                 else
                 {
@@ -1706,7 +1709,13 @@ namespace SelriVel.Tools.SearchUI.Classes
                 }
                 else
                 {
+                    Control[] rows = new Control[m_AdvanceSearchUserControl.flowLayoutPnl_AdvanceSearch.Controls.Count];
+                    m_AdvanceSearchUserControl.flowLayoutPnl_AdvanceSearch.Controls.CopyTo(rows, 0);
                     m_AdvanceSearchUserControl.flowLayoutPnl_AdvanceSearch.Controls.Clear();
+                    foreach (Control row in rows)
+                    {
+                        row.Dispose();
+                    }
                 }
             }
             catch (Exception ex)
@@ -1870,8 +1879,8 @@ namespace SelriVel.Tools.SearchUI.Classes
         }
         
         /// <summary>
-        /// Removes the whole row panel, found by the id suffix of the clicked box's name. The ids
-        /// of the other rows stay as they are.
+        /// Removes the whole row panel, found by the id suffix of the clicked box's name. The rows
+        /// after it move up an id (RemoveControl).
         /// </summary>
         private void pictDelete_Click(object sender, EventArgs e)
         {
@@ -1944,6 +1953,17 @@ namespace SelriVel.Tools.SearchUI.Classes
                     if (p_flowPanel.Controls != null && p_flowPanel.Controls.Count > 0)
                     {
                         p_flowPanel.Controls.Remove(p_ControlToRemove);
+                        p_ControlToRemove.Dispose();
+                        // The rows after the removed one move up an id, so the ids stay 1 to the
+                        // number of rows, as the loops that look rows up by id expect.
+                        for (int i = 0; i < p_flowPanel.Controls.Count; i++)
+                        {
+                            p_flowPanel.Controls[i].Name = m_NamingConvention_Panel + m_CriteriaPanelName + "_" + (i + 1);
+                            foreach (Control child in p_flowPanel.Controls[i].Controls)
+                            {
+                                child.Name = child.Name.Substring(0, child.Name.LastIndexOf('_') + 1) + (i + 1);
+                            }
+                        }
                     }
                 }
             }
@@ -2005,8 +2025,8 @@ namespace SelriVel.Tools.SearchUI.Classes
         }
 
         /// <summary>
-        /// Returns the numeric suffix of the last panel's name, which is not the number of panels.
-        /// With panels "_1" and "_3" present (row 2 deleted) it returns 3. It returns 0 when the
+        /// Returns the numeric suffix of the last panel's name, which is the number of panels, as
+        /// a deletion renumbers the rows after it. It returns 0 when the
         /// panel has no children, and also when the suffix does not parse as an integer.
         /// </summary>
         private int GetLastUsedControlIDFromFlowLayout(FlowLayoutPanel p_flowLayoutPanel)
@@ -2454,7 +2474,7 @@ namespace SelriVel.Tools.SearchUI.Classes
                     {
                         imageIn.Save(ms, imageIn.RawFormat);
                     }
-                    if (imageIn.RawFormat.Equals(System.Drawing.Imaging.ImageFormat.Bmp))
+                    else if (imageIn.RawFormat.Equals(System.Drawing.Imaging.ImageFormat.Bmp))
                     {
                         imageIn.Save(ms, System.Drawing.Imaging.ImageFormat.Bmp);
                     }
