@@ -28,8 +28,9 @@ namespace EmlReadeerTest.Tests
         }
 
         /// <summary>
-        /// Answers the item searches with one result per mail given (attachment searches with none)
-        /// and returns the mail tables that fill, each once its rows are in.
+        /// Answers the item searches with one result per mail given (attachment searches with none;
+        /// the first word of a subject is its MD5, so "M1 copy" duplicates "M1") and returns the
+        /// mail tables that fill, each once its rows are in.
         /// </summary>
         private static List<ProcessResultItem> Answer(BusinessLogic p_objLogic, Dictionary<string, Mail> p_dicMails, ManualResetEvent p_objFilled)
         {
@@ -37,7 +38,7 @@ namespace EmlReadeerTest.Tests
             p_objLogic.OnSearchClick += (SearchParams p, out ISearch.Result[] r) =>
             {
                 bool l_blnAttachments = p.DicFilterObj[ISearch.SearchFilterItem.ITEM_INCLUDE].Any(f => f.Operand1 == "ATTACHMENT");
-                r = l_blnAttachments ? new ISearch.Result[0] : p_dicMails.Keys.Select(s => new ISearch.Result { ItemID = new MailID(s_folder, s), MD5 = s }).ToArray();
+                r = l_blnAttachments ? new ISearch.Result[0] : p_dicMails.Keys.Select(s => new ISearch.Result { ItemID = new MailID(s_folder, s), MD5 = s.Split(' ')[0] }).ToArray();
             };
             p_objLogic.OnGetResultObject += id => p_dicMails[((MailID)id).m_strGenericID];
             p_objLogic.OnDataTableCreated += (table, columns) =>
@@ -90,6 +91,31 @@ namespace EmlReadeerTest.Tests
             Assert.Equal(MessagingItemType.MAIL, tables.Single().ResultItemType);
             Assert.Equal(new[] { "First", "Second" }, rows);
             Assert.Equal(2, tables.Single().TotalItemsFoundCount);
+        }
+
+        /// <summary>
+        /// More unique mails than one page (100 rows) holds, each found with a copy: once the
+        /// duplicates are removed, the next page goes on with the next unique mails.
+        /// </summary>
+        [Fact]
+        public void WithDuplicatesRemovedTheNextPageHoldsTheNextUniqueMails()
+        {
+            var logic = new BusinessLogic();
+            var mails = Mails(Enumerable.Range(100, 110).SelectMany(i => new[] { "M" + i, "M" + i + " copy" }).ToArray());
+            var filled = new ManualResetEvent(false);
+            ProcessResultItem table = null;
+            Answer(logic, mails, filled);
+            logic.OnDataTableCreated += (t, columns) => table = (ProcessResultItem)t;
+            Search(logic, "quarterly");
+            Assert.True(filled.WaitOne(10000));
+            var rows = new List<string>();
+            var deduped = new ManualResetEvent(false);
+            table.OnRowInserted += (position, row) => rows.Add(((MailID)row["ItemID"]).m_strGenericID);
+            table.OnHideProcessing += name => deduped.Set();
+            table.RemoveDuplicates();
+            Assert.True(deduped.WaitOne(10000));
+            table.UpdateDataTable(new DataTableWithPaging.DataTableUpdateEventArgs(DataTableWithPaging.UpdatePosition.End, DataTableWithPaging.UpdateType.VeryLargeChange));
+            Assert.Equal(Enumerable.Range(100, 110).Select(i => "M" + i), rows);
         }
 
         [Fact]

@@ -143,6 +143,32 @@ namespace EmlReadeerTest.Tests
             });
         }
 
+        /// <summary>
+        /// More mails are found than one page (100 rows) holds: turning the wheel down moves the
+        /// page on, and the grid takes the new rows on its own (UI) thread.
+        /// </summary>
+        [Fact]
+        public void ScrollingPastTheFirstPageFillsTheLaterRowsOnTheUIThread()
+        {
+            Ui.Run(() =>
+            {
+                var host = new Host(Enumerable.Range(0, 110).Select(i => "Mail " + i.ToString("000")).ToArray());
+                host.Search("quarterly");
+                TabControl tabs = host.WaitForResults(100, 100);
+                tabs.SelectedTab = tabs.TabPages["tabPageMail"];
+                var grid = ((ListViewForResults)tabs.SelectedTab.Controls[0]).m_treeListView;
+                Ui.WaitFor(() => grid.IsHandleCreated);
+                var offThread = new List<bool>();
+                grid.OnAddRowDetails += r => { lock (offThread) offThread.Add(grid.InvokeRequired); };
+                typeof(Control).GetMethod("OnMouseWheel", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.None, 0, 100, 100, -120) });
+                Ui.WaitFor(() => grid.Rows.Any(r => ((MailID)r.Tag).m_strGenericID == "Mail 109"));
+                Ui.WaitFor(() => host.Find<Label>("lblEndIndex").Text == "110");
+                Assert.Equal(100, grid.Rows.Count);
+                lock (offThread) Assert.Equal(Enumerable.Repeat(false, 10), offThread);
+                host.Form.Close();
+            });
+        }
+
         [Fact]
         public void AClickedMailIsPreviewedWithItsHitsMarked()
         {

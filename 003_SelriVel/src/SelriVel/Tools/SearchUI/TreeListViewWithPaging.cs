@@ -564,7 +564,7 @@ namespace SelriVel.Tools.SearchUI
             {
                 objTreeListColumn.WordWrap = true;
 
-                getColumnDisplayName(p_name);
+                l_strheaderColumnDisplayName = getColumnDisplayName(p_name);
 
                 SaveColumnNameAndItsIndex(p_name, ColumnIndex);
                 objImage = GetHeaderColumnImage(p_name);
@@ -716,6 +716,13 @@ namespace SelriVel.Tools.SearchUI
         {
             try
             {
+                // The grid's rows change only on the UI thread, where they are painted, so a
+                // table changed on a worker thread has the change replayed there.
+                if (InvokeRequired)
+                {
+                    Invoke(new DataTableWithPaging.DataTableCleared(m_objDataTableWithPaging_OnDataTableCleared));
+                    return;
+                }
                 // A cleared table empties the grid but keeps its columns.
                 Rows.Clear();
             }
@@ -733,6 +740,11 @@ namespace SelriVel.Tools.SearchUI
             TreeListRow objTreeListRow = null;
             try
             {
+                if (InvokeRequired)
+                {
+                    Invoke(new DataTableWithPaging.RowInserted(m_objDataTableWithPaging_OnRowInserted), new object[] { p_updatePosition, p_dataRow });
+                    return;
+                }
                 // The row is built before the Stop check. When Stop is set, nothing is inserted.
                 objTreeListRow = createTreeListRow(p_dataRow);
                 if (m_objDataTableWithPaging.Stop)
@@ -778,6 +790,11 @@ namespace SelriVel.Tools.SearchUI
         {
             try
             {
+                if (InvokeRequired)
+                {
+                    Invoke(new DataTableWithPaging.RowRemoved(m_objDataTableWithPaging_OnRowRemoved), new object[] { p_updatePosition });
+                    return;
+                }
                 switch (p_updatePosition)
                 {
                     case DataTableWithPaging.UpdatePosition.Start:
@@ -1098,7 +1115,7 @@ namespace SelriVel.Tools.SearchUI
                 object ObjEventArgs = new DataTableWithPaging.DataTableUpdateEventArgs(f_updatePosition, f_updateType);
                 // The table update runs on a thread pool thread, so the UI thread is not blocked.
                 // The row events it raises therefore arrive off the UI thread, which is why the
-                // refresh is sent through Invoke.
+                // row handlers replay them there through Invoke.
                 ThreadPool.QueueUserWorkItem(new WaitCallback(m_objDataTableWithPaging.UpdateDataTable), ObjEventArgs);
             }
             catch (Exception exp)

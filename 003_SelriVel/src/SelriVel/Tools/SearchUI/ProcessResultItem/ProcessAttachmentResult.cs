@@ -136,8 +136,8 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
                 objAttch = (Attachment)p_objToAdd;
                 strFileName = objAttch.FileName;
                 // A missing name becomes "Untitled", so non-embedded attachments always get some
-                // name.
-                if (string.IsNullOrEmpty(strFileName))
+                // name; an embedded message falls back to its subject below.
+                if (string.IsNullOrEmpty(strFileName) && !objAttch.IsEmbeded)
                     strFileName = "Untitled";
 
                 if (objAttch.IsEmbeded)
@@ -181,7 +181,7 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
                     p_fileName = p_fileName.TrimEnd('\0');                                              
 
                     // Separators are among the invalid characters, so after this step
-                    // Path.GetFileName below leaves the name unchanged.
+                    // Path.GetFileNameWithoutExtension below only drops the extension.
                     p_fileName = RemoveInvalidCharsFromFileName(p_fileName);
                     switch (p_addExtensionType)
                     {
@@ -195,7 +195,7 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
 
                         case enum_AddExtensionType.REPLACE_ANY_WAY :
                             string strFileNameOnly = string.Empty;
-                            strFileNameOnly = Path.GetFileName(p_fileName);                            
+                            strFileNameOnly = Path.GetFileNameWithoutExtension(p_fileName);                            
                             p_fileName = strFileNameOnly + ".eml";
                             strFileNameOnly = null;
                             break;

@@ -89,9 +89,9 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
                 extraFieldValues = new Dictionary<string, object>();
                 if (ColumnsToHide == null)
                 {
-                    // When it is not set beforehand, the field names are taken from the item's
-                    // type instead of the hit's.
-                    ColumnsToHide = getAllFieldNames(p_objToAdd);
+                    // When it is not set beforehand, the field names are taken from the hit,
+                    // whose fields are read below.
+                    ColumnsToHide = getAllFieldNames(p_objResult);
                 }
 
                 foreach (string field in ColumnsToHide)

@@ -479,8 +479,8 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
 
         #region REvisit
         /// <summary>
-        /// The call is ignored while a load or dedupe is running. If it throws, IsInProcess is not
-        /// reset and later updates keep returning early.
+        /// The call is ignored while a load or dedupe is running. If it throws, IsInProcess is
+        /// reset so that later updates still run.
         /// </summary>
         public override void UpdateDataTable(object p_dataTableUpdateEventArgs)
         {
@@ -502,6 +502,7 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
             catch (Exception ex)
             {
                 SearchUserControl.LogError(CLASS_NAME, "UpdateDataTable", ex);
+                IsInProcess = false;
             }
             finally
             {
@@ -525,9 +526,11 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
             ISearch.Result l_objResult = null;
             try
             {
-                if (m_ResultArray.Length > p_index)
+                // Once duplicates are removed, the index runs through the unique hits.
+                IList l_arrResults = m_isDuplicatesRemoved ? (IList)m_deduplicateResultArray : m_ResultArray;
+                if (l_arrResults.Count > p_index)
                 {
-                    l_objResult = m_ResultArray[p_index];
+                    l_objResult = (ISearch.Result)l_arrResults[p_index];
                 }
                 if (l_objResult != null && l_objResult.ItemID!=null)
                 {
@@ -614,10 +617,12 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
                                     object objToAdd = null;
                                     try
                                     {
-                                        TryFetchObject(i, out objResult, out objToAdd);
-                                        // The row index passed here is the hit's position in the
-                                        // full array, not its position on the page.
-                                        AddDataTableRow(objResult, objToAdd, i);
+                                        // A hit whose item cannot be fetched adds no row; the
+                                        // others go at the end of the page.
+                                        if (TryFetchObject(m_deduplicateResultArray.Count - 1, out objResult, out objToAdd))
+                                        {
+                                            AddDataTableRow(objResult, objToAdd, m_dataTable.Rows.Count);
+                                        }
                                     }
                                     finally
                                     {
@@ -637,8 +642,9 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
                             }
                         }
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        SearchUserControl.LogError(CLASS_NAME, "RemoveDuplicates", ex);
                     }
                     finally
                     {
