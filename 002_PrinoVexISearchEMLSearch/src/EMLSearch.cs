@@ -196,8 +196,15 @@ namespace PrinoVex.ISearch.EMLSearch
 					// loaded.
 					xmlTextReader.XmlResolver = null;
 					XmlDocument xmlDocument = new XmlDocument();
-					xmlDocument.Load(xmlTextReader);
-					xmlTextReader.Close();
+					// The reader is closed even when the file is not well-formed XML.
+					try
+					{
+						xmlDocument.Load(xmlTextReader);
+					}
+					finally
+					{
+						xmlTextReader.Close();
+					}
 					// SelectSingleNode returns null for a missing node, and the catch below
 					// handles that error. Fields read before the missing node keep their new
 					// values, and later ones keep their old values.

@@ -44,7 +44,7 @@ namespace PrinoVex.ISearch.EMLSearch
         /// <summary>
         /// Opens or creates the index at the path and registers its writer under FolderID. Calling
         /// it twice with the same FolderID makes Add throw, which is logged and the second writer
-        /// stays open and unregistered.
+        /// is closed again; calling it for an index that a writer holds open fails and is logged.
         /// </summary>
         internal void CreateIndex(String f_IndexFolderPath, string FolderID)
         {
@@ -74,11 +74,11 @@ namespace PrinoVex.ISearch.EMLSearch
                     }
                     catch (LockObtainFailedException)
                     {
-                        //unlock forcefully
-                        indexDirInfo = new DirectoryInfo(IndexFolderPath);
-                        m_Directory = FSDirectory.Open(indexDirInfo);
-                        IndexWriter.Unlock(m_Directory);
-                        writer = new IndexWriter(m_Directory, new IndexWriterConfig(LuceneVersion.LUCENE_48, m_Analyzer) { OpenMode = OpenMode.APPEND, MergePolicy = new LogByteSizeMergePolicy() });
+                        // The lock is held by a writer that is open: a lock left by a crashed run
+                        // is not held and does not get here. It is not broken, as two writers on
+                        // one index corrupt it.
+                        m_Directory.Dispose();
+                        throw;
                     }
                 }
 
@@ -97,6 +97,7 @@ namespace PrinoVex.ISearch.EMLSearch
                     obj.m_Directory = m_Directory;
                     obj.m_Writer = writer;
                     DicIndexObject.Add(FolderID, obj);
+                    writer = null;
                 }
 
                 #endregion
@@ -105,6 +106,12 @@ namespace PrinoVex.ISearch.EMLSearch
             catch (Exception ex)
             {
                 MessageClass.ObjLogger.Error(this.m_ClassName + " - > IndexDocument - > " + ex.StackTrace + ex.Message);
+                // A writer left out of the map is closed, so its lock does not stay on the index.
+                if (writer != null)
+                {
+                    writer.Dispose();
+                    m_Directory.Dispose();
+                }
             }
             finally
             {

@@ -25,8 +25,8 @@ namespace PrinoVex.ISearch.EMLSearch
         string FilePath;
         ArrayList m_SupportedFilterList;
         /// <summary>
-        /// Static lock, so saving embedded messages is serialized across all instances, not only
-        /// within one.
+        /// Static lock, so saving, indexing and deleting embedded messages is serialized across all
+        /// instances, not only within one.
         /// </summary>
         static object obj1 = new object();
         static object obj2 = new object();
@@ -64,7 +64,7 @@ namespace PrinoVex.ISearch.EMLSearch
         object m_AttachmentLock = new object();
         int m_AttachmentThCount;
         int m_MaxAttachmetsToProcess = 5;
-        System.Threading.ManualResetEvent m_ReadyToQueueAttachment = new System.Threading.ManualResetEvent(false);
+        System.Threading.AutoResetEvent m_ReadyToQueueAttachment = new System.Threading.AutoResetEvent(false);
         #endregion
         #endregion //Variables
 
@@ -734,7 +734,7 @@ namespace PrinoVex.ISearch.EMLSearch
                             // point block on the lock instead.
                             lock (m_AttachmentLock)
                             {
-                                if (m_AttachmentThCount >= m_MaxAttachmetsToProcess)
+                                while (m_AttachmentThCount >= m_MaxAttachmetsToProcess)
                                 {
                                     m_ReadyToQueueAttachment.WaitOne();
                                 }
@@ -845,29 +845,29 @@ namespace PrinoVex.ISearch.EMLSearch
                     string ItemEmbeddedPath = "";
                     objMail = (Mail)objAttachment.EmbeddedMessage;
 
-                    // Embedded messages are saved one at a time under a static lock. Two messages
-                    // with the same name would otherwise write the same .eml path at the same
-                    // time.
+                    // Embedded messages are saved, indexed and deleted one at a time under a static
+                    // lock. Two messages with the same name write the same .eml path, so the next
+                    // one is saved only once the one before is indexed and its file deleted.
                     lock (obj1)
                     {
                         ItemEmbeddedPath = saveEmbeddedObj(objMail, AttachmentFileName);
-                    }
-                    #region Index Attachment
-                    objIndexAttachClass.IndexDocument(ItemEmbeddedPath, attachmentFields_HT, ItemId, null, IndexClass.IndexFileType.Attachment, hashCode, "", getAttachFolderID(FolderID));
-                    objMail = null;
-                    try
-                    {
-                        // The temporary .eml is removed once it is indexed. A failed delete is
-                        // ignored so it does not stop the counters in finally from being released.
-                        if (File.Exists(ItemEmbeddedPath))
+                        #region Index Attachment
+                        objIndexAttachClass.IndexDocument(ItemEmbeddedPath, attachmentFields_HT, ItemId, null, IndexClass.IndexFileType.Attachment, hashCode, "", getAttachFolderID(FolderID));
+                        objMail = null;
+                        try
                         {
-                            File.Delete(ItemEmbeddedPath);
+                            // The temporary .eml is removed once it is indexed. A failed delete is
+                            // ignored so it does not stop the counters in finally from being released.
+                            if (File.Exists(ItemEmbeddedPath))
+                            {
+                                File.Delete(ItemEmbeddedPath);
+                            }
                         }
+                        catch
+                        {
+                        }
+                        #endregion Index Attachment
                     }
-                    catch
-                    {
-                    }
-                    #endregion Index Attachment
                 }
                 else
                 {
@@ -907,8 +907,9 @@ namespace PrinoVex.ISearch.EMLSearch
                         FilePathAttch = System.IO.Path.Combine(directory, AttachmentFileName);
                         // Never overwrites an earlier attachment with the same name. It tries
                         // name(1).ext, name(2).ext and so on until a path is free. For example, if
-                        // "a.pdf" exists, the next one is written as "a(1).pdf".
-                        if (System.IO.File.Exists(FilePathAttch))
+                        // "a.pdf" exists, the next one is written as "a(1).pdf". A free path is
+                        // created as it is found, so no other worker can take it too.
+                        if (!createFreeFile(FilePathAttch))
                         {
                             version = 1;
                             while (true)
@@ -916,7 +917,7 @@ namespace PrinoVex.ISearch.EMLSearch
                                 versionFilename = null;
                                 versionFilename = System.IO.Path.GetFileNameWithoutExtension(AttachmentFileName) + "(" + version + ")" + System.IO.Path.GetExtension(AttachmentFileName);
                                 FilePathAttch = System.IO.Path.Combine(directory, versionFilename);
-                                if (!System.IO.File.Exists(FilePathAttch))
+                                if (createFreeFile(FilePathAttch))
                                 {
                                     break;
                                 }
@@ -925,8 +926,8 @@ namespace PrinoVex.ISearch.EMLSearch
                         }
                         try
                         {
-                            // If the write fails, the failure is only logged and the path is still
-                            // passed to IndexDocument below.
+                            // If the write fails, the failure is logged, the missing or partial file
+                            // is removed and the attachment is not indexed.
                             using ( writer = new System.IO.BinaryWriter(System.IO.File.OpenWrite(FilePathAttch)))
                             {
                                 writer.Write(AttachmentData);
@@ -937,6 +938,8 @@ namespace PrinoVex.ISearch.EMLSearch
                         catch (Exception)
                         {
                             MessageClass.ObjLogger.Error(m_ClassName + " - > storeAttachment: FAILED TO WRITE -> attachmentFileName:" + FilePathAttch);
+                            File.Delete(FilePathAttch);
+                            return;
                         }
                         string indexFolderPath = getAttachmentIndexFolderPath();
                         objIndexAttachClass.IndexDocument(FilePathAttch, attachmentFields_HT, ItemId, null, IndexClass.IndexFileType.Attachment, hashCode, "", getAttachFolderID(FolderID));
@@ -1001,6 +1004,25 @@ namespace PrinoVex.ISearch.EMLSearch
                 {
                     MessageClass.ObjLogger.Error(m_ClassName + " - > storeAttachment into Finally- > " + ex.StackTrace + ex.Message);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Creates the file, empty, unless a file has the path already, in one step, so that two
+        /// workers storing attachments of the same name never take the same path. True when the
+        /// file is created here, or cannot be created for another reason than that it exists (the
+        /// write that follows then fails and reports it).
+        /// </summary>
+        private bool createFreeFile(string p_FilePath)
+        {
+            try
+            {
+                new FileStream(p_FilePath, FileMode.CreateNew).Dispose();
+                return true;
+            }
+            catch (Exception)
+            {
+                return !File.Exists(p_FilePath);
             }
         }
 
@@ -1086,9 +1108,9 @@ namespace PrinoVex.ISearch.EMLSearch
             {
 
                 md5 = System.Security.Cryptography.MD5.Create();
-                // ASCII encoding turns every non-ASCII character into '?', so texts that differ
-                // only in those characters produce the same hash.
-                inputBytes = System.Text.Encoding.ASCII.GetBytes(input);
+                // UTF-8 keeps every character, so texts that differ only in non-ASCII characters
+                // produce different hashes.
+                inputBytes = System.Text.Encoding.UTF8.GetBytes(input);
                 hashBytes = md5.ComputeHash(inputBytes);
 
                 for (int i = 0; i < hashBytes.Length; i++)

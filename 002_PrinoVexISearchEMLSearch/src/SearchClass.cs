@@ -221,14 +221,15 @@ namespace PrinoVex.ISearch.EMLSearch
                             {
                                 if (fileFilter[i] != null && fileFilter[i].Operand1 != null && fileFilter[i].Operand2 != null)
                                 {
-                                    // Colons are trimmed from the value's ends because a leading
-                                    // or trailing ':' would be parsed as a field separator.
-                                    // Operand2 is rewritten in place.
+                                    // Colons are trimmed from the value's ends. Operand2 is
+                                    // rewritten in place. The value is one phrase with its query
+                                    // syntax escaped, so a full name or a syntax character in it
+                                    // stays part of the value.
                                     fileFilter[i].Operand2 = fileFilter[i].Operand2.Trim();
 
                                     fileFilter[i].Operand2 = fileFilter[i].Operand2.Trim(new char[] { ':' });
 
-                                    query.Append(" (" + fileFilter[i].Operand1 + ":" + fileFilter[i].Operand2 + ")");
+                                    query.Append(" (" + fileFilter[i].Operand1 + ":\"" + QueryParserBase.Escape(fileFilter[i].Operand2) + "\")");
 
                                     if (fileFilter[i].Conjuntion != Conjuntions.None)
                                     {
@@ -330,6 +331,8 @@ namespace PrinoVex.ISearch.EMLSearch
                     query.Append(preparePartialQuery(ObjMultiFilter, SearchFilterItem.RECIEVERSEARCHQUERY));
 
                     query.Append(" + (");
+
+                    int textGroupStart = query.Length;
 
                     BooleanQuery boolQuery = new BooleanQuery();
 
@@ -517,6 +520,13 @@ namespace PrinoVex.ISearch.EMLSearch
                     }
 
                     query.Append(")");
+
+                    // A text group left with no field clause (only date filters) is dropped, so
+                    // that the sender and recipient groups before it still parse.
+                    if (query.ToString(textGroupStart, query.Length - textGroupStart).IndexOf(':') < 0)
+                    {
+                        query.Length = textGroupStart - " + (".Length;
+                    }
 
                     // If the text query fails to parse, the error is logged at Debug level and
                     // only the date clauses, if any, remain in boolQuery. An empty boolQuery
@@ -1332,7 +1342,9 @@ namespace PrinoVex.ISearch.EMLSearch
         {
             string SearchStringWithoutSpecialChar = string.Empty;
 
-            char[] SpecialChars = { '\\', '+', '!', '(', ')', ':', '^', '[', ']', '{', '}', '~', '*', '?', '#' };
+            // '/' opens a regular expression in the query syntax, so a word holding one would
+            // leave the whole query unparsable.
+            char[] SpecialChars = { '\\', '+', '!', '(', ')', ':', '^', '[', ']', '{', '}', '~', '*', '?', '#', '/' };
 
             try
             {

@@ -17,13 +17,17 @@ namespace EmlReadeerTest.Tests
 {
     /// <summary>
     /// A window that has opened a folder of three mails (one with a .txt, one with a .pdf
-    /// attachment) and indexed it.
+    /// attachment), a copy of one of them, and a folder whose sub-folders of two mails each are
+    /// indexed one after another: mails from Carol Example (even) and Carol Smith (odd), each
+    /// with a notes.txt and an attached message "Menu" that hold words of their own.
     /// </summary>
     public sealed class IndexedFolder : IDisposable
     {
+        public const int SameNameCount = 48;
         public EMLViewerProMainForm Form;
         public string FolderID;
         public string CopyFolderID;
+        public string[] SameNameFolderIDs;
 
         public IndexedFolder()
         {
@@ -33,16 +37,34 @@ namespace EmlReadeerTest.Tests
             Mail(dir, "c.eml", "Weekly summary", "nothing new", null, null, null);
             string copy = TestMails.NewFolder();
             File.Copy(Path.Combine(dir, "b.eml"), Path.Combine(copy, "b.eml"));
+            string same = TestMails.NewFolder();
+            for (int i = 0; i < SameNameCount; i++)
+            {
+                string sub = Path.Combine(same, "f" + i / 2);
+                Directory.CreateDirectory(sub);
+                TestMails.Write(sub, "m" + i + ".eml", "From: " + (i % 2 == 0 ? "Carol Example <carol@example.com>" : "Carol Smith <smith@example.com>") +
+                    "\r\nSubject: s" + i + "\r\nDate: Tue, 03 Mar 2026 10:00:00 +0000\r\nMIME-Version: 1.0\r\nContent-Type: multipart/mixed; boundary=\"m\"\r\n\r\n" +
+                    "--m\r\nContent-Type: text/plain\r\n\r\nbody\r\n--m\r\nContent-Type: text/plain\r\nContent-Disposition: attachment; filename=\"notes.txt\"\r\n\r\n" + Word("plum", i) +
+                    "\r\n--m\r\nContent-Type: message/rfc822\r\n\r\nFrom: erin@example.com\r\nSubject: Menu\r\n\r\nsoup " + Word("pear", i) + "\r\n--m--\r\n");
+            }
             Ui.Run(() =>
             {
                 Form = new EMLViewerProMainForm();
                 Form.Show();
                 Form.OpenFolder(dir);
                 Form.OpenFolder(copy);
+                Form.OpenFolder(same);
                 FolderID = ((Folder)Form.m_treeFolders.Nodes[0].Tag).m_objFolderID.GetUniqueFolderID();
                 CopyFolderID = ((Folder)Form.m_treeFolders.Nodes[1].Tag).m_objFolderID.GetUniqueFolderID();
+                SameNameFolderIDs = Form.m_treeFolders.Nodes[2].Nodes.Cast<TreeNode>().Select(n => ((Folder)n.Tag).m_objFolderID.GetUniqueFolderID()).ToArray();
             });
-            Ui.WaitFor(() => Form.IsFolderIndexed(FolderID) && Form.IsFolderIndexed(CopyFolderID));
+            Ui.WaitFor(() => Form.IsFolderIndexed(FolderID) && Form.IsFolderIndexed(CopyFolderID) && SameNameFolderIDs.All(Form.IsFolderIndexed));
+        }
+
+        /// <summary>A word of the i-th mail of the same-name folder: plumaax, plumabx, ...</summary>
+        public static string Word(string prefix, int i)
+        {
+            return prefix + (char)('a' + i / 26) + (char)('a' + i % 26) + "x";
         }
 
         private static byte[] Pdf(string text)
@@ -173,6 +195,66 @@ namespace EmlReadeerTest.Tests
                 m_folder.Form.m_objEMLSearch.StopSearch();
             }
             Assert.True(search.Join(1000), "the search did not stop");
+        }
+
+        [Fact]
+        public void AKeywordWithASlashFindsTheMailsOfItsWords()
+        {
+            Assert.Equal(new[] { m_folder.FolderID + "_1" },
+                m_folder.Found(m_folder.Params(ISearch.SearchMode.EXACTMATCH, false, "Subject", "budget/review", m_folder.FolderID)));
+        }
+
+        [Fact]
+        public void AttachmentsOfOneNameInManyMailsAreEachIndexedWithTheirOwnText()
+        {
+            foreach (string prefix in new[] { "plum", "pear" })
+            {
+                string[][] found = Enumerable.Range(0, IndexedFolder.SameNameCount).Select(i =>
+                    m_folder.Found(m_folder.Params(ISearch.SearchMode.EXACTMATCH, true, "AttachmentContent", IndexedFolder.Word(prefix, i), m_folder.SameNameFolderIDs))).ToArray();
+                Assert.All(found, f => Assert.Single(f));
+                Assert.Equal(IndexedFolder.SameNameCount, found.Select(f => f[0]).Distinct().Count());
+            }
+        }
+
+        [Fact]
+        public void ASecondWriterOnAnOpenIndexLeavesTheFirstWritersDocuments()
+        {
+            string path = Path.Combine(TestMails.NewFolder(), "Mail");
+            int mails, attachments;
+            var setup = new PrinoVex.ISearch.EMLSearch.IndexClass();
+            setup.CreateIndex(path, "setup");
+            setup.CloseIndex("setup", out mails, out attachments);
+            var first = new PrinoVex.ISearch.EMLSearch.IndexClass();
+            var second = new PrinoVex.ISearch.EMLSearch.IndexClass();
+            first.CreateIndex(path, "first");
+            second.CreateIndex(path, "second");
+            first.IndexDocument(null, new System.Collections.Hashtable { { "Subject", "kept" } }, null, null, PrinoVex.ISearch.EMLSearch.IndexClass.IndexFileType.Eml, "", "", "first");
+            second.IndexDocument(null, new System.Collections.Hashtable { { "Subject", "other" } }, null, null, PrinoVex.ISearch.EMLSearch.IndexClass.IndexFileType.Eml, "", "", "second");
+            first.CommitIndex("first");
+            first.CloseIndex("first", out mails, out attachments);
+            second.CommitIndex("second");
+            second.CloseIndex("second", out mails, out attachments);
+            using (var reader = Lucene.Net.Index.DirectoryReader.Open(Lucene.Net.Store.FSDirectory.Open(path)))
+            {
+                Assert.Equal(1, reader.DocFreq(new Lucene.Net.Index.Term("Subject", "kept")));
+            }
+        }
+
+        [Fact]
+        public void AnExactSearchOfASenderAndADateOnlyKeepsToTheSender()
+        {
+            SearchParams p = m_folder.Params(ISearch.SearchMode.EXACTMATCH, false, "Subject", "s", m_folder.SameNameFolderIDs);
+            p.DicFilterObj[ISearch.SearchFilterItem.SEARCHQUERY] = new[] { new ISearch.Filter { Operand1 = "Date", Operand2 = "2000-01-01", Operand3 = "2100-01-01", Type = ISearch.SearchType.Date } };
+            p.DicFilterObj[ISearch.SearchFilterItem.SENDERSEARCHQUERY] = new[] { new ISearch.Filter { Operand1 = "SenderEmailAddress", Operand2 = "smith@example.com" } };
+            Assert.Equal(IndexedFolder.SameNameCount / 2, m_folder.Found(p).Length);
+        }
+
+        [Fact]
+        public void AnExactSearchOfASendersFullNameFindsOnlyThatSender()
+        {
+            SearchParams p = m_folder.Params(ISearch.SearchMode.EXACTMATCH, false, "Subject", "s", m_folder.SameNameFolderIDs);
+            p.DicFilterObj[ISearch.SearchFilterItem.SENDERSEARCHQUERY] = new[] { new ISearch.Filter { Operand1 = "SenderName", Operand2 = "Carol Smith" } };
+            Assert.Equal(IndexedFolder.SameNameCount / 2, m_folder.Found(p).Length);
         }
 
         [Fact]
