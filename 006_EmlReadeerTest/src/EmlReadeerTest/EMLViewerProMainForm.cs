@@ -1,7 +1,6 @@
 using SysFrame.Tools.OutlookComponent;
 using SysFramework.Tools;
 using SysFramework.Tools.SysMVPCommon;
-using System.Runtime.CompilerServices;
 using System;
 using System.CodeDom.Compiler;
 using System.ComponentModel;
@@ -18,7 +17,6 @@ namespace EmlReadeerTest
 	{
 		private IContainer components;
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public EMLViewerProMainForm()
 		{
 			InitializeComponent();
@@ -27,14 +25,12 @@ namespace EmlReadeerTest
 			setWelcomeStepImage();
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public EMLViewerProMainForm(string filepath) : base(filepath)
 		{
 			InitializeComponent();
 			setWelcomeStepImage();
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void setWelcomeStepImage()
 		{
 			// On any failure the image chosen last stays in place and the form still opens.
@@ -55,7 +51,6 @@ namespace EmlReadeerTest
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing && components != null)
@@ -65,7 +60,6 @@ namespace EmlReadeerTest
 			base.Dispose(disposing);
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void InitializeComponent()
 		{
 			this.SuspendLayout();

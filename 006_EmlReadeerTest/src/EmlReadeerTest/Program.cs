@@ -1,5 +1,4 @@
 using SysFramework.Tools;
-using System.Runtime.CompilerServices;
 using System;
 using System.Diagnostics;
 using System.Windows.Forms;
@@ -8,7 +7,6 @@ namespace EmlReadeerTest
 {
 	internal static class Program
 	{
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		[STAThread]
 		private static void Main(string[] args)
 		{
@@ -56,7 +54,6 @@ namespace EmlReadeerTest
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private static bool CheckIfAppRunning()
 		{
 			bool result = false;

@@ -9,7 +9,6 @@ namespace EMLViewerPro.Properties
 
 		private static global::System.Globalization.CultureInfo resourceCulture;
 
-		[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal Resources()
 		{
 		}
@@ -17,7 +16,6 @@ namespace EMLViewerPro.Properties
 		[global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Advanced)]
 		internal static global::System.Resources.ResourceManager ResourceManager
 		{
-			[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
 				if (object.ReferenceEquals(resourceMan, null))
@@ -32,12 +30,10 @@ namespace EMLViewerPro.Properties
 		[global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Advanced)]
 		internal static global::System.Globalization.CultureInfo Culture
 		{
-			[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
 				return resourceCulture;
 			}
-			[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			set
 			{
 				resourceCulture = value;
@@ -46,7 +42,6 @@ namespace EMLViewerPro.Properties
 
 		internal static global::System.Drawing.Bitmap EML_Viewer
 		{
-			[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
 				object obj = ResourceManager.GetObject("EML_Viewer", resourceCulture);
@@ -56,7 +51,6 @@ namespace EMLViewerPro.Properties
 
 		internal static global::System.Drawing.Bitmap eml_viewer_pro
 		{
-			[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
 				object obj = ResourceManager.GetObject("eml-viewer-pro", resourceCulture);
@@ -66,7 +60,6 @@ namespace EMLViewerPro.Properties
 
 		internal static global::System.Drawing.Bitmap msg_viewer_pro
 		{
-			[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
 				object obj = ResourceManager.GetObject("msg-viewer-pro", resourceCulture);
@@ -76,7 +69,6 @@ namespace EMLViewerPro.Properties
 
 		internal static global::System.Drawing.Bitmap NoPreviewAvailable
 		{
-			[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
 				object obj = ResourceManager.GetObject("NoPreviewAvailable", resourceCulture);
@@ -86,7 +78,6 @@ namespace EMLViewerPro.Properties
 
 		internal static global::System.Drawing.Bitmap splash_eml_viewer
 		{
-			[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
 				object obj = ResourceManager.GetObject("splash-eml-viewer", resourceCulture);
@@ -96,7 +87,6 @@ namespace EMLViewerPro.Properties
 
 		internal static global::System.Drawing.Bitmap splash_eml_viewer_pro1
 		{
-			[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
 				object obj = ResourceManager.GetObject("splash-eml-viewer-pro1", resourceCulture);
@@ -106,7 +96,6 @@ namespace EMLViewerPro.Properties
 
 		internal static global::System.Drawing.Bitmap upgrade_eml_to_pro
 		{
-			[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
 				object obj = ResourceManager.GetObject("upgrade-eml-to-pro", resourceCulture);

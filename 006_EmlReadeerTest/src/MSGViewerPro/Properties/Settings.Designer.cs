@@ -6,20 +6,17 @@ namespace MSGViewerPro.Properties
 	{
 		private static Settings defaultInstance;
 
-		[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		static Settings()
 		{
 			defaultInstance = (Settings)global::System.Configuration.SettingsBase.Synchronized(new Settings());
 		}
 
-		[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public Settings()
 		{
 		}
 
 		public static Settings Default
 		{
-			[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
 				return defaultInstance;

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using System.Runtime.CompilerServices;
 using SysFramework.Tools;
 
 namespace SysFrame.Tools
@@ -26,7 +25,6 @@ namespace SysFrame.Tools
 
 		private System.ComponentModel.IContainer components;
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public Splash()
 		{
 			CLASS_NAME = "Splash Class";
@@ -47,7 +45,6 @@ namespace SysFrame.Tools
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void SetAndStartTimer()
 		{
 			try
@@ -62,7 +59,6 @@ namespace SysFrame.Tools
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void t_Tick(object sender, EventArgs e)
 		{
 			string Method = "t_Tick";
@@ -107,7 +103,6 @@ namespace SysFrame.Tools
 			}
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing && components != null)
@@ -121,7 +116,6 @@ namespace SysFrame.Tools
 		/// Required method for Designer support - do not modify
 		/// the contents of this method with the code editor.
 		/// </summary>
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void InitializeComponent()
 		{
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(Splash));
@@ -150,7 +144,6 @@ namespace SysFrame.Tools
 			this.ResumeLayout(false);
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		static Splash()
 		{
 			m_objLogFile = new Logger.ExceptionLogger("");
