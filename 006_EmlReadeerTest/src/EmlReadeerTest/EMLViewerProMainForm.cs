@@ -68,7 +68,7 @@ namespace EmlReadeerTest
 			this.AutoScaleDimensions = new SizeF(7f, 15f);
 			this.AutoScaleMode = AutoScaleMode.Font;
 			this.ClientSize = new Size(746, 426);
-			this.ControlToLoadInOutlookComponent = (ControlToLoadInOutlookComponent)1;
+			this.ControlToLoadInOutlookComponent = ControlToLoadInOutlookComponent.EML;
 			this.ExportAsPDF = true;
 			this.ExportCount = 25;
 			this.HexView = true;

@@ -12,10 +12,10 @@ namespace EmlReadeerTest
 		{
 			try
 			{
-				string text = "";
+				string filePath = "";
 				if (args.Length > 0)
 				{
-					text = args[0];
+					filePath = args[0];
 				}
 				Application.EnableVisualStyles();
 				Application.SetCompatibleTextRenderingDefault(defaultValue: false);
@@ -39,13 +39,13 @@ namespace EmlReadeerTest
 				// shown.
 				Application.Run(new SysFrame.Tools.Splash());
 				// With no argument, or an empty one, the form opens without a file.
-				if (string.IsNullOrEmpty(text))
+				if (string.IsNullOrEmpty(filePath))
 				{
 					Application.Run(new EMLViewerProMainForm());
 				}
 				else
 				{
-					Application.Run(new EMLViewerProMainForm(text));
+					Application.Run(new EMLViewerProMainForm(filePath));
 				}
 			}
 			catch (Exception ex)

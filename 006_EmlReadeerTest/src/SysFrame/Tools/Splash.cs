@@ -50,7 +50,7 @@ namespace SysFrame.Tools
 			try
 			{
 				m_objTimer.Interval = 60;
-				m_objTimer.Tick += new EventHandler(t_Tick);
+				m_objTimer.Tick += new EventHandler(m_objTimer_Tick);
 				m_objTimer.Start();
 			}
 			catch (Exception e)
@@ -59,9 +59,9 @@ namespace SysFrame.Tools
 			}
 		}
 
-		private void t_Tick(object sender, EventArgs e)
+		private void m_objTimer_Tick(object sender, EventArgs e)
 		{
-			string Method = "t_Tick";
+			string Method = "m_objTimer_Tick";
 			try
 			{
 				if (fadeIn)
@@ -124,11 +124,11 @@ namespace SysFrame.Tools
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			if (SysUtil.IsFullVersion())
 			{
-				this.BackgroundImage = (global::System.Drawing.Image)(EMLViewerPro.Properties.Resources.splash_eml_viewer_pro1);
+				this.BackgroundImage = EMLViewerPro.Properties.Resources.splash_eml_viewer_pro1;
 			}
 			else
 			{
-				this.BackgroundImage = (global::System.Drawing.Image)(EMLViewerPro.Properties.Resources.splash_eml_viewer);
+				this.BackgroundImage = EMLViewerPro.Properties.Resources.splash_eml_viewer;
 			}
 			this.BackgroundImageLayout = System.Windows.Forms.ImageLayout.None;
 			this.ClientSize = new System.Drawing.Size(347, 179);
