@@ -8,7 +8,6 @@ namespace SelriVel.Tools.SearchUI
     using System.ComponentModel;
     using System.Data;
     using System.Drawing;
-    using System.Runtime.CompilerServices;
     using System.Text;
     using System.Windows.Forms;
     using Classes;
@@ -163,7 +162,6 @@ namespace SelriVel.Tools.SearchUI
         /// <summary>
         /// to initialise default UI, called from constructor
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void init()
         {
             string strMethodName = "init";
@@ -207,7 +205,6 @@ namespace SelriVel.Tools.SearchUI
         /// <summary>
         /// to initialise UI with query saved earlier, called from constructor
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void initSavedUI(QueryBuilderClass p_objQueryBuilder)
         {
             string strMethodName = "init";
@@ -244,7 +241,6 @@ namespace SelriVel.Tools.SearchUI
 
         #region Language Specific Content
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal void initLocalizationStrings()
         {
             string strMethodName = "initLocalizationStrings";
@@ -396,7 +392,6 @@ namespace SelriVel.Tools.SearchUI
         /// to change language contents of combo box item `inside` a combo box
         /// </summary>
         /// <param name="comboBox"></param>  
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ChangeLanguageOfComboBoxItems(ref ComboBox comboBox)
         {
             string strMethodName = "ChangeLanguageOfComboBoxItems";
@@ -433,7 +428,6 @@ namespace SelriVel.Tools.SearchUI
         /// Changes tool strip item language and tooltip
         /// </summary>
         /// <param name="p_toolStripItems"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void set_ToolStripMenuItemText(ToolStripItemCollection p_toolStripItems)
         {
             string strMethodName = "set_ToolStripMenuItemText";
@@ -479,7 +473,6 @@ namespace SelriVel.Tools.SearchUI
 
         #region creates filter dictionary from xml FieldMenu
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Dictionary<string, FilterCriteria> CreateFilterCriteriaDictionary(string p_TagName, MessagingItemType p_ItemType)
         {
             string strMethodName = "CreateFilterCriteriaDictionary";
@@ -591,7 +584,6 @@ namespace SelriVel.Tools.SearchUI
 
         #region AddFilters_Functionality
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal QueryBuilderClass StartQueryBuilding()
         {
             String startDateTimeFormat = "12:00:00 AM";
@@ -754,7 +746,6 @@ namespace SelriVel.Tools.SearchUI
         /// to get `true` or `false` from combo box selected/ typed string
         /// works for `hasattachment` and `importance` fields
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private String GetBooleanString(ComboBoxItem comboBoxItem, string ComboBoxName)
         {
             String strMethodName = "GetBooleanString";
@@ -808,7 +799,6 @@ namespace SelriVel.Tools.SearchUI
         /// <summary>
         /// clears `inside` container called flowLayout Panel
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal void ClearFlowLayoutPanelFilters()
         {
             try
@@ -866,7 +856,6 @@ namespace SelriVel.Tools.SearchUI
         /// Add all filters to Tool strip drop down
         /// After Excluding filters loaded at load time
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AddAllMenuItemInToolStrip()
         {
             try
@@ -915,7 +904,6 @@ namespace SelriVel.Tools.SearchUI
         /// </summary>
         /// <param name="p_criteria"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private ToolStripMenuItem Get_SubCriteriaToolStripBtn(FilterCriteria p_criteria)
         {
             ToolStripMenuItem toret = null;
@@ -950,7 +938,6 @@ namespace SelriVel.Tools.SearchUI
             return toret;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AddDefaultFilterControls(Dictionary<MessagingItemType, Dictionary<String, FilterCriteria>> p_FilterCriteriaArrayList)
         {
             foreach (Dictionary<String, FilterCriteria> list in p_FilterCriteriaArrayList.Values)
@@ -971,7 +958,6 @@ namespace SelriVel.Tools.SearchUI
         /// clears inside flowLayout panel on first load and adds default search controls
         /// </summary>
         /// <param name="p_FilterCriteriaArrayList">filters to add</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AddDefaultFilterControls(Dictionary<String, FilterCriteria> p_unSelectedFilterDictionary)
         {
             // The entries are copied so that adding rows, which edits the tool strip and the
@@ -1005,7 +991,6 @@ namespace SelriVel.Tools.SearchUI
         /// load filters for saved query to ui
         /// </summary>
         /// <param name="p_FilterCriteriaArrayList">filters to add</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal void LoadFilterControls(Dictionary<MessagingItemType, Dictionary<FilterType, ArrayList>> p_filtersToLoad)
         {
             try
@@ -1040,7 +1025,6 @@ namespace SelriVel.Tools.SearchUI
         /// load filters for saved query to ui
         /// </summary>
         /// <param name="p_FilterCriteriaArrayList">filters to add</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void LoadFilterControls(MessagingItemType p_itemType, Dictionary<FilterType, ArrayList> p_filterDictionaryToLoad)
         {
             try
@@ -1096,7 +1080,6 @@ namespace SelriVel.Tools.SearchUI
 
        
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AddMenuItemInToolStrip(ToolStripMenuItem p_dropDownButton, String p_Name, string p_Display_name)
         {
             try
@@ -1109,7 +1092,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AddMenuItemInToolStrip(ToolStripMenuItem p_dropDownButton, String p_Name, string p_Display_name, bool p_isHidden)
         {
             string Key = "";
@@ -1147,7 +1129,6 @@ namespace SelriVel.Tools.SearchUI
         /// <summary>
         /// Add Filter Controls for a criteria
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addFilterControlsToPanel(String p_name)
         {
             try
@@ -1174,7 +1155,6 @@ namespace SelriVel.Tools.SearchUI
         /// <summary>
         /// add filter control fields for loading saved queries
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addFilterControlsToPanel(FilterCriteria p_criteria, PrinoVex.ISearch.ISearch.Filter p_iSearchFilter)
         {
             int FilterControlsTotalWidth = 0,
@@ -1302,7 +1282,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private List<string> GetConjunctionList()
         {
             String strMethodName = "GetConjunctionList";
@@ -1334,7 +1313,6 @@ namespace SelriVel.Tools.SearchUI
             return conjunctionList;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addComboBoxFilterForField(FilterCriteria p_criteria, Size p_size, ref FlowLayoutPanel f_dynamicPanel)
         {
             String strMethodName = "addComboBoxFilterForField";
@@ -1370,7 +1348,6 @@ namespace SelriVel.Tools.SearchUI
         /// </summary>
         /// <param name="FieldName"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Dictionary<String, String> GetComboBoxItemNameAndDisplayNameForField(string FieldName)
         {
             String strMethodName = "GetComboBoxItemNameAndDisplayNameForField";
@@ -1404,13 +1381,11 @@ namespace SelriVel.Tools.SearchUI
             return _DictItemNameAndDisplayName;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addComboBoxControl()
         {
             String strMethodName = "addComboBoxControl";
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void RemoveCriteriaFromToolStrip(FilterCriteria p_criteria)
         {
             try
@@ -1430,7 +1405,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AddCriteriaToToolStrip(FilterCriteria newCriteria)
         {
             String strMethodName = null;
@@ -1457,7 +1431,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addCrossButton(String p_name, ref FlowLayoutPanel p_dynamicPanel)
         {
             // The control width is set to 0 and then to the cross button width (21) on every row
@@ -1486,7 +1459,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addFilterCriteriaImage(string p_name, MessagingItemType p_itemType, ref FlowLayoutPanel p_dynamicPanel)
         {
             try
@@ -1526,7 +1498,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void crossBtn_Click(object sender, EventArgs e)
         {
             FilterCriteria _criteria;
@@ -1560,7 +1531,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private ComboBox CreateComboBox(String p_name, List<String> p_source, Size p_size)
         {
             ComboBox cmbBox = null;
@@ -1596,7 +1566,6 @@ namespace SelriVel.Tools.SearchUI
             return cmbBox;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private ComboBox CreateComboBox(String p_ComboBoxName, Dictionary<String, String> p_DictItemNameAndDisplayName, int SelectedIndex, Size p_size)
         {
             ComboBox cmbBox = null;
@@ -1640,7 +1609,6 @@ namespace SelriVel.Tools.SearchUI
             return cmbBox;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addBooleanFilterControls(ref FlowLayoutPanel p_dynamicPanel, string p_value)
         {
             try
@@ -1653,7 +1621,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addComboBoxForBooleanFilter(String p_name, string p_value, ref FlowLayoutPanel p_dynamicPanel)
         {
             try
@@ -1692,7 +1659,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addComboBoxFilter(
             String p_ComboBoxName, Dictionary<String, String> ItemNameAndDispName,
             int SelectedIndex , Size p_size, ref FlowLayoutPanel p_dynamicPanel
@@ -1724,7 +1690,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addStringFilterControls(ref FlowLayoutPanel p_dynamicPanel, string p_value)
         {
             try
@@ -1740,7 +1705,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addFilterNameLable(String p_name, ref FlowLayoutPanel p_dynamicPanel)
         {
             string Key = "";
@@ -1792,7 +1756,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addTextBox(String p_name, string p_value, int width, int height, ref FlowLayoutPanel p_dynamicPanel)
         {
             TextBox txtSearchFilter = new TextBox();
@@ -1823,7 +1786,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addDateFilterControls(ref Panel p_dynamicPanel)
         {
             try
@@ -1858,7 +1820,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addDateFilterControls(ref FlowLayoutPanel p_dynamicPanel, String p_startDate, String p_endDate)
         {
             try
@@ -1966,7 +1927,6 @@ namespace SelriVel.Tools.SearchUI
 
         #region Event Handlers
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void flowLayoutPanel_ControlAdded(object sender, ControlEventArgs e)
         {
             try
@@ -2002,7 +1962,6 @@ namespace SelriVel.Tools.SearchUI
         }
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void txtSearchString_KeyPress(object sender, KeyPressEventArgs e)
         {
             try
@@ -2018,7 +1977,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void txtSearchString_TextChanged(object sender, EventArgs e)
         {
             try
@@ -2060,7 +2018,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void BtnAddCriteria_DropDownItemClicked(object sender, ToolStripItemClickedEventArgs e)
         {
             try
@@ -2080,7 +2037,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void chkBoxOnlyAttachments_CheckStateChanged(object sender, EventArgs e)
         {
             try
@@ -2095,7 +2051,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ControlClicked(object sender, EventArgs e)
         {
             try
@@ -2113,7 +2068,6 @@ namespace SelriVel.Tools.SearchUI
 
         #endregion
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null))
@@ -2125,7 +2079,6 @@ namespace SelriVel.Tools.SearchUI
 
         #region Windows Form Designer generated code
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();

@@ -41,12 +41,10 @@ namespace SelriVel.Tools.SearchUI
 
         public DataTableWithPaging ObjDataTableWithPaging
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return m_objDataTableWithPaging;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 m_objDataTableWithPaging = value;
@@ -62,12 +60,12 @@ namespace SelriVel.Tools.SearchUI
 
         public event AddRowDetails OnAddRowDetails
         {
-            [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
+            [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
                 m_addRowDetails += value;
             }
-            [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
+            [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
                 m_addRowDetails -= value;
@@ -76,7 +74,6 @@ namespace SelriVel.Tools.SearchUI
         #endregion
         #region constructors
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public TreeListViewWithPaging()
         {
             m_ImageColumnWidth = 25;
@@ -96,7 +93,6 @@ namespace SelriVel.Tools.SearchUI
 
         #region Reset
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal void Reset()
         {
             try
@@ -115,7 +111,6 @@ namespace SelriVel.Tools.SearchUI
         #endregion
         #region OnLanguageChanged
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal void OnLanguageChanged(string p_language)
         {
             try
@@ -163,7 +158,6 @@ namespace SelriVel.Tools.SearchUI
         #endregion
         #region SetProperties
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SetProperties()
         {
             try
@@ -194,7 +188,6 @@ namespace SelriVel.Tools.SearchUI
 
         #region getColumnDisplayName
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private string getColumnDisplayName(string p_name)
         {
             string l_strLabelResourceKeyName =  "";
@@ -218,7 +211,6 @@ namespace SelriVel.Tools.SearchUI
         #endregion
         #region SetBindingDataSource
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetBindingDataSource(DataTableWithPaging p_objDataTableWithPaging, Dictionary<string, ClassDataTable.GridViewHeaderDetails> p_visibleColumnsDictionary)
         {
             try
@@ -289,7 +281,6 @@ namespace SelriVel.Tools.SearchUI
         #endregion
         #region RegisterDataTableEvents
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal void RegisterDataTableEvents(bool p_register)
         {
             try
@@ -318,14 +309,12 @@ namespace SelriVel.Tools.SearchUI
         #endregion
         #region TreeListViewWithPaging_DataSourceChanged
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void TreeListViewWithPaging_DataSourceChanged(object sender, EventArgs e)
         {
         }
         #endregion
         #region m_objDataTableWithPaging_OnUnbindDataTable
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void m_objDataTableWithPaging_OnUnbindDataTable()
         {
             try
@@ -345,7 +334,6 @@ namespace SelriVel.Tools.SearchUI
         #endregion
         #region unbindDataTable
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void unbindDataTable()
         {
             try
@@ -360,7 +348,6 @@ namespace SelriVel.Tools.SearchUI
         #endregion
         #region TreeListViewWithPaging_DataError
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void TreeListViewWithPaging_DataError(object sender, DataGridViewDataErrorEventArgs e)
         {
         }
@@ -368,7 +355,6 @@ namespace SelriVel.Tools.SearchUI
 
         #region GetCellValue
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal object GetCellValue(object TagValue, string ColumnName, out bool MatchFound)
         {
             string l_strMethodName = "GetCellValue";
@@ -405,7 +391,6 @@ namespace SelriVel.Tools.SearchUI
         #endregion
         #region SetCellValue
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal void SetCellValue(object TagValue, string ColumnName, object ColumnValue)
         {
             try
@@ -435,7 +420,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private TreeListRow SetCellValueToTreeListRow(TreeListRow p_row, string ColumnName, object ColumnValue)
         {
             TreeListRow objTreeListRow = null;
@@ -526,7 +510,6 @@ namespace SelriVel.Tools.SearchUI
 
         #region IsImageColumn
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsImageColumn(int ColIndex)
         {
             string l_strMethodName = "IsImageColumn";
@@ -553,7 +536,6 @@ namespace SelriVel.Tools.SearchUI
 
         #region createTreeListColumns
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private TreeListColumn createTreeListColumn(string p_name, string p_displayName, int ColumnIndex)
         {
             string l_strheaderColumnDisplayName = "";
@@ -602,7 +584,6 @@ namespace SelriVel.Tools.SearchUI
 
         #region GetHeaderColumnImage
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Image GetHeaderColumnImage(string ColumnName)
         {
             Image l_objImage = null;
@@ -629,7 +610,6 @@ namespace SelriVel.Tools.SearchUI
 
         #region SaveColumnNameAndItsIndex
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SaveColumnNameAndItsIndex(string ColumnName, int ColumnIndex)
         {
             try
@@ -654,7 +634,6 @@ namespace SelriVel.Tools.SearchUI
 
         #region GetColumnIndexFromColName
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private int GetColumnIndexFromColName(string COlumnName)
         {
             string l_strMethodName = "GetColumnIndexFromColName";
@@ -683,7 +662,6 @@ namespace SelriVel.Tools.SearchUI
         #endregion
         #region addCheckBoxColumn
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addCheckBoxColumn(string checkBoxName)
         {
             try
@@ -711,7 +689,6 @@ namespace SelriVel.Tools.SearchUI
 
         #region m_objDataTableWithPaging_OnDataTableCleared
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void m_objDataTableWithPaging_OnDataTableCleared()
         {
             try
@@ -734,7 +711,6 @@ namespace SelriVel.Tools.SearchUI
         #endregion
         #region m_objDataTableWithPaging_OnRowInserted
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void m_objDataTableWithPaging_OnRowInserted(DataTableWithPaging.UpdatePosition p_updatePosition, DataRow p_dataRow)
         {
             TreeListRow objTreeListRow = null;
@@ -785,7 +761,6 @@ namespace SelriVel.Tools.SearchUI
         #endregion
         #region m_objDataTableWithPaging_OnRowRemoved
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void m_objDataTableWithPaging_OnRowRemoved(DataTableWithPaging.UpdatePosition p_updatePosition)
         {
             try
@@ -816,7 +791,6 @@ namespace SelriVel.Tools.SearchUI
         #endregion
         #region RefreshTreeListRow
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void RefreshTreeListRow()
         {
             try
@@ -842,7 +816,6 @@ namespace SelriVel.Tools.SearchUI
         #endregion
         #region createTreeListRow
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private TreeListRow createTreeListRow(DataRow p_dataRow)
         {
             TreeListRow objTreeListRow = null;
@@ -920,7 +893,6 @@ namespace SelriVel.Tools.SearchUI
 
         #region GetImageFromByteArray
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Image GetImageFromByteArray(byte[] imageBytes)
         {
             Image objImage = null;
@@ -942,7 +914,6 @@ namespace SelriVel.Tools.SearchUI
 
         #region RaiseEventAddRowDetails
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void RaiseEventAddRowDetails(Object p_objTreeListRow)
         {
             try
@@ -963,7 +934,6 @@ namespace SelriVel.Tools.SearchUI
         #endregion
         #region removeTreeListRowAt
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void removeTreeListRowAt(int p_index)
         {
             try
@@ -982,7 +952,6 @@ namespace SelriVel.Tools.SearchUI
         #endregion
         #region VerticalScrollBar_Scroll
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void VerticalScrollBar_Scroll(object sender, ScrollEventArgs e)
         {
             try
@@ -1069,7 +1038,6 @@ namespace SelriVel.Tools.SearchUI
         #endregion
         #region TreeListViewWithPaging_MouseWheel
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void TreeListViewWithPaging_MouseWheel(object sender, MouseEventArgs e)
         {
             try
@@ -1104,7 +1072,6 @@ namespace SelriVel.Tools.SearchUI
         #endregion
         #region DataTableUpdateHandler(UpdateDataTable)
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void RaiseEventUpdateDataTable(DataTableWithPaging.UpdatePosition f_updatePosition,
             DataTableWithPaging.UpdateType f_updateType)
         {

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using System.Runtime.CompilerServices;
 
 namespace SysFramework.Tools.SysDataGridView
 {
@@ -23,19 +22,16 @@ namespace SysFramework.Tools.SysDataGridView
 
         public int PagingSize
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return m_PagingSize;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 m_PagingSize = value;
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public SysDataGridView()
         {
             SetGridProperties();
@@ -45,7 +41,6 @@ namespace SysFramework.Tools.SysDataGridView
         /// <summary>
         /// ClearCache
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void ClearSysGridView()
         {
             // Throws inside the try if no source has been set. The exception is swallowed and the
@@ -72,7 +67,6 @@ namespace SysFramework.Tools.SysDataGridView
 
         /// </summary>
         /// <param name="p_objDataTable"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetVirtualDataSource(System.Data.DataTable p_objDataTable)
         {
             try
@@ -92,7 +86,6 @@ namespace SysFramework.Tools.SysDataGridView
         #endregion
 
         #region Update
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void UpdateSysGridView()
         {
             try
@@ -115,7 +108,6 @@ namespace SysFramework.Tools.SysDataGridView
         }
         #endregion
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetPageControlData(ref System.Data.DataTable p_objRecordTable,
             int p_intPagingSize, string p_strFolderName)
         {
@@ -135,7 +127,6 @@ namespace SysFramework.Tools.SysDataGridView
 
 
         #region SetGridProperties
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SetGridProperties()
         {
             try
@@ -168,7 +159,6 @@ namespace SysFramework.Tools.SysDataGridView
         #endregion
 
         #region CellClickEvent
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SysDataGridView_CellClick(object sender, DataGridViewCellEventArgs e)
         {
             try
@@ -194,7 +184,6 @@ namespace SysFramework.Tools.SysDataGridView
         #endregion
         #region CellValueNeeded
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SysDataGridView_CellValueNeeded(object sender,
             DataGridViewCellValueEventArgs e)
         {
@@ -212,7 +201,6 @@ namespace SysFramework.Tools.SysDataGridView
         #endregion
 
         #region MouseWheel
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SysDataGridView_MouseWheel(object sender, MouseEventArgs e)
         {
             try
@@ -260,7 +248,6 @@ namespace SysFramework.Tools.SysDataGridView
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SysDataGridView_Scroll(object sender, ScrollEventArgs e)
         {
             try
@@ -296,7 +283,6 @@ namespace SysFramework.Tools.SysDataGridView
         #endregion
 
         #region initGrid
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void initGrid()
         {
 
@@ -305,7 +291,6 @@ namespace SysFramework.Tools.SysDataGridView
 
         #region CellPaintEvent
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SysDataGridView_CellPainting(object sender, DataGridViewCellPaintingEventArgs e)
         {
             try
