@@ -336,7 +336,7 @@ namespace SelriVel.Tools.SearchUI
                                     }
                                     else if ((control is ComboBox))
                                     {
-                                        _cmb = (ComboBox)(object)control;
+                                        _cmb = (ComboBox)control;
 
                                         if (control.Name != null)
                                         {
@@ -626,7 +626,7 @@ namespace SelriVel.Tools.SearchUI
                             {
                                 DateTime startDate;
 
-                                startDate = ((DateTimePicker)(object)FilterPanel.Controls[ControlNames.StartDate.ToString()]).Value;
+                                startDate = ((DateTimePicker)FilterPanel.Controls[ControlNames.StartDate.ToString()]).Value;
                                 // Only the date part of each picker is kept. The fixed times
                                 // stretch the range over whole days: the start becomes midnight of
                                 // the start day, and the end becomes 11:59:59 PM of the end day.
@@ -638,7 +638,7 @@ namespace SelriVel.Tools.SearchUI
                             {
                                 DateTime endDate;
 
-                                endDate = ((DateTimePicker)(object)FilterPanel.Controls[ControlNames.EndDate.ToString()]).Value;
+                                endDate = ((DateTimePicker)FilterPanel.Controls[ControlNames.EndDate.ToString()]).Value;
                                 eDate = Convert.ToString(endDate.ToShortDateString());
                                 eDate = eDate + " " + endDateTimeFormat;
                             }
@@ -650,7 +650,7 @@ namespace SelriVel.Tools.SearchUI
                                     // The conjunction is passed as the selected index in text
                                     // form: "0" for NONE, "1" for OR, "2" for AND. If reading it
                                     // fails, "0" (NONE) is used.
-                                    Conjuntion = Convert.ToString(((ComboBox)(object)FilterPanel.Controls[ControlNames.Conjunction.ToString()]).SelectedIndex);
+                                    Conjuntion = Convert.ToString(((ComboBox)FilterPanel.Controls[ControlNames.Conjunction.ToString()]).SelectedIndex);
                                 }
                                 catch(Exception exp)
                                 {
@@ -667,7 +667,7 @@ namespace SelriVel.Tools.SearchUI
 
                             if (FilterPanel.Controls.ContainsKey(ControlNames.SearchWord.ToString()))
                             {
-                                 SearchString = ((ComboBox)(object)FilterPanel.Controls[ControlNames.SearchWord.ToString()]).Text;
+                                 SearchString = ((ComboBox)FilterPanel.Controls[ControlNames.SearchWord.ToString()]).Text;
                                  // This result is then replaced by the lookup below whenever the
                                  // panel has a name. The named "comboBox_" box is the one that
                                  // decides the value sent.
@@ -676,13 +676,13 @@ namespace SelriVel.Tools.SearchUI
 
                             if (FilterPanel.Controls.ContainsKey(ControlNames.Conjunction.ToString()))
                             {
-                                Conjuntion = Convert.ToString(((ComboBox)(object)FilterPanel.Controls[ControlNames.Conjunction.ToString()]).SelectedIndex);
+                                Conjuntion = Convert.ToString(((ComboBox)FilterPanel.Controls[ControlNames.Conjunction.ToString()]).SelectedIndex);
                             }
                             if (!String.IsNullOrEmpty(FilterPanel.Name) && FilterPanel.Name.ToLower()!=ControlNames.Conjunction.ToString().ToLower())
                             {
                                 // Boolean rows hold their choice in a combo box named "comboBox_"
                                 // plus the criteria name, as created by addComboBoxFilterForField.
-                                ComboBox _cmb = (ComboBox)(object)FilterPanel.Controls[m_NamingConvention_ComboBox + FilterPanel.Name];
+                                ComboBox _cmb = (ComboBox)FilterPanel.Controls[m_NamingConvention_ComboBox + FilterPanel.Name];
                                 ComboBoxItem _item = (ComboBoxItem)_cmb.SelectedItem;
                                 SearchString = GetBooleanString(_item, _cmb.Name);
                             }
@@ -699,12 +699,12 @@ namespace SelriVel.Tools.SearchUI
 
                             if (FilterPanel.Controls.ContainsKey(ControlNames.SearchWord.ToString()))
                             {
-                                SearchString = ((TextBox)(object)FilterPanel.Controls[ControlNames.SearchWord.ToString()]).Text;
+                                SearchString = ((TextBox)FilterPanel.Controls[ControlNames.SearchWord.ToString()]).Text;
                                 SearchString = SearchString.Trim();
                             }
                             if (FilterPanel.Controls.ContainsKey(ControlNames.Conjunction.ToString()))
                             {
-                                Conjuntion = Convert.ToString(((ComboBox)(object)FilterPanel.Controls[ControlNames.Conjunction.ToString()]).SelectedIndex);
+                                Conjuntion = Convert.ToString(((ComboBox)FilterPanel.Controls[ControlNames.Conjunction.ToString()]).SelectedIndex);
                             }
 
                             // A handler must be subscribed to IsInValidStringEvent. Otherwise this
@@ -816,25 +816,25 @@ namespace SelriVel.Tools.SearchUI
                         {
                             if (FilterPanel.Controls.ContainsKey(ControlNames.StartDate.ToString()))
                             {
-                                ((DateTimePicker)(object)FilterPanel.Controls[ControlNames.StartDate.ToString()]).Value = DateTime.Today.AddMonths(-1);
+                                ((DateTimePicker)FilterPanel.Controls[ControlNames.StartDate.ToString()]).Value = DateTime.Today.AddMonths(-1);
                             }
                             if (FilterPanel.Controls.ContainsKey(ControlNames.EndDate.ToString()))
                             {
-                                ((DateTimePicker)(object)FilterPanel.Controls[ControlNames.EndDate.ToString()]).Value = DateTime.Now;
+                                ((DateTimePicker)FilterPanel.Controls[ControlNames.EndDate.ToString()]).Value = DateTime.Now;
                             }
                         }
                         else if (m_objQueryBuilder.isBooleanFilter(FilterPanel.Name, _ItemType))
                         {
                             // Boolean rows go back to their first item.
-                            FilterPanel.Controls[m_NamingConvention_ComboBox + FilterPanel.Name].Text = ((ComboBox)(object)FilterPanel.Controls[m_NamingConvention_ComboBox + FilterPanel.Name]).Items[0].ToString();
-                            ((ComboBox)(object)FilterPanel.Controls[m_NamingConvention_ComboBox + FilterPanel.Name]).SelectedIndex = 0;
-                            ((ComboBox)(object)FilterPanel.Controls[ControlNames.Conjunction.ToString()]).SelectedIndex = 0;
+                            FilterPanel.Controls[m_NamingConvention_ComboBox + FilterPanel.Name].Text = ((ComboBox)FilterPanel.Controls[m_NamingConvention_ComboBox + FilterPanel.Name]).Items[0].ToString();
+                            ((ComboBox)FilterPanel.Controls[m_NamingConvention_ComboBox + FilterPanel.Name]).SelectedIndex = 0;
+                            ((ComboBox)FilterPanel.Controls[ControlNames.Conjunction.ToString()]).SelectedIndex = 0;
                         }
                         else if (FilterPanel.Controls.ContainsKey(ControlNames.SearchWord.ToString()))
                         {
                             FilterPanel.Controls[ControlNames.SearchWord.ToString()].Text = string.Empty;
                         }
-                        ((ComboBox)(object)FilterPanel.Controls[ControlNames.Conjunction.ToString()]).SelectedIndex = 0;
+                        ((ComboBox)FilterPanel.Controls[ControlNames.Conjunction.ToString()]).SelectedIndex = 0;
                     }
                     catch (Exception exp)
                     {

@@ -595,7 +595,7 @@ namespace SelriVel.Tools.SearchUI
                     {
                         if (MessageClass.m_HeaderColNamesAndTheirImages.ContainsKey(ColumnName))
                         {
-                            l_objImage = MessageClass.m_HeaderColNamesAndTheirImages[ColumnName] as Image;
+                            l_objImage = MessageClass.m_HeaderColNamesAndTheirImages[ColumnName];
                         }
                     }
                 }
@@ -857,8 +857,7 @@ namespace SelriVel.Tools.SearchUI
                             }
                             else
                             {
-                                Object cellObjectValue = (Object)cellValue;
-                                objTreeListRow.Cells.Add(new TreeListCell(cellObjectValue));
+                                objTreeListRow.Cells.Add(new TreeListCell(cellValue));
                             }
                         }
                     }

@@ -191,8 +191,7 @@ namespace SysFramework.Tools.SysDataGridView
             {
                 // Errors such as indexes out of range or a missing source are swallowed, which
                 // leaves the cell empty.
-                object value = this.m_dtCacheSource.Rows[e.RowIndex][e.ColumnIndex];
-                e.Value = value;
+                e.Value = this.m_dtCacheSource.Rows[e.RowIndex][e.ColumnIndex];
             }
             catch (Exception)
             {
