@@ -477,7 +477,7 @@ namespace SelriVel.Tools.SearchUI
         {
             string strMethodName = "CreateFilterCriteriaDictionary";
 
-            Dictionary<string, FilterCriteria> p_FilterCriteriaDictionary = null;
+            Dictionary<string, FilterCriteria> _FilterCriteriaDictionary = null;
 
             XmlDocument _XmlDoc = null;
             XmlNodeList _nodes = null;
@@ -513,7 +513,7 @@ namespace SelriVel.Tools.SearchUI
                         throw new Exception("Unable to find tag '" + p_TagName + "' in xml file.");
                     }
 
-                    p_FilterCriteriaDictionary = new Dictionary<string, FilterCriteria>();
+                    _FilterCriteriaDictionary = new Dictionary<string, FilterCriteria>();
 
                     FilterCriteria _FilterCriteriaToAdd;
 
@@ -539,9 +539,9 @@ namespace SelriVel.Tools.SearchUI
 
                                 // On a duplicate name the first entry is kept and the later one is
                                 // only logged.
-                                if (!p_FilterCriteriaDictionary.ContainsKey(_FilterCriteriaToAdd.Name))
+                                if (!_FilterCriteriaDictionary.ContainsKey(_FilterCriteriaToAdd.Name))
                                 {
-                                    p_FilterCriteriaDictionary.Add(_FilterCriteriaToAdd.Name, _FilterCriteriaToAdd);
+                                    _FilterCriteriaDictionary.Add(_FilterCriteriaToAdd.Name, _FilterCriteriaToAdd);
                                 }
                                 else
                                 {
@@ -577,7 +577,7 @@ namespace SelriVel.Tools.SearchUI
 
             // The result is null when the file, data or tag is missing or any parsing step fails.
             // It is empty or partial when individual nodes fail.
-            return p_FilterCriteriaDictionary;
+            return _FilterCriteriaDictionary;
         }
 
         #endregion creates filter dictionary from xml FieldMenu
@@ -938,9 +938,9 @@ namespace SelriVel.Tools.SearchUI
             return toret;
         }
 
-        private void AddDefaultFilterControls(Dictionary<MessagingItemType, Dictionary<String, FilterCriteria>> p_FilterCriteriaArrayList)
+        private void AddDefaultFilterControls(Dictionary<MessagingItemType, Dictionary<String, FilterCriteria>> p_FilterCriteriaMainDictionary)
         {
-            foreach (Dictionary<String, FilterCriteria> list in p_FilterCriteriaArrayList.Values)
+            foreach (Dictionary<String, FilterCriteria> list in p_FilterCriteriaMainDictionary.Values)
             {
                 try
                 {
@@ -1407,7 +1407,7 @@ namespace SelriVel.Tools.SearchUI
 
         private void AddCriteriaToToolStrip(FilterCriteria newCriteria)
         {
-            String strMethodName = null;
+            String strKey = null;
             try
             {
                 // Clicking the cross puts the criteria back into its menu.
@@ -1415,8 +1415,8 @@ namespace SelriVel.Tools.SearchUI
                 ToolStripItem _item = new ToolStripMenuItem();
                 _item.Name = newCriteria.Name;
 
-                strMethodName = "SEARCHUSERCONTROL_CRITERIA_" + newCriteria.Name.ToUpper();
-                _item.Text = ResourceFetcher.GetStringValue(strMethodName);
+                strKey = "SEARCHUSERCONTROL_CRITERIA_" + newCriteria.Name.ToUpper();
+                _item.Text = ResourceFetcher.GetStringValue(strKey);
 
                 Get_SubCriteriaToolStripBtn(newCriteria).DropDownItems.Add(_item);
             }
@@ -1427,7 +1427,7 @@ namespace SelriVel.Tools.SearchUI
             finally
             {
                 newCriteria = null;
-                strMethodName = null;
+                strKey = null;
             }
         }
 

@@ -358,7 +358,7 @@ namespace SelriVel.Tools.SearchUI
         internal object GetCellValue(object TagValue, string ColumnName, out bool MatchFound)
         {
             string l_strMethodName = "GetCellValue";
-            object obj = null;
+            object objCellValue = null;
             MatchFound = false;
             try
             {
@@ -371,7 +371,7 @@ namespace SelriVel.Tools.SearchUI
                         if (Rows[i].Tag.Equals(TagValue))
                         {
                             MatchFound = true;
-                            obj = Rows[i].Cells[ColumnName].Value;
+                            objCellValue = Rows[i].Cells[ColumnName].Value;
                             break;
                         }
                     }
@@ -386,7 +386,7 @@ namespace SelriVel.Tools.SearchUI
                 TagValue = null;
                 ColumnName = null;
             }
-            return obj;
+            return objCellValue;
         }
         #endregion
         #region SetCellValue
