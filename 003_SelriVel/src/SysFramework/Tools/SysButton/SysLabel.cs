@@ -6,7 +6,7 @@ namespace SysFramework.Tools.SysButton
     public class SysLabel : Label
     {
         private Control m_parent;
-        Point PanelMouseDownLocation;
+        Point LabelMouseDownLocation;
         internal bool m_movable = false;
 
         public bool Movable
@@ -28,8 +28,8 @@ namespace SysFramework.Tools.SysButton
                     // shifts the window by the pointer's offset from the press point. Pressed at
                     // (10,5), mouse at (14,5): the window moves 4 right and the pointer is back at
                     // (10,5).
-                    m_parent.Left += e.X - PanelMouseDownLocation.X;
-                    m_parent.Top += e.Y - PanelMouseDownLocation.Y;
+                    m_parent.Left += e.X - LabelMouseDownLocation.X;
+                    m_parent.Top += e.Y - LabelMouseDownLocation.Y;
                     return;
                 }
             }
@@ -65,7 +65,7 @@ namespace SysFramework.Tools.SysButton
                 }
                 if (e.Button == MouseButtons.Left)
                 {
-                    PanelMouseDownLocation = e.Location;
+                    LabelMouseDownLocation = e.Location;
                 }
             }
         }

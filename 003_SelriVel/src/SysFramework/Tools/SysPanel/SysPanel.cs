@@ -39,7 +39,7 @@ namespace SysFramework.Tools.SysPanel
 
         public bool f_blnCurvedge = false;
 
-        public enum MyEnum
+        public enum BorderColor
         {
             Default,
             Black,
@@ -48,11 +48,11 @@ namespace SysFramework.Tools.SysPanel
             Green,
         }
 
-        private MyEnum dx;
-        public  MyEnum PanelBorderColor
+        private BorderColor m_panelBorderColor;
+        public  BorderColor PanelBorderColor
         {
-            get { return dx; }
-            set { dx = value; }
+            get { return m_panelBorderColor; }
+            set { m_panelBorderColor = value; }
         }
 
         [System.ComponentModel.Browsable(true)]
