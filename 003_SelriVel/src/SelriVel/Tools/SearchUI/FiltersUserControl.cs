@@ -8,7 +8,6 @@ namespace SelriVel.Tools.SearchUI
     using System.ComponentModel;
     using System.Data;
     using System.Drawing;
-    using System.Runtime.CompilerServices;
     using System.Text;
     using System.Windows.Forms;
     using Classes;
@@ -163,7 +162,6 @@ namespace SelriVel.Tools.SearchUI
         /// <summary>
         /// to initialise default UI, called from constructor
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void init()
         {
             string strMethodName = "init";
@@ -207,7 +205,6 @@ namespace SelriVel.Tools.SearchUI
         /// <summary>
         /// to initialise UI with query saved earlier, called from constructor
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void initSavedUI(QueryBuilderClass p_objQueryBuilder)
         {
             string strMethodName = "init";
@@ -244,7 +241,6 @@ namespace SelriVel.Tools.SearchUI
 
         #region Language Specific Content
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal void initLocalizationStrings()
         {
             string strMethodName = "initLocalizationStrings";
@@ -340,7 +336,7 @@ namespace SelriVel.Tools.SearchUI
                                     }
                                     else if ((control is ComboBox))
                                     {
-                                        _cmb = (ComboBox)(object)control;
+                                        _cmb = (ComboBox)control;
 
                                         if (control.Name != null)
                                         {
@@ -396,7 +392,6 @@ namespace SelriVel.Tools.SearchUI
         /// to change language contents of combo box item `inside` a combo box
         /// </summary>
         /// <param name="comboBox"></param>  
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ChangeLanguageOfComboBoxItems(ref ComboBox comboBox)
         {
             string strMethodName = "ChangeLanguageOfComboBoxItems";
@@ -433,7 +428,6 @@ namespace SelriVel.Tools.SearchUI
         /// Changes tool strip item language and tooltip
         /// </summary>
         /// <param name="p_toolStripItems"></param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void set_ToolStripMenuItemText(ToolStripItemCollection p_toolStripItems)
         {
             string strMethodName = "set_ToolStripMenuItemText";
@@ -479,12 +473,11 @@ namespace SelriVel.Tools.SearchUI
 
         #region creates filter dictionary from xml FieldMenu
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Dictionary<string, FilterCriteria> CreateFilterCriteriaDictionary(string p_TagName, MessagingItemType p_ItemType)
         {
             string strMethodName = "CreateFilterCriteriaDictionary";
 
-            Dictionary<string, FilterCriteria> p_FilterCriteriaDictionary = null;
+            Dictionary<string, FilterCriteria> _FilterCriteriaDictionary = null;
 
             XmlDocument _XmlDoc = null;
             XmlNodeList _nodes = null;
@@ -520,7 +513,7 @@ namespace SelriVel.Tools.SearchUI
                         throw new Exception("Unable to find tag '" + p_TagName + "' in xml file.");
                     }
 
-                    p_FilterCriteriaDictionary = new Dictionary<string, FilterCriteria>();
+                    _FilterCriteriaDictionary = new Dictionary<string, FilterCriteria>();
 
                     FilterCriteria _FilterCriteriaToAdd;
 
@@ -546,9 +539,9 @@ namespace SelriVel.Tools.SearchUI
 
                                 // On a duplicate name the first entry is kept and the later one is
                                 // only logged.
-                                if (!p_FilterCriteriaDictionary.ContainsKey(_FilterCriteriaToAdd.Name))
+                                if (!_FilterCriteriaDictionary.ContainsKey(_FilterCriteriaToAdd.Name))
                                 {
-                                    p_FilterCriteriaDictionary.Add(_FilterCriteriaToAdd.Name, _FilterCriteriaToAdd);
+                                    _FilterCriteriaDictionary.Add(_FilterCriteriaToAdd.Name, _FilterCriteriaToAdd);
                                 }
                                 else
                                 {
@@ -584,14 +577,13 @@ namespace SelriVel.Tools.SearchUI
 
             // The result is null when the file, data or tag is missing or any parsing step fails.
             // It is empty or partial when individual nodes fail.
-            return p_FilterCriteriaDictionary;
+            return _FilterCriteriaDictionary;
         }
 
         #endregion creates filter dictionary from xml FieldMenu
 
         #region AddFilters_Functionality
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal QueryBuilderClass StartQueryBuilding()
         {
             String startDateTimeFormat = "12:00:00 AM";
@@ -634,7 +626,7 @@ namespace SelriVel.Tools.SearchUI
                             {
                                 DateTime startDate;
 
-                                startDate = ((DateTimePicker)(object)FilterPanel.Controls[ControlNames.StartDate.ToString()]).Value;
+                                startDate = ((DateTimePicker)FilterPanel.Controls[ControlNames.StartDate.ToString()]).Value;
                                 // Only the date part of each picker is kept. The fixed times
                                 // stretch the range over whole days: the start becomes midnight of
                                 // the start day, and the end becomes 11:59:59 PM of the end day.
@@ -646,7 +638,7 @@ namespace SelriVel.Tools.SearchUI
                             {
                                 DateTime endDate;
 
-                                endDate = ((DateTimePicker)(object)FilterPanel.Controls[ControlNames.EndDate.ToString()]).Value;
+                                endDate = ((DateTimePicker)FilterPanel.Controls[ControlNames.EndDate.ToString()]).Value;
                                 eDate = Convert.ToString(endDate.ToShortDateString());
                                 eDate = eDate + " " + endDateTimeFormat;
                             }
@@ -658,7 +650,7 @@ namespace SelriVel.Tools.SearchUI
                                     // The conjunction is passed as the selected index in text
                                     // form: "0" for NONE, "1" for OR, "2" for AND. If reading it
                                     // fails, "0" (NONE) is used.
-                                    Conjuntion = Convert.ToString(((ComboBox)(object)FilterPanel.Controls[ControlNames.Conjunction.ToString()]).SelectedIndex);
+                                    Conjuntion = Convert.ToString(((ComboBox)FilterPanel.Controls[ControlNames.Conjunction.ToString()]).SelectedIndex);
                                 }
                                 catch(Exception exp)
                                 {
@@ -675,7 +667,7 @@ namespace SelriVel.Tools.SearchUI
 
                             if (FilterPanel.Controls.ContainsKey(ControlNames.SearchWord.ToString()))
                             {
-                                 SearchString = ((ComboBox)(object)FilterPanel.Controls[ControlNames.SearchWord.ToString()]).Text;
+                                 SearchString = ((ComboBox)FilterPanel.Controls[ControlNames.SearchWord.ToString()]).Text;
                                  // This result is then replaced by the lookup below whenever the
                                  // panel has a name. The named "comboBox_" box is the one that
                                  // decides the value sent.
@@ -684,13 +676,13 @@ namespace SelriVel.Tools.SearchUI
 
                             if (FilterPanel.Controls.ContainsKey(ControlNames.Conjunction.ToString()))
                             {
-                                Conjuntion = Convert.ToString(((ComboBox)(object)FilterPanel.Controls[ControlNames.Conjunction.ToString()]).SelectedIndex);
+                                Conjuntion = Convert.ToString(((ComboBox)FilterPanel.Controls[ControlNames.Conjunction.ToString()]).SelectedIndex);
                             }
                             if (!String.IsNullOrEmpty(FilterPanel.Name) && FilterPanel.Name.ToLower()!=ControlNames.Conjunction.ToString().ToLower())
                             {
                                 // Boolean rows hold their choice in a combo box named "comboBox_"
                                 // plus the criteria name, as created by addComboBoxFilterForField.
-                                ComboBox _cmb = (ComboBox)(object)FilterPanel.Controls[m_NamingConvention_ComboBox + FilterPanel.Name];
+                                ComboBox _cmb = (ComboBox)FilterPanel.Controls[m_NamingConvention_ComboBox + FilterPanel.Name];
                                 ComboBoxItem _item = (ComboBoxItem)_cmb.SelectedItem;
                                 SearchString = GetBooleanString(_item, _cmb.Name);
                             }
@@ -707,12 +699,12 @@ namespace SelriVel.Tools.SearchUI
 
                             if (FilterPanel.Controls.ContainsKey(ControlNames.SearchWord.ToString()))
                             {
-                                SearchString = ((TextBox)(object)FilterPanel.Controls[ControlNames.SearchWord.ToString()]).Text;
+                                SearchString = ((TextBox)FilterPanel.Controls[ControlNames.SearchWord.ToString()]).Text;
                                 SearchString = SearchString.Trim();
                             }
                             if (FilterPanel.Controls.ContainsKey(ControlNames.Conjunction.ToString()))
                             {
-                                Conjuntion = Convert.ToString(((ComboBox)(object)FilterPanel.Controls[ControlNames.Conjunction.ToString()]).SelectedIndex);
+                                Conjuntion = Convert.ToString(((ComboBox)FilterPanel.Controls[ControlNames.Conjunction.ToString()]).SelectedIndex);
                             }
 
                             // A handler must be subscribed to IsInValidStringEvent. Otherwise this
@@ -754,7 +746,6 @@ namespace SelriVel.Tools.SearchUI
         /// to get `true` or `false` from combo box selected/ typed string
         /// works for `hasattachment` and `importance` fields
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private String GetBooleanString(ComboBoxItem comboBoxItem, string ComboBoxName)
         {
             String strMethodName = "GetBooleanString";
@@ -808,7 +799,6 @@ namespace SelriVel.Tools.SearchUI
         /// <summary>
         /// clears `inside` container called flowLayout Panel
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal void ClearFlowLayoutPanelFilters()
         {
             try
@@ -826,25 +816,25 @@ namespace SelriVel.Tools.SearchUI
                         {
                             if (FilterPanel.Controls.ContainsKey(ControlNames.StartDate.ToString()))
                             {
-                                ((DateTimePicker)(object)FilterPanel.Controls[ControlNames.StartDate.ToString()]).Value = DateTime.Today.AddMonths(-1);
+                                ((DateTimePicker)FilterPanel.Controls[ControlNames.StartDate.ToString()]).Value = DateTime.Today.AddMonths(-1);
                             }
                             if (FilterPanel.Controls.ContainsKey(ControlNames.EndDate.ToString()))
                             {
-                                ((DateTimePicker)(object)FilterPanel.Controls[ControlNames.EndDate.ToString()]).Value = DateTime.Now;
+                                ((DateTimePicker)FilterPanel.Controls[ControlNames.EndDate.ToString()]).Value = DateTime.Now;
                             }
                         }
                         else if (m_objQueryBuilder.isBooleanFilter(FilterPanel.Name, _ItemType))
                         {
                             // Boolean rows go back to their first item.
-                            FilterPanel.Controls[m_NamingConvention_ComboBox + FilterPanel.Name].Text = ((ComboBox)(object)FilterPanel.Controls[m_NamingConvention_ComboBox + FilterPanel.Name]).Items[0].ToString();
-                            ((ComboBox)(object)FilterPanel.Controls[m_NamingConvention_ComboBox + FilterPanel.Name]).SelectedIndex = 0;
-                            ((ComboBox)(object)FilterPanel.Controls[ControlNames.Conjunction.ToString()]).SelectedIndex = 0;
+                            FilterPanel.Controls[m_NamingConvention_ComboBox + FilterPanel.Name].Text = ((ComboBox)FilterPanel.Controls[m_NamingConvention_ComboBox + FilterPanel.Name]).Items[0].ToString();
+                            ((ComboBox)FilterPanel.Controls[m_NamingConvention_ComboBox + FilterPanel.Name]).SelectedIndex = 0;
+                            ((ComboBox)FilterPanel.Controls[ControlNames.Conjunction.ToString()]).SelectedIndex = 0;
                         }
                         else if (FilterPanel.Controls.ContainsKey(ControlNames.SearchWord.ToString()))
                         {
                             FilterPanel.Controls[ControlNames.SearchWord.ToString()].Text = string.Empty;
                         }
-                        ((ComboBox)(object)FilterPanel.Controls[ControlNames.Conjunction.ToString()]).SelectedIndex = 0;
+                        ((ComboBox)FilterPanel.Controls[ControlNames.Conjunction.ToString()]).SelectedIndex = 0;
                     }
                     catch (Exception exp)
                     {
@@ -866,7 +856,6 @@ namespace SelriVel.Tools.SearchUI
         /// Add all filters to Tool strip drop down
         /// After Excluding filters loaded at load time
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AddAllMenuItemInToolStrip()
         {
             try
@@ -915,7 +904,6 @@ namespace SelriVel.Tools.SearchUI
         /// </summary>
         /// <param name="p_criteria"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private ToolStripMenuItem Get_SubCriteriaToolStripBtn(FilterCriteria p_criteria)
         {
             ToolStripMenuItem toret = null;
@@ -950,10 +938,9 @@ namespace SelriVel.Tools.SearchUI
             return toret;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private void AddDefaultFilterControls(Dictionary<MessagingItemType, Dictionary<String, FilterCriteria>> p_FilterCriteriaArrayList)
+        private void AddDefaultFilterControls(Dictionary<MessagingItemType, Dictionary<String, FilterCriteria>> p_FilterCriteriaMainDictionary)
         {
-            foreach (Dictionary<String, FilterCriteria> list in p_FilterCriteriaArrayList.Values)
+            foreach (Dictionary<String, FilterCriteria> list in p_FilterCriteriaMainDictionary.Values)
             {
                 try
                 {
@@ -971,7 +958,6 @@ namespace SelriVel.Tools.SearchUI
         /// clears inside flowLayout panel on first load and adds default search controls
         /// </summary>
         /// <param name="p_FilterCriteriaArrayList">filters to add</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AddDefaultFilterControls(Dictionary<String, FilterCriteria> p_unSelectedFilterDictionary)
         {
             // The entries are copied so that adding rows, which edits the tool strip and the
@@ -1005,7 +991,6 @@ namespace SelriVel.Tools.SearchUI
         /// load filters for saved query to ui
         /// </summary>
         /// <param name="p_FilterCriteriaArrayList">filters to add</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal void LoadFilterControls(Dictionary<MessagingItemType, Dictionary<FilterType, ArrayList>> p_filtersToLoad)
         {
             try
@@ -1040,7 +1025,6 @@ namespace SelriVel.Tools.SearchUI
         /// load filters for saved query to ui
         /// </summary>
         /// <param name="p_FilterCriteriaArrayList">filters to add</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void LoadFilterControls(MessagingItemType p_itemType, Dictionary<FilterType, ArrayList> p_filterDictionaryToLoad)
         {
             try
@@ -1096,7 +1080,6 @@ namespace SelriVel.Tools.SearchUI
 
        
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AddMenuItemInToolStrip(ToolStripMenuItem p_dropDownButton, String p_Name, string p_Display_name)
         {
             try
@@ -1109,7 +1092,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AddMenuItemInToolStrip(ToolStripMenuItem p_dropDownButton, String p_Name, string p_Display_name, bool p_isHidden)
         {
             string Key = "";
@@ -1147,7 +1129,6 @@ namespace SelriVel.Tools.SearchUI
         /// <summary>
         /// Add Filter Controls for a criteria
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addFilterControlsToPanel(String p_name)
         {
             try
@@ -1174,7 +1155,6 @@ namespace SelriVel.Tools.SearchUI
         /// <summary>
         /// add filter control fields for loading saved queries
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addFilterControlsToPanel(FilterCriteria p_criteria, PrinoVex.ISearch.ISearch.Filter p_iSearchFilter)
         {
             int FilterControlsTotalWidth = 0,
@@ -1302,7 +1282,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private List<string> GetConjunctionList()
         {
             String strMethodName = "GetConjunctionList";
@@ -1334,7 +1313,6 @@ namespace SelriVel.Tools.SearchUI
             return conjunctionList;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addComboBoxFilterForField(FilterCriteria p_criteria, Size p_size, ref FlowLayoutPanel f_dynamicPanel)
         {
             String strMethodName = "addComboBoxFilterForField";
@@ -1370,7 +1348,6 @@ namespace SelriVel.Tools.SearchUI
         /// </summary>
         /// <param name="FieldName"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Dictionary<String, String> GetComboBoxItemNameAndDisplayNameForField(string FieldName)
         {
             String strMethodName = "GetComboBoxItemNameAndDisplayNameForField";
@@ -1404,13 +1381,11 @@ namespace SelriVel.Tools.SearchUI
             return _DictItemNameAndDisplayName;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addComboBoxControl()
         {
             String strMethodName = "addComboBoxControl";
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void RemoveCriteriaFromToolStrip(FilterCriteria p_criteria)
         {
             try
@@ -1430,10 +1405,9 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AddCriteriaToToolStrip(FilterCriteria newCriteria)
         {
-            String strMethodName = null;
+            String strKey = null;
             try
             {
                 // Clicking the cross puts the criteria back into its menu.
@@ -1441,8 +1415,8 @@ namespace SelriVel.Tools.SearchUI
                 ToolStripItem _item = new ToolStripMenuItem();
                 _item.Name = newCriteria.Name;
 
-                strMethodName = "SEARCHUSERCONTROL_CRITERIA_" + newCriteria.Name.ToUpper();
-                _item.Text = ResourceFetcher.GetStringValue(strMethodName);
+                strKey = "SEARCHUSERCONTROL_CRITERIA_" + newCriteria.Name.ToUpper();
+                _item.Text = ResourceFetcher.GetStringValue(strKey);
 
                 Get_SubCriteriaToolStripBtn(newCriteria).DropDownItems.Add(_item);
             }
@@ -1453,11 +1427,10 @@ namespace SelriVel.Tools.SearchUI
             finally
             {
                 newCriteria = null;
-                strMethodName = null;
+                strKey = null;
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addCrossButton(String p_name, ref FlowLayoutPanel p_dynamicPanel)
         {
             // The control width is set to 0 and then to the cross button width (21) on every row
@@ -1486,7 +1459,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addFilterCriteriaImage(string p_name, MessagingItemType p_itemType, ref FlowLayoutPanel p_dynamicPanel)
         {
             try
@@ -1526,7 +1498,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void crossBtn_Click(object sender, EventArgs e)
         {
             FilterCriteria _criteria;
@@ -1560,7 +1531,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private ComboBox CreateComboBox(String p_name, List<String> p_source, Size p_size)
         {
             ComboBox cmbBox = null;
@@ -1596,7 +1566,6 @@ namespace SelriVel.Tools.SearchUI
             return cmbBox;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private ComboBox CreateComboBox(String p_ComboBoxName, Dictionary<String, String> p_DictItemNameAndDisplayName, int SelectedIndex, Size p_size)
         {
             ComboBox cmbBox = null;
@@ -1640,7 +1609,6 @@ namespace SelriVel.Tools.SearchUI
             return cmbBox;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addBooleanFilterControls(ref FlowLayoutPanel p_dynamicPanel, string p_value)
         {
             try
@@ -1653,7 +1621,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addComboBoxForBooleanFilter(String p_name, string p_value, ref FlowLayoutPanel p_dynamicPanel)
         {
             try
@@ -1692,7 +1659,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addComboBoxFilter(
             String p_ComboBoxName, Dictionary<String, String> ItemNameAndDispName,
             int SelectedIndex , Size p_size, ref FlowLayoutPanel p_dynamicPanel
@@ -1724,7 +1690,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addStringFilterControls(ref FlowLayoutPanel p_dynamicPanel, string p_value)
         {
             try
@@ -1740,7 +1705,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addFilterNameLable(String p_name, ref FlowLayoutPanel p_dynamicPanel)
         {
             string Key = "";
@@ -1792,7 +1756,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addTextBox(String p_name, string p_value, int width, int height, ref FlowLayoutPanel p_dynamicPanel)
         {
             TextBox txtSearchFilter = new TextBox();
@@ -1823,7 +1786,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addDateFilterControls(ref Panel p_dynamicPanel)
         {
             try
@@ -1858,7 +1820,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void addDateFilterControls(ref FlowLayoutPanel p_dynamicPanel, String p_startDate, String p_endDate)
         {
             try
@@ -1966,7 +1927,6 @@ namespace SelriVel.Tools.SearchUI
 
         #region Event Handlers
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void flowLayoutPanel_ControlAdded(object sender, ControlEventArgs e)
         {
             try
@@ -2002,7 +1962,6 @@ namespace SelriVel.Tools.SearchUI
         }
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void txtSearchString_KeyPress(object sender, KeyPressEventArgs e)
         {
             try
@@ -2018,7 +1977,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void txtSearchString_TextChanged(object sender, EventArgs e)
         {
             try
@@ -2060,7 +2018,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void BtnAddCriteria_DropDownItemClicked(object sender, ToolStripItemClickedEventArgs e)
         {
             try
@@ -2080,7 +2037,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void chkBoxOnlyAttachments_CheckStateChanged(object sender, EventArgs e)
         {
             try
@@ -2095,7 +2051,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ControlClicked(object sender, EventArgs e)
         {
             try
@@ -2113,7 +2068,6 @@ namespace SelriVel.Tools.SearchUI
 
         #endregion
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null))
@@ -2125,7 +2079,6 @@ namespace SelriVel.Tools.SearchUI
 
         #region Windows Form Designer generated code
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
