@@ -1,4 +1,3 @@
-using System.Runtime.CompilerServices;
 using log4net.Config;
 using System;
 using System.Collections;
@@ -19,7 +18,6 @@ namespace PrinoVex.ISearch.EMLSearch
 		/// </summary>
 		internal static bool m_StopSearch;
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public EMLSearch()
 		{
 			// Failures are logged and never thrown, so the object can still be created without

@@ -10,8 +10,6 @@ namespace PrinoVex.ISearch.EMLSearch
 
     using System.Reflection;
 
-    using System.Runtime.CompilerServices;
-
     using System.Text;
 
 
@@ -56,7 +54,6 @@ namespace PrinoVex.ISearch.EMLSearch
 
         #region Private Methods
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private string[] getSearchFolderPath(string rootIndexFolderPath, bool isAttachSearch, Dictionary<SearchFilterItem, ISearch.Filter[]> ObjMultiFilter)
         {
             string[] strFolderList = null;
@@ -127,7 +124,6 @@ namespace PrinoVex.ISearch.EMLSearch
 
         #region Internal Methods
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         internal Result[] SearchDocument(SearchParams p_Params, bool isAttachSearch)
         {
             Result[] results = null;
@@ -198,7 +194,6 @@ namespace PrinoVex.ISearch.EMLSearch
 
         #region Search Methods
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private StringBuilder preparePartialQuery(Dictionary<SearchFilterItem, ISearch.Filter[]> ObjMultiFilter, SearchFilterItem filterType)
         {
             StringBuilder query = new StringBuilder();
@@ -268,7 +263,6 @@ namespace PrinoVex.ISearch.EMLSearch
             return query;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private string replaceSpecialChar(string text)
         {
             try
@@ -291,7 +285,6 @@ namespace PrinoVex.ISearch.EMLSearch
             return text;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Result[] SearchConcept(Dictionary<SearchFilterItem, ISearch.Filter[]> ObjMultiFilter, bool IsAttachmentSearch, bool RemoveDuplicates)
         {
             QueryParser parser = null;
@@ -653,7 +646,6 @@ namespace PrinoVex.ISearch.EMLSearch
             return objResults;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AddResult(ref List<string> SearchResultsItemIDsList, ref List<Result> SearchResult, Document doc, string MD5, bool RemoveDuplicates)
         {
             Result objResult = null;
@@ -703,7 +695,6 @@ namespace PrinoVex.ISearch.EMLSearch
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Result[] SearchConceptForRegularExpression(Dictionary<SearchFilterItem, ISearch.Filter[]> ObjMultiFilter, bool IsAttachmentSearch, bool RemoveDuplicates)
         {
             List<Query> AndConjunctionQueries = null;
@@ -776,7 +767,6 @@ namespace PrinoVex.ISearch.EMLSearch
             return MergerdResults;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private MessagingItemType GetItemType(string itemType)
         {
             MessagingItemType messagingItemType = MessagingItemType.NONE;
@@ -800,7 +790,6 @@ namespace PrinoVex.ISearch.EMLSearch
             return messagingItemType;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private List<string> GetListOfFolderIDsInwhichToSearch(Dictionary<SearchFilterItem, ISearch.Filter[]> ObjMultiFilter)
         {
             List<string> SearchFolderIDsList = new List<string>();
@@ -839,7 +828,6 @@ namespace PrinoVex.ISearch.EMLSearch
             return SearchFolderIDsList;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Result[] GetSearchResults(BooleanQuery ConjunctionBooleanQuery, List<string> SearchFolderIDsList, bool IsAttachmentSearch, MessagingItemType itemType, ref List<string> SearchResultsItemIDsList, bool RemoveDuplicates)
         {
             Result[] ConjunctionResults = null;
@@ -936,7 +924,6 @@ namespace PrinoVex.ISearch.EMLSearch
             return ConjunctionResults;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AddResult(ref ArrayList tempResults, Document hitDocument, object ItemIDObj, string MD5)
         {
             string MethodName = "AddResult";
@@ -969,7 +956,6 @@ namespace PrinoVex.ISearch.EMLSearch
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Result[] MergeResults(Result[] ANDConjunctionResults, Result[] ORConjunctionResults)
         {
             Result[] MergedResults = null;
@@ -1020,7 +1006,6 @@ namespace PrinoVex.ISearch.EMLSearch
             return MergedResults;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private BooleanQuery GetBooleanQueryObject(List<Query> ConjunctionQueries, Occur conjunctionType)
         {
             BooleanQuery ConjunctionBooleanQuery = new BooleanQuery();
@@ -1056,7 +1041,6 @@ namespace PrinoVex.ISearch.EMLSearch
             return ConjunctionBooleanQuery;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void GetAllFieldQueryConjunctionWise(Dictionary<SearchFilterItem, ISearch.Filter[]> ObjMultiFilter, out List<Query> AndConjunctionQueries, out List<Query> ORConjunctionQueries)
         {
             AndConjunctionQueries = new List<Query>();
@@ -1101,7 +1085,6 @@ namespace PrinoVex.ISearch.EMLSearch
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Query GetRegexQueryObject(string Field, string Expression)
         {
             Query query = null;
@@ -1128,7 +1111,6 @@ namespace PrinoVex.ISearch.EMLSearch
         /// Nothing here is caught, so a null field or a rejected type throws to the caller. In the
         /// search loops that exception is caught per hit, so only that hit is dropped.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private object ByteArrayToObject(BytesRef arrBytes)
         {
             using (MemoryStream memStream = new MemoryStream())
@@ -1210,7 +1192,6 @@ namespace PrinoVex.ISearch.EMLSearch
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private List<string> SplitWordsBySpace(string p_value)
         {
             List<string> objSearchStrList = new List<string>();
@@ -1337,7 +1318,6 @@ namespace PrinoVex.ISearch.EMLSearch
             return objSearchStrList;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private string removeSpecialChars_forStandardAnalyzer(string p_stringToAdd)
         {
             string SearchStringWithoutSpecialChar = string.Empty;
@@ -1373,7 +1353,6 @@ namespace PrinoVex.ISearch.EMLSearch
             return SearchStringWithoutSpecialChar;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private string parseDateToString(string p_dateString)
         {
             string strDate = string.Empty;
