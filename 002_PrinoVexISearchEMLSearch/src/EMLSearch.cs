@@ -148,7 +148,7 @@ namespace PrinoVex.ISearch.EMLSearch
 		{
 			// The result is null when the index path is empty or the search throws, so callers
 			// must handle null.
-			Result[] array = null;
+			Result[] results = null;
 			try
 			{
 				if (!string.IsNullOrEmpty(p_SearchParams.IndexPath))
@@ -156,8 +156,7 @@ namespace PrinoVex.ISearch.EMLSearch
 					// Cleared before each run so that a stop requested during an earlier search
 					// does not carry over into this one.
 					m_StopSearch = false;
-					SearchEML @object = new SearchEML();
-					array = @object.Search(p_SearchParams);
+					results = new SearchEML().Search(p_SearchParams);
 				}
 				else
 				{
@@ -169,7 +168,7 @@ namespace PrinoVex.ISearch.EMLSearch
 				MessageClass.ObjLogger.Error(ex.StackTrace);
 				MessageClass.ObjLogger.Error(ex.Message);
 			}
-			return array;
+			return results;
 		}
 
 		public override void StopSearch()
@@ -183,12 +182,12 @@ namespace PrinoVex.ISearch.EMLSearch
 			{
 				// The settings file is found next to the plug-in assembly, not in the working
 				// directory.
-				string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-				string path2 = Path.Combine(path, "IndexAttribute.xml");
+				string assemblyFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+				string attributeFilePath = Path.Combine(assemblyFolder, "IndexAttribute.xml");
 				// If the file is absent, every MessageClass field name keeps its existing value.
-				if (File.Exists(path2))
+				if (File.Exists(attributeFilePath))
 				{
-					XmlTextReader xmlTextReader = new XmlTextReader(path2);
+					XmlTextReader xmlTextReader = new XmlTextReader(attributeFilePath);
 					xmlTextReader.WhitespaceHandling = WhitespaceHandling.None;
 					// With no resolver, external DTDs or entities named in the file are not
 					// loaded.
@@ -206,15 +205,15 @@ namespace PrinoVex.ISearch.EMLSearch
 					// SelectSingleNode returns null for a missing node, and the catch below
 					// handles that error. Fields read before the missing node keep their new
 					// values, and later ones keep their old values.
-					MessageClass.DocID = xmlDocument.SelectSingleNode("Attributes/Common/DocID").InnerText.ToString();
-					MessageClass.DocIndex = xmlDocument.SelectSingleNode("Attributes/Common/DocIndex").InnerText.ToString();
-					MessageClass.FilePath = xmlDocument.SelectSingleNode("Attributes/Common/FilePath").InnerText.ToString();
-					MessageClass.EMLHashCode = xmlDocument.SelectSingleNode("Attributes/Common/EMLHashCode").InnerText.ToString();
-					MessageClass.DocContent = xmlDocument.SelectSingleNode("Attributes/EML/Content").InnerText.ToString();
-					MessageClass.AttachmentContent = xmlDocument.SelectSingleNode("Attributes/Attachment/Content").InnerText.ToString();
-					MessageClass.AttachmentExt = xmlDocument.SelectSingleNode("Attributes/Attachment/Extention").InnerText.ToString();
-					MessageClass.FileMetaData = xmlDocument.SelectSingleNode("Attributes/Attachment/FileMetaData").InnerText.ToString();
-					MessageClass.LocalDate = xmlDocument.SelectSingleNode("Attributes/EML/Date").InnerText.ToString();
+					MessageClass.DocID = xmlDocument.SelectSingleNode("Attributes/Common/DocID").InnerText;
+					MessageClass.DocIndex = xmlDocument.SelectSingleNode("Attributes/Common/DocIndex").InnerText;
+					MessageClass.FilePath = xmlDocument.SelectSingleNode("Attributes/Common/FilePath").InnerText;
+					MessageClass.EMLHashCode = xmlDocument.SelectSingleNode("Attributes/Common/EMLHashCode").InnerText;
+					MessageClass.DocContent = xmlDocument.SelectSingleNode("Attributes/EML/Content").InnerText;
+					MessageClass.AttachmentContent = xmlDocument.SelectSingleNode("Attributes/Attachment/Content").InnerText;
+					MessageClass.AttachmentExt = xmlDocument.SelectSingleNode("Attributes/Attachment/Extention").InnerText;
+					MessageClass.FileMetaData = xmlDocument.SelectSingleNode("Attributes/Attachment/FileMetaData").InnerText;
+					MessageClass.LocalDate = xmlDocument.SelectSingleNode("Attributes/EML/Date").InnerText;
 					xmlTextReader.Close();
 				}
 			}
