@@ -27,7 +27,7 @@ namespace PrinoVex.ISearch.EMLSearch
         //------------------ Search Session Start Methods ------------------
         internal ISearch.Result[] Search(SearchParams p_SearchParams)
         {
-            bool p_SearchAttachment = false;
+            bool isAttachSearch = false;
             ISearch.Result[] results = null;
             ISearch.Filter[] mt = null;
             SearchClass objDocumentSearch;
@@ -47,14 +47,14 @@ namespace PrinoVex.ISearch.EMLSearch
                         // attachments to the search; other filter values do not.
                         if (mt[i] != null && mt[i].Operand1 != null && mt[i].Operand1.ToString().ToUpper() == "ATTACHMENT")
                         {
-                            p_SearchAttachment = true;
+                            isAttachSearch = true;
                             break;
                         }
                     }
                 }
                 // Any failure is logged and null is returned, so callers must handle a null
                 // result.
-                results = objDocumentSearch.SearchDocument(p_SearchParams, p_SearchAttachment);
+                results = objDocumentSearch.SearchDocument(p_SearchParams, isAttachSearch);
             }
             catch (Exception ex)
             {
