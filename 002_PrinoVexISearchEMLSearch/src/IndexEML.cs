@@ -28,7 +28,7 @@ namespace PrinoVex.ISearch.EMLSearch
         /// Static lock, so saving, indexing and deleting embedded messages is serialized across all
         /// instances, not only within one.
         /// </summary>
-        static object obj1 = new object();
+        static object m_EmbeddedObjLock = new object();
         static object obj2 = new object();
         int m_threadCnt;
         int m_MailThreadPoolCnt = 0;
@@ -87,16 +87,16 @@ namespace PrinoVex.ISearch.EMLSearch
         /// All later indexing calls use the resulting state. On any failure it only logs, so the
         /// out counter may still be returned while the indexes are null.
         /// </summary>
-        internal void CreateIndex(string IndexFolderPath, string f_ID, string f_FilePath, out WorkerCounter m_objWorkerCount, string FolderID)
+        internal void CreateIndex(string IndexFolderPath, string f_ID, string f_FilePath, out WorkerCounter f_objWorkerCount, string FolderID)
         {
             string indexFolderPath = "";
-            m_objWorkerCount  = null;
+            f_objWorkerCount  = null;
             try
             {
                 ID = f_ID;
                 FilePath = f_FilePath;
                 m_IndexFolderPath = IndexFolderPath;
-                m_objWorkerCount = new WorkerCounter();
+                f_objWorkerCount = new WorkerCounter();
                 indexFolderPath = getEMLIndexFolderPath();
                 objIndexMailClass = new IndexClass();
                 objIndexMailClass.CreateIndex(indexFolderPath, getMailFolderID(FolderID));
@@ -118,7 +118,7 @@ namespace PrinoVex.ISearch.EMLSearch
         /// eventIndexComplete. The counters in MessageClass are reset only when a completion
         /// handler is attached.
         /// </summary>
-        internal void CloseIndex(WorkerCounter m_objWorkerCount, string FolderID, string filePath)
+        internal void CloseIndex(WorkerCounter f_objWorkerCount, string FolderID, string filePath)
         {
             try
             {
@@ -127,14 +127,14 @@ namespace PrinoVex.ISearch.EMLSearch
 
                 // Waits while work is still outstanding and no stop was requested. On a stop, it
                 // commits whatever has been indexed so far without waiting.
-                while (m_objWorkerCount.ActiveWorkerCount != 0 && !m_objWorkerCount.StopIndex)
+                while (f_objWorkerCount.ActiveWorkerCount != 0 && !f_objWorkerCount.StopIndex)
                 {
                     // Reset comes before the wait, so a Set left over from an earlier point when
                     // the count reached zero does not release the wait too early. Workers Set the
                     // event when their decrement reaches zero; the count is checked again at least
                     // every 100 ms, so a Set that falls between the check and Reset is not lost.
-                    m_objWorkerCount.AllWorkerCompletedEvent.Reset();
-                    m_objWorkerCount.AllWorkerCompletedEvent.WaitOne(100);
+                    f_objWorkerCount.AllWorkerCompletedEvent.Reset();
+                    f_objWorkerCount.AllWorkerCompletedEvent.WaitOne(100);
                 }
 
                 // Both indexes are committed only after the wait above, so documents from workers
@@ -171,7 +171,7 @@ namespace PrinoVex.ISearch.EMLSearch
             }
             finally
             {
-                m_objWorkerCount  = null;
+                f_objWorkerCount  = null;
                 GC.Collect();
             }
         }
@@ -667,14 +667,13 @@ namespace PrinoVex.ISearch.EMLSearch
             string AttachmentFileName = "";
             string fileExt = "";
             ArrayList arrFileMetaData = new ArrayList();
-            ThreadPoolData obj;
+            ThreadPoolData objThreadPoolData;
             AttachField f_afData = null;
             try
             {
                 if (AttachmentObj != null && AttachmentObj.Length > 0)
                 {
-                    string[] arr = MessageClass.FileMetaData.Split(',');
-                    arrFileMetaData.AddRange(arr);
+                    arrFileMetaData.AddRange(MessageClass.FileMetaData.Split(','));
 
                     m_threadCnt = AttachmentObj.Length;
                     for (int i = 0; i < AttachmentObj.Length; i++)
@@ -714,16 +713,16 @@ namespace PrinoVex.ISearch.EMLSearch
                             
 
                             #region Queue Data
-                            obj = new ThreadPoolData();
-                            obj.arrFileMetaData = arrFileMetaData;
-                            obj.Id = f_afData.AttachID;
-                            obj.attachmentFileName = AttachmentFileName;
-                            obj.hashcode = hashCode;
-                            obj.attachmentFields = f_afData;
-                            obj.attachmentHT = attachmentHT;
-                            obj.objWorkerCounter = objWorkerCounter;
-                            obj.blDecrementWorkerCounter = true;
-                            obj.FolderID = f_FolderID;
+                            objThreadPoolData = new ThreadPoolData();
+                            objThreadPoolData.arrFileMetaData = arrFileMetaData;
+                            objThreadPoolData.Id = f_afData.AttachID;
+                            objThreadPoolData.attachmentFileName = AttachmentFileName;
+                            objThreadPoolData.hashcode = hashCode;
+                            objThreadPoolData.attachmentFields = f_afData;
+                            objThreadPoolData.attachmentHT = attachmentHT;
+                            objThreadPoolData.objWorkerCounter = objWorkerCounter;
+                            objThreadPoolData.blDecrementWorkerCounter = true;
+                            objThreadPoolData.FolderID = f_FolderID;
                             // Counts the attachment before it is queued. This also runs before the
                             // owning mail's decrement in IndexExecution's finally. So while
                             // attachments are still pending, the counter cannot reach zero and
@@ -740,12 +739,12 @@ namespace PrinoVex.ISearch.EMLSearch
                                 }
                             }
                             Interlocked.Increment(ref m_AttachmentThCount);
-                            ThreadPool.QueueUserWorkItem(storeAttachment, obj);
+                            ThreadPool.QueueUserWorkItem(storeAttachment, objThreadPoolData);
                             #endregion //Queue Data
 
                             arrFileMetaData = null;
                             f_afData = null;
-                            obj = null;
+                            objThreadPoolData = null;
                         }
                         catch (Exception ex)
                         {
@@ -755,7 +754,7 @@ namespace PrinoVex.ISearch.EMLSearch
                         {
                             arrFileMetaData = null;
                             f_afData = null;
-                            obj = null;
+                            objThreadPoolData = null;
                         }
                     }
                 }
@@ -765,7 +764,7 @@ namespace PrinoVex.ISearch.EMLSearch
                 MessageClass.ObjLogger.Error(m_ClassName + " - > indexAttachment - > " + ex.StackTrace + ex.Message);
             }
             finally{
-                obj = null;
+                objThreadPoolData = null;
                 AttachmentObj = null;
                 f_afData = null;
                 objWorkerCounter = null;
@@ -796,13 +795,13 @@ namespace PrinoVex.ISearch.EMLSearch
         /// index. If no handler is attached or the handler returns null, nothing is indexed, but
         /// the counters are still released in finally.
         /// </summary>
-        private void storeAttachment(Object obj)
+        private void storeAttachment(Object ThreadPoolObj)
         {
             string AttachmentFileName = "";
             string FilePathAttch = "";
             byte[] AttachmentData = null;
             object ItemId;
-            AttachField attachField1 = null;
+            AttachField attachField = null;
             string hashCode;
             Hashtable attachmentFields_HT;
             ThreadPoolData threadpoolData = null;
@@ -813,12 +812,12 @@ namespace PrinoVex.ISearch.EMLSearch
             try
             {
                 #region Data Copy
-                threadpoolData = (ThreadPoolData)obj;
+                threadpoolData = (ThreadPoolData)ThreadPoolObj;
                 AttachmentFileName = threadpoolData.attachmentFileName;
                 ItemId = threadpoolData.Id;
                 ArrayList arrFileMetaData = threadpoolData.arrFileMetaData;
                 hashCode = threadpoolData.hashcode;
-                attachField1 = threadpoolData.attachmentFields;
+                attachField = threadpoolData.attachmentFields;
                 attachmentFields_HT = threadpoolData.attachmentHT;
                 FolderID = threadpoolData.FolderID;
                 
@@ -826,7 +825,7 @@ namespace PrinoVex.ISearch.EMLSearch
                 if (EventGetIndexAttachmentData != null)
                 {
                     
-                    objAttachment = (Attachment) EventGetIndexAttachmentData(attachField1.AttachID);
+                    objAttachment = (Attachment) EventGetIndexAttachmentData(attachField.AttachID);
                 }
 
                 if (objAttachment == null)
@@ -835,8 +834,7 @@ namespace PrinoVex.ISearch.EMLSearch
                 #endregion //Data Copy
                 string directory;
                 string invalidChars;
-                char charValue;
-                string validFilename;
+                string invalidFileNameChars;
                 long version;
                 string versionFilename;
 
@@ -848,7 +846,7 @@ namespace PrinoVex.ISearch.EMLSearch
                     // Embedded messages are saved, indexed and deleted one at a time under a static
                     // lock. Two messages with the same name write the same .eml path, so the next
                     // one is saved only once the one before is indexed and its file deleted.
-                    lock (obj1)
+                    lock (m_EmbeddedObjLock)
                     {
                         ItemEmbeddedPath = saveEmbeddedObj(objMail, AttachmentFileName);
                         #region Index Attachment
@@ -886,18 +884,16 @@ namespace PrinoVex.ISearch.EMLSearch
                         invalidChars = new string(System.IO.Path.GetInvalidPathChars());
                         foreach (char c in invalidChars)
                         {
-                            charValue = c;
-                            directory = directory.Replace(charValue.ToString(), "_");
+                            directory = directory.Replace(c.ToString(), "_");
                         }
                         if (!System.IO.Directory.Exists(directory))
                         {
                             System.IO.Directory.CreateDirectory(directory);
                         }
-                        validFilename = new string(System.IO.Path.GetInvalidFileNameChars());
-                        foreach (char c in validFilename)
+                        invalidFileNameChars = new string(System.IO.Path.GetInvalidFileNameChars());
+                        foreach (char c in invalidFileNameChars)
                         {
-                            charValue = c;
-                            AttachmentFileName = AttachmentFileName.Replace(charValue.ToString(), "_");
+                            AttachmentFileName = AttachmentFileName.Replace(c.ToString(), "_");
                         }
 
                         versionFilename = AttachmentFileName;
@@ -1046,19 +1042,17 @@ namespace PrinoVex.ISearch.EMLSearch
                 string invalidChars = new string(System.IO.Path.GetInvalidPathChars());
                 foreach (char c in invalidChars)
                 {
-                    char charValue = c;
-                    FolderName = FolderName.Replace(charValue.ToString(), "_");
+                    FolderName = FolderName.Replace(c.ToString(), "_");
                 }
                 if (!System.IO.Directory.Exists(FolderName))
                 {
                     System.IO.Directory.CreateDirectory(FolderName);
                 }
                 
-                string validFilename = new string(System.IO.Path.GetInvalidFileNameChars());
-                foreach (char c in validFilename)
+                string invalidFileNameChars = new string(System.IO.Path.GetInvalidFileNameChars());
+                foreach (char c in invalidFileNameChars)
                 {
-                    char charValue = c;
-                    FileName = FileName.Replace(charValue.ToString(), "_");
+                    FileName = FileName.Replace(c.ToString(), "_");
                 }
                 FileName = System.IO.Path.GetFileNameWithoutExtension(FileName) + ".eml";
                 
@@ -1083,14 +1077,12 @@ namespace PrinoVex.ISearch.EMLSearch
         
         private string getEMLIndexFolderPath()
         {
-            string EmailIndexFolderPath = System.IO.Path.Combine(m_IndexFolderPath, MessageClass.MailFolderName);
-            return EmailIndexFolderPath;
+            return System.IO.Path.Combine(m_IndexFolderPath, MessageClass.MailFolderName);
         }
 
         private string getAttachmentIndexFolderPath()
         {
-            string AttachIndexFolderPath = System.IO.Path.Combine(m_IndexFolderPath, MessageClass.AttachmentFolder);
-            return AttachIndexFolderPath;
+            return System.IO.Path.Combine(m_IndexFolderPath, MessageClass.AttachmentFolder);
         }
 
         /// <summary>
