@@ -1157,9 +1157,9 @@ namespace PrinoVex.ISearch.EMLSearch
                             }
                             if (clsidFilter != null)
                             {
-                                string strNAme = "Software\\Classes\\CLSID\\" + clsidFilter + "\\PersistentAddinsRegistered\\{89BCB740-6119-101A-BCB7-00DD010655AF}";
-                                string dllPath = "Software\\Classes\\CLSID\\" + strNAme + "\\InprocServer32";
-                                if (dllPath != null && strNAme != null)
+                                string strFilterKey = "Software\\Classes\\CLSID\\" + clsidFilter + "\\PersistentAddinsRegistered\\{89BCB740-6119-101A-BCB7-00DD010655AF}";
+                                string dllPath = "Software\\Classes\\CLSID\\" + strFilterKey + "\\InprocServer32";
+                                if (dllPath != null && strFilterKey != null)
                                 {
                                     if (dllPath.IndexOf("query.dll") < 0 && !arrExtensions.Contains(subkeyName.ToLower()))
                                         arrExtensions.Add(subkeyName.ToLower());
