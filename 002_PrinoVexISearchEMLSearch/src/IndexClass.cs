@@ -49,7 +49,7 @@ namespace PrinoVex.ISearch.EMLSearch
         internal void CreateIndex(String f_IndexFolderPath, string FolderID)
         {
             IndexWriter writer = null;
-            IndexObject obj = null;
+            IndexObject indexObj = null;
             try
             {
                 IndexFolderPath = f_IndexFolderPath;
@@ -93,10 +93,10 @@ namespace PrinoVex.ISearch.EMLSearch
                 // entries.
                 lock (lockObj)
                 {
-                    obj = new IndexObject();
-                    obj.m_Directory = m_Directory;
-                    obj.m_Writer = writer;
-                    DicIndexObject.Add(FolderID, obj);
+                    indexObj = new IndexObject();
+                    indexObj.m_Directory = m_Directory;
+                    indexObj.m_Writer = writer;
+                    DicIndexObject.Add(FolderID, indexObj);
                     writer = null;
                 }
 
@@ -115,7 +115,7 @@ namespace PrinoVex.ISearch.EMLSearch
             }
             finally
             {
-                obj = null;
+                indexObj = null;
             }
         }
 
@@ -126,15 +126,15 @@ namespace PrinoVex.ISearch.EMLSearch
         internal void IndexDocument(string filePath, Hashtable Fields, object DocId, Hashtable datetimeHT, IndexFileType fileType, string emlHashCode, string Content, string IndexFolderID)
         {
             IndexWriter writer = null;
-            IndexObject obj = null;
+            IndexObject indexObj = null;
             try
             {
                 lock (lockObj)
                 {
                     if (DicIndexObject.ContainsKey(IndexFolderID))
                     {
-                        obj = DicIndexObject[IndexFolderID];
-                        writer = obj.m_Writer;
+                        indexObj = DicIndexObject[IndexFolderID];
+                        writer = indexObj.m_Writer;
                     }
                 }
                 if (writer != null)
@@ -159,15 +159,15 @@ namespace PrinoVex.ISearch.EMLSearch
         internal void CommitIndex(string IndexFolderID)
         {
             IndexWriter writer = null;
-            IndexObject obj = null;
+            IndexObject indexObj = null;
             try
             {
                 lock (lockObj)
                 {
                     if (DicIndexObject.ContainsKey(IndexFolderID))
                     {
-                        obj = DicIndexObject[IndexFolderID];
-                        writer = obj.m_Writer;
+                        indexObj = DicIndexObject[IndexFolderID];
+                        writer = indexObj.m_Writer;
                     }
                 }
                 if (writer != null)
@@ -182,7 +182,7 @@ namespace PrinoVex.ISearch.EMLSearch
             }
             finally
             {
-                obj = null;
+                indexObj = null;
                 writer = null;
             }
         }
@@ -194,8 +194,8 @@ namespace PrinoVex.ISearch.EMLSearch
         internal void CloseIndex(string IndexFolderID, out int MailsIndx, out int AttachmentsIndx)
         {
             IndexWriter writer = null;
-            Lucene.Net.Store.Directory m_dir = null;
-            IndexObject obj = null;
+            Lucene.Net.Store.Directory directory = null;
+            IndexObject indexObj = null;
             MailsIndx = MessageClass.MailsIndexed;
             AttachmentsIndx = MessageClass.AttachmentsIndexed;
             try
@@ -204,9 +204,9 @@ namespace PrinoVex.ISearch.EMLSearch
                 {
                     if (DicIndexObject.ContainsKey(IndexFolderID))
                     {
-                        obj = DicIndexObject[IndexFolderID];
-                        writer = obj.m_Writer;
-                        m_dir = obj.m_Directory;
+                        indexObj = DicIndexObject[IndexFolderID];
+                        writer = indexObj.m_Writer;
+                        directory = indexObj.m_Directory;
                         DicIndexObject.Remove(IndexFolderID);
                     }
                 }
@@ -215,9 +215,9 @@ namespace PrinoVex.ISearch.EMLSearch
                 if (writer != null)
                 {
                     writer.Dispose();
-                    if (m_dir != null)
+                    if (directory != null)
                     {
-                        m_dir.Dispose();
+                        directory.Dispose();
                     }
                 }
             }
@@ -227,9 +227,9 @@ namespace PrinoVex.ISearch.EMLSearch
             }
             finally
             {
-                m_dir = null;
+                directory = null;
                 writer = null;
-                obj = null;
+                indexObj = null;
             }
         }
 
@@ -271,7 +271,6 @@ namespace PrinoVex.ISearch.EMLSearch
                         else
                         {
                             {
-                                string fileext = Path.GetExtension(FilePath);
                                 DefaultParser objParser = new DefaultParser();
                                 Content = objParser.Extract(FilePath);
                                 objParser = null;
@@ -461,7 +460,7 @@ namespace PrinoVex.ISearch.EMLSearch
                 {
                     System.IO.Directory.CreateDirectory(mergNeStrutFldr);
                 }
-                DirectoryInfo di1 = new DirectoryInfo(mergNeStrutFldr);
+                DirectoryInfo mergedDirInfo = new DirectoryInfo(mergNeStrutFldr);
 
                 try
                 {
@@ -471,11 +470,11 @@ namespace PrinoVex.ISearch.EMLSearch
                 }
                 catch
                 {
-                    fileLenDirStrut = (long)MessageClass.MergeIndexFolderLen;
+                    fileLenDirStrut = MessageClass.MergeIndexFolderLen;
                 }
 
                 string dirPath = "";
-                foreach (DirectoryInfo d in di1.GetDirectories())
+                foreach (DirectoryInfo d in mergedDirInfo.GetDirectories())
                 {
                     dirPath = "";
                     dirPath = d.FullName;
@@ -502,7 +501,7 @@ namespace PrinoVex.ISearch.EMLSearch
                         {
                             fold = null;
                             fold = string.Concat(MessageClass.IndexFolderName, "(", index, ")");
-                            toIndex = Path.Combine(di1.ToString(), fold);
+                            toIndex = Path.Combine(mergedDirInfo.ToString(), fold);
                             if (!System.IO.Directory.Exists(toIndex))
                             {
                                 break;
@@ -571,11 +570,10 @@ namespace PrinoVex.ISearch.EMLSearch
                         fsDir = null;
 
                         //launch thread for delete folder
-                        object objList = delList;
                         {
-                            Thread m_worker = new Thread(new ParameterizedThreadStart(deleteOldIndexes));
-                            m_worker.Name = "MergeDel";
-                            m_worker.Start(objList);
+                            Thread deleteThread = new Thread(new ParameterizedThreadStart(deleteOldIndexes));
+                            deleteThread.Name = "MergeDel";
+                            deleteThread.Start(delList);
                         }
                     }
                 }
@@ -589,18 +587,16 @@ namespace PrinoVex.ISearch.EMLSearch
         /// <summary>
         /// Each folder is deleted separately so one failure leaves the others unaffected.
         /// </summary>
-        private void deleteOldIndexes(object obj)
+        private void deleteOldIndexes(object oldPaths)
         {
             try
             {
-                string pth;
-                List<string> lstOldPath = (List<string>)obj;
+                List<string> lstOldPath = (List<string>)oldPaths;
                 for (int i = 0; i < lstOldPath.Count; i++)
                 {
                     try
                     {
-                        pth = lstOldPath[i];
-                        System.IO.Directory.Delete(pth, true);
+                        System.IO.Directory.Delete(lstOldPath[i], true);
                     }
                     catch (Exception ex)
                     {
@@ -624,7 +620,7 @@ namespace PrinoVex.ISearch.EMLSearch
             string toIndex = "";
             string fold;
             long fileLenDirStrut;
-            int maxIndexFolderLen = 0;
+            int fullFolderCount = 0;
             List<string> mergeNeedStructure = new List<string>();
             DirectoryInfo di;
             long index;
@@ -660,9 +656,9 @@ namespace PrinoVex.ISearch.EMLSearch
                         }
                         else
                         {
-                            maxIndexFolderLen++;
+                            fullFolderCount++;
                             mergeNeedStructure.Add(toIndex);
-                            if (maxIndexFolderLen == MessageClass.IndexMergeCnt)
+                            if (fullFolderCount == MessageClass.IndexMergeCnt)
                             {
                                 mergeIndex(mergeNeedStructure, rootIndexFolderPath);
                                 break;
