@@ -60,8 +60,8 @@ namespace PrinoVex.ISearch.EMLSearch
 
             string strPath = "";
 
-            string ext = "";
-            ISearch.Filter[] folderPath = null;
+            string indexFolderName = "";
+            ISearch.Filter[] machineFilters = null;
 
             try
             {
@@ -73,33 +73,33 @@ namespace PrinoVex.ISearch.EMLSearch
                 // index folders. The two are never mixed.
                 if (isAttachSearch)
                 {
-                    ext = MessageClass.AttachmentFolder;
+                    indexFolderName = MessageClass.AttachmentFolder;
                 }
                 else
                 {
-                    ext = MessageClass.MailFolderName;
+                    indexFolderName = MessageClass.MailFolderName;
                 }
 
                 if (ObjMultiFilter != null && ObjMultiFilter.Count > 0 && ObjMultiFilter.ContainsKey(SearchFilterItem.MACHINENAME))
                 {
-                    folderPath = ObjMultiFilter[SearchFilterItem.MACHINENAME];
+                    machineFilters = ObjMultiFilter[SearchFilterItem.MACHINENAME];
 
-                    if (folderPath != null && folderPath.Length > 0)
+                    if (machineFilters != null && machineFilters.Length > 0)
                     {
-                        for (int i = 0; i < folderPath.Length; i++)
+                        for (int i = 0; i < machineFilters.Length; i++)
                         {
-                            if (folderPath[i] != null && folderPath[i].Operand2 != null)
+                            if (machineFilters[i] != null && machineFilters[i].Operand2 != null)
                             {
                                 // Trims Operand2 in place, which also changes the caller's filter.
-                                folderPath[i].Operand2 = folderPath[i].Operand2.Trim();
+                                machineFilters[i].Operand2 = machineFilters[i].Operand2.Trim();
 
-                                strPath = Path.Combine(rootIndexFolderPath, folderPath[i].Operand2);
+                                strPath = Path.Combine(rootIndexFolderPath, machineFilters[i].Operand2);
 
                                 if (System.IO.Directory.Exists(strPath))
                                 {
-                                    DirectoryInfo attIndexPath = new DirectoryInfo(strPath);
+                                    DirectoryInfo machineDirInfo = new DirectoryInfo(strPath);
 
-                                    foreach (DirectoryInfo dirInfo in attIndexPath.GetDirectories(ext, SearchOption.AllDirectories))
+                                    foreach (DirectoryInfo dirInfo in machineDirInfo.GetDirectories(indexFolderName, SearchOption.AllDirectories))
                                     {                                        
                                         if (!directoryPath.Contains(dirInfo.FullName))
                                         {
@@ -143,26 +143,26 @@ namespace PrinoVex.ISearch.EMLSearch
                 // SearchConcept.
                 this.m_Analyzer = new StandardAnalyzer(LuceneVersion.LUCENE_30);
 
-                string[] m_FolderPath = this.getSearchFolderPath(this.m_IndexFolderPath, isAttachSearch, p_Params.DicFilterObj);
+                string[] searchFolderPaths = this.getSearchFolderPath(this.m_IndexFolderPath, isAttachSearch, p_Params.DicFilterObj);
 
                 // Blank paths and folders that fail to open leave their slot null, and each
                 // failure is logged on its own. A null folder list from getSearchFolderPath throws
                 // here and is caught below.
-                IndexReader[] s = new IndexReader[m_FolderPath.Length];
+                IndexReader[] readers = new IndexReader[searchFolderPaths.Length];
 
-                for (int i = 0; i < m_FolderPath.Length; i++)
+                for (int i = 0; i < searchFolderPaths.Length; i++)
                 {
                     try
                     {
-                        if (m_FolderPath[i].Trim().Length > 0)
+                        if (searchFolderPaths[i].Trim().Length > 0)
                         {
-                            var dirInfo = new System.IO.DirectoryInfo(m_FolderPath[i]);
+                            var dirInfo = new System.IO.DirectoryInfo(searchFolderPaths[i]);
 
                             // m_Directory is overwritten on each pass and ends as the last folder
                             // opened. SearchConcept only checks it for null.
                             this.m_Directory = FSDirectory.Open(dirInfo);
 
-                            s[i] = DirectoryReader.Open(m_Directory);
+                            readers[i] = DirectoryReader.Open(m_Directory);
                         }
                     }
                     catch (Exception ex)
@@ -171,7 +171,7 @@ namespace PrinoVex.ISearch.EMLSearch
                     }
                 }
 
-                this.m_SearcherPM = new IndexSearcher(new MultiReader(s.Where(r => r != null).ToArray()));
+                this.m_SearcherPM = new IndexSearcher(new MultiReader(readers.Where(r => r != null).ToArray()));
 
                 if (p_Params.objSearchMode == SearchMode.EXACTMATCH)
                 {
@@ -198,7 +198,7 @@ namespace PrinoVex.ISearch.EMLSearch
         {
             StringBuilder query = new StringBuilder();
 
-            ISearch.Filter[] fileFilter = null;
+            ISearch.Filter[] partialFilters = null;
 
             try
             {
@@ -206,29 +206,29 @@ namespace PrinoVex.ISearch.EMLSearch
                 {
                     if (ObjMultiFilter[filterType] != null)
                     {
-                        fileFilter = ObjMultiFilter[filterType];
+                        partialFilters = ObjMultiFilter[filterType];
 
-                        if (fileFilter != null && fileFilter.Length > 0)
+                        if (partialFilters != null && partialFilters.Length > 0)
                         {
                             query.Append(" +(");
 
-                            for (int i = 0; i < fileFilter.Length; i++)
+                            for (int i = 0; i < partialFilters.Length; i++)
                             {
-                                if (fileFilter[i] != null && fileFilter[i].Operand1 != null && fileFilter[i].Operand2 != null)
+                                if (partialFilters[i] != null && partialFilters[i].Operand1 != null && partialFilters[i].Operand2 != null)
                                 {
                                     // Colons are trimmed from the value's ends. Operand2 is
                                     // rewritten in place. The value is one phrase with its query
                                     // syntax escaped, so a full name or a syntax character in it
                                     // stays part of the value.
-                                    fileFilter[i].Operand2 = fileFilter[i].Operand2.Trim();
+                                    partialFilters[i].Operand2 = partialFilters[i].Operand2.Trim();
 
-                                    fileFilter[i].Operand2 = fileFilter[i].Operand2.Trim(new char[] { ':' });
+                                    partialFilters[i].Operand2 = partialFilters[i].Operand2.Trim(new char[] { ':' });
 
-                                    query.Append(" (" + fileFilter[i].Operand1 + ":\"" + QueryParserBase.Escape(fileFilter[i].Operand2) + "\")");
+                                    query.Append(" (" + partialFilters[i].Operand1 + ":\"" + QueryParserBase.Escape(partialFilters[i].Operand2) + "\")");
 
-                                    if (fileFilter[i].Conjuntion != Conjuntions.None)
+                                    if (partialFilters[i].Conjuntion != Conjuntions.None)
                                     {
-                                        if (fileFilter[i].Conjuntion == Conjuntions.And)
+                                        if (partialFilters[i].Conjuntion == Conjuntions.And)
                                         {
                                             query.Append("+ ");
                                         }
@@ -263,17 +263,17 @@ namespace PrinoVex.ISearch.EMLSearch
             return query;
         }
 
-        private string replaceSpecialChar(string text)
+        private string replaceSpecialChar(string searchText)
         {
             try
             {
-                string[] SpecialSeColumn = new string[] { "\\", "+", "-", "&", "|", "!", "(", ")", "{", "}", "[", "]", "^", "~", "*", "?", ":" };
+                string[] SpecialChars = new string[] { "\\", "+", "-", "&", "|", "!", "(", ")", "{", "}", "[", "]", "^", "~", "*", "?", ":" };
 
-                foreach (string s in SpecialSeColumn)
+                foreach (string specialChar in SpecialChars)
                 {
-                    if (text.Contains(s))
+                    if (searchText.Contains(specialChar))
                     {
-                        text = text.Replace(s, "\\" + s);
+                        searchText = searchText.Replace(specialChar, "\\" + specialChar);
                     }
                 }
             }
@@ -282,7 +282,7 @@ namespace PrinoVex.ISearch.EMLSearch
                 MessageClass.ObjLogger.Error(this.m_ClassName + " - > replaceSpecialChar - > " + ex.StackTrace + ex.Message);
             }
 
-            return text;
+            return searchText;
         }
 
         private Result[] SearchConcept(Dictionary<SearchFilterItem, ISearch.Filter[]> ObjMultiFilter, bool IsAttachmentSearch, bool RemoveDuplicates)
@@ -295,9 +295,9 @@ namespace PrinoVex.ISearch.EMLSearch
 
             ISearch.Filter[] objFilters = null;
 
-            List<string> m_SearchResults = null;
+            List<string> SearchResults = null;
 
-            ArrayList arr = null;
+            ArrayList resultList = null;
 
             try
             {
@@ -406,7 +406,7 @@ namespace PrinoVex.ISearch.EMLSearch
                                             query.Append("(");
                                         }
 
-                                        foreach (string str in strSearchString)
+                                        foreach (string searchWord in strSearchString)
                                         {
                                             try
                                             {
@@ -414,11 +414,11 @@ namespace PrinoVex.ISearch.EMLSearch
                                                 // with '*' inside the quotes, for example
                                                 // (+body:"*red apple*"). Entries whose quotes hold
                                                 // only blanks are skipped.
-                                                if (str.StartsWith("\"") && str.EndsWith("\""))
+                                                if (searchWord.StartsWith("\"") && searchWord.EndsWith("\""))
                                                 {
-                                                    if (!string.IsNullOrEmpty(str.Trim(new char[] { '"' }).Trim()))
+                                                    if (!string.IsNullOrEmpty(searchWord.Trim(new char[] { '"' }).Trim()))
                                                     {
-                                                        query.Append("(+" + objFilters[i].Operand1 + ":\"*" + str.Trim(new char[] { '"' }).Trim() + "*\")");
+                                                        query.Append("(+" + objFilters[i].Operand1 + ":\"*" + searchWord.Trim(new char[] { '"' }).Trim() + "*\")");
                                                     }
                                                 }
                                                 else
@@ -426,7 +426,7 @@ namespace PrinoVex.ISearch.EMLSearch
                                                     // An unquoted word becomes an optional *word*
                                                     // wildcard on the filter's field. This needs
                                                     // AllowLeadingWildcard, which is set before parsing.
-                                                    query.Append(" (" + objFilters[i].Operand1 + ":*" + str.Trim(new char[] { '"' }) + "*)");
+                                                    query.Append(" (" + objFilters[i].Operand1 + ":*" + searchWord.Trim(new char[] { '"' }) + "*)");
                                                 }
                                             }
                                             catch (Exception ex)
@@ -452,20 +452,20 @@ namespace PrinoVex.ISearch.EMLSearch
                                     // lexically just below the original.
                                     string tempDateFrom = DateTools.DateToString(Convert.ToDateTime(objFilters[i].Operand2), DateResolution.MILLISECOND);
 
-                                    long l = 0;
+                                    long dateValue = 0;
 
                                     // If the string does not parse as a long, the bound is used
                                     // unchanged.
-                                    if (long.TryParse(tempDateFrom, out l))
+                                    if (long.TryParse(tempDateFrom, out dateValue))
                                     {
-                                        tempDateFrom = Convert.ToString(l - 1);
+                                        tempDateFrom = Convert.ToString(dateValue - 1);
                                     }
 
                                     string tempDateTo = DateTools.DateToString(Convert.ToDateTime(objFilters[i].Operand3), DateResolution.MILLISECOND);
 
-                                    if (long.TryParse(tempDateTo, out l))
+                                    if (long.TryParse(tempDateTo, out dateValue))
                                     {
-                                        tempDateTo = Convert.ToString(l + 1);
+                                        tempDateTo = Convert.ToString(dateValue + 1);
                                     }
 
                                     // lowerTerm and upperTerm are built but only the
@@ -478,9 +478,9 @@ namespace PrinoVex.ISearch.EMLSearch
                                     // term range '*' is compared as a literal character, not as a
                                     // wildcard. The date clause is a MUST on boolQuery, beside the
                                     // parsed text query rather than inside it.
-                                    Query query1 = TermRangeQuery.NewStringRange(objFilters[i].Operand1, tempDateFrom + "*", tempDateTo + "*", true, true);
+                                    Query dateRangeQuery = TermRangeQuery.NewStringRange(objFilters[i].Operand1, tempDateFrom + "*", tempDateTo + "*", true, true);
 
-                                    boolQuery.Add(query1, Lucene.Net.Search.Occur.MUST);
+                                    boolQuery.Add(dateRangeQuery, Lucene.Net.Search.Occur.MUST);
                                 }
 
                                 // Closes the And group opened above when the run ends. The i > 0
@@ -554,9 +554,9 @@ namespace PrinoVex.ISearch.EMLSearch
 
                     if (countOfResults > 0)
                     {
-                        m_SearchResults = new List<string>();
+                        SearchResults = new List<string>();
 
-                        arr = new ArrayList();
+                        resultList = new ArrayList();
 
                         foreach (ScoreDoc hit in hits)
                         {
@@ -588,21 +588,21 @@ namespace PrinoVex.ISearch.EMLSearch
                                 {
                                     if (RemoveDuplicates)
                                     {
-                                        if (!(m_SearchResults.Contains(MD5)))
+                                        if (!(SearchResults.Contains(MD5)))
                                         {
-                                            m_SearchResults.Add(MD5);
+                                            SearchResults.Add(MD5);
 
-                                            AddResult(ref arr, hitDocument, ItemIDObj, MD5);
+                                            AddResult(ref resultList, hitDocument, ItemIDObj, MD5);
                                         }
                                     }
                                     else
                                     {
-                                        AddResult(ref arr, hitDocument, ItemIDObj, MD5);
+                                        AddResult(ref resultList, hitDocument, ItemIDObj, MD5);
                                     }
                                 }
                                 else
                                 {
-                                    AddResult(ref arr, hitDocument, ItemIDObj, MD5);
+                                    AddResult(ref resultList, hitDocument, ItemIDObj, MD5);
                                 }
                             }
                             catch (Exception ex)
@@ -615,11 +615,11 @@ namespace PrinoVex.ISearch.EMLSearch
                         // empty array.
                         objResults = null;
 
-                        objResults = new Result[arr.Count];
+                        objResults = new Result[resultList.Count];
 
-                        if (arr != null)
+                        if (resultList != null)
                         {
-                            arr.CopyTo(objResults);
+                            resultList.CopyTo(objResults);
                         }
                     }
                 }
@@ -636,11 +636,11 @@ namespace PrinoVex.ISearch.EMLSearch
 
                 objFilters = null;
 
-                arr = null;
+                resultList = null;
 
-                m_SearchResults = null;
+                SearchResults = null;
 
-                arr = null;
+                resultList = null;
             }
 
             return objResults;
@@ -1125,9 +1125,7 @@ namespace PrinoVex.ISearch.EMLSearch
 
                 memStream.Seek(0, System.IO.SeekOrigin.Begin);
 
-                Object obj = binForm.Deserialize(memStream);
-
-                return obj;
+                return binForm.Deserialize(memStream);
             }
         }
 
@@ -1198,13 +1196,13 @@ namespace PrinoVex.ISearch.EMLSearch
 
             try
             {
-                string[] strPValue = p_value.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                string[] strWords = p_value.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
-                bool isInBraces = false;
+                bool isInQuotes = false;
 
                 string tempString = string.Empty;
 
-                foreach (string item in strPValue)
+                foreach (string item in strWords)
                 {
                     if (!string.IsNullOrEmpty(item))
                     {
@@ -1225,20 +1223,20 @@ namespace PrinoVex.ISearch.EMLSearch
                             {
                                 tempString = string.Empty;
 
-                                isInBraces = true;
+                                isInQuotes = true;
                             }
                             else
                             {
                                 tempString = string.Empty;
 
-                                isInBraces = false;
+                                isInQuotes = false;
                             }
                         }
 
                         // Inside a phrase the quote marks are removed from each word and the words
                         // are gathered with single spaces. Outside a phrase the word is added at
                         // once.
-                        if (isInBraces)
+                        if (isInQuotes)
                         {
                             if (!string.IsNullOrEmpty(item.Trim(new char[] { '"' })))
                             {
@@ -1251,11 +1249,11 @@ namespace PrinoVex.ISearch.EMLSearch
 
                             tempString = removeSpecialChars_forStandardAnalyzer(item);
 
-                            foreach (var item1 in tempString.Split(new char[] { ' ' }))
+                            foreach (var word in tempString.Split(new char[] { ' ' }))
                             {
-                                if (!string.IsNullOrEmpty(item1))
+                                if (!string.IsNullOrEmpty(word))
                                 {
-                                    objSearchStrList.Add(item1);
+                                    objSearchStrList.Add(word);
                                 }
                             }
 
@@ -1269,9 +1267,9 @@ namespace PrinoVex.ISearch.EMLSearch
                         {
                             if (!string.IsNullOrEmpty(tempString) || !item.StartsWith("\""))
                             {
-                                if (isInBraces)
+                                if (isInQuotes)
                                 {
-                                    isInBraces = false;
+                                    isInQuotes = false;
 
                                     tempString = tempString.TrimEnd();
 
@@ -1330,11 +1328,11 @@ namespace PrinoVex.ISearch.EMLSearch
             {
                 SearchStringWithoutSpecialChar = p_stringToAdd;
 
-                foreach (char c1 in SpecialChars)
+                foreach (char specialChar in SpecialChars)
                 {
                     try
                     {
-                        SearchStringWithoutSpecialChar = SearchStringWithoutSpecialChar.Replace(c1, ' ');
+                        SearchStringWithoutSpecialChar = SearchStringWithoutSpecialChar.Replace(specialChar, ' ');
                     }
                     catch (Exception)
                     {
