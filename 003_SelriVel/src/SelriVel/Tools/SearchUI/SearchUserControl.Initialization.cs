@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.IO;
 using System.Threading;
-using System.Runtime.CompilerServices;
 using System.Data;
 using SysFramework.Widgets.SysMessagingPreviewList.TabControls;
 using TORTEZA.MailExaminerCommon;
@@ -21,7 +20,6 @@ namespace SelriVel.Tools.SearchUI
         /// Builds the query for the Predefined tab and then narrows it to the folders collected by
         /// GetFolderIDArray. On any failure it logs the error and returns null.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private QueryBuilderClass GenerateQueryBuilderForPreDefinedSearch()
         {
             QueryBuilderClass l_objQueryBuilder = null;
@@ -66,7 +64,6 @@ namespace SelriVel.Tools.SearchUI
         /// Narrows every QueryDetails entry in the list to the given folders. A null or empty list
         /// is left untouched.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AddFolderAndReaderFiltersToFiltersList(ref ArrayList QueryBuilders, List<object> p_folderIdArray)
         {
             try
@@ -103,7 +100,6 @@ namespace SelriVel.Tools.SearchUI
         /// <summary>
         /// Maps each display option flag to the visibility of its toolbar control.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void setDisplayOptions(SearchUserControlDisplayOptions searchUserControlDisplayOptions)
         {
             try
@@ -191,7 +187,6 @@ namespace SelriVel.Tools.SearchUI
         /// This only collapses rows 2 and 3 of the left panel to zero height. Passing true changes
         /// nothing and does not restore their height.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void visibleFilterControl(bool p)
         {
             try
@@ -210,7 +205,6 @@ namespace SelriVel.Tools.SearchUI
         /// Asks each result tab's list for the cell, in tab order, and stops at the first tab whose
         /// list reports it found the item.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public object GetCellValue(object TagValue, string ColumnName)
         {
             string strMethodName = "GetCellValue";
@@ -262,7 +256,6 @@ namespace SelriVel.Tools.SearchUI
         /// Unlike GetCellValue, this writes to every result tab and does not stop after the first
         /// match.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetCellValue(object TagValue, string ColumnName, object ColumnValue)
         {
             try
@@ -293,7 +286,6 @@ namespace SelriVel.Tools.SearchUI
         /// <summary>
         /// Returns false when the result tab control is null as well as when it has no pages.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Boolean CheckIfSearchResultsArePresent()
         {
             bool l_bReturn = false;
@@ -322,7 +314,6 @@ namespace SelriVel.Tools.SearchUI
         /// Does nothing unless p_bLangChanged is true. init passes true so the texts are set once
         /// at startup.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void initLocalizationStrings(String m_strSelectedLang, Boolean p_bLangChanged)
         {
             try
@@ -452,7 +443,6 @@ namespace SelriVel.Tools.SearchUI
         /// Returns true when the folder already exists or was created, and false only if the check
         /// or the creation throws.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool CreateFolderForPreView(string Path)
         {
             try
@@ -474,7 +464,6 @@ namespace SelriVel.Tools.SearchUI
         /// Sets up shared MessageClass state, the controls, logging and the business logic, in that
         /// order.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void init(string p_Index_XMLFileName, string p_GridViewHeaders_XMLFileName, string p_savedResultFileName, ClassResourceManager p_objLocalLibrary, string p_strSelectedLang)
         {
             try
@@ -556,7 +545,6 @@ namespace SelriVel.Tools.SearchUI
         /// Starts the query builder minimized. Saving and auto preview remain disabled until
         /// results exist.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void init()
         {
             try
@@ -578,7 +566,6 @@ namespace SelriVel.Tools.SearchUI
         /// Permanent handlers are attached here. The result-related handlers go through the bool
         /// overload so they can be detached and attached again on their own.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void RegisterBusinessLogicEvents()
         {
             try
@@ -605,7 +592,6 @@ namespace SelriVel.Tools.SearchUI
                 LogError(CLASS_NAME, "RegisterBusinessLogicEvents", ex);
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
 
         private void m_objBusinessLogicLayer_SetRegexColNamesOnOpenSearchResultsForAdvanceSearchEvent(List<string> RegexFieldNames)
         {
@@ -627,7 +613,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private List<string> m_objBusinessLogicLayer_GetRegexColNamesForAdvanceSearchEvent()
         {
             if (this.AdvanceSearchUserControl != null)
@@ -636,12 +621,10 @@ namespace SelriVel.Tools.SearchUI
             }
             return null;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void m_objBusinessLogicLayer_ShowOrHideTopCheckBoxEvent(bool Visible)
         {
             this.ShowOrHideTopCheckBox(Visible);
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private String m_objBusinessLogicLayer_GetActualFieldNameEvent(String FieldName)
         {
             return GetOriginalFieldName(FieldName);
@@ -650,7 +633,6 @@ namespace SelriVel.Tools.SearchUI
         /// The folder selection runs on a pool thread, so restoring saved filters does not wait on
         /// it. The state becomes Saved under the given name.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void m_objBusinessLogicLayer_LoadPreDefinedSearchFiltersEvent(String SavedResultName, List<ISearch.Filter> FolderFilters, ArrayList FilterDetails)
         {
             this.SelectSearchTab(tabPage_PreDefined);
@@ -663,7 +645,6 @@ namespace SelriVel.Tools.SearchUI
         /// Returns a one-item list holding the predefined filter details, and that item may be
         /// null. The list is empty when the predefined control is absent or an exception is thrown.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private ArrayList m_objBusinessLogicLayer_GetPreDefinedFilterDetailsEvent()
         {
             ArrayList l_return = new ArrayList();
@@ -699,7 +680,6 @@ namespace SelriVel.Tools.SearchUI
         /// Only the first dynamic filter entry gets the folder filters. Returns null when the
         /// advanced control is absent or returns nothing.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private ArrayList m_objBusinessLogicLayer_GetDynamicFilterDetailsEvent()
         {
             ArrayList objDynamic = null;
@@ -732,7 +712,6 @@ namespace SelriVel.Tools.SearchUI
         /// Mirrors the predefined load: select the tab, restore the filters, select the folders in
         /// the background, then mark the state as Saved.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void m_objBusinessLogicLayer_LoadAdvanceSearchFiltersEvent(String SavedResultName, List<ISearch.Filter> FolderFilters, ArrayList FilterDetails)
         {
             try
@@ -748,7 +727,6 @@ namespace SelriVel.Tools.SearchUI
                 LogError(CLASS_NAME, "m_objBusinessLogicLayer_LoadAdvanceSearchFiltersEvent", ex);
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void LoadSavedFilters(ArrayList Filters, SearchType p_SearchType)
         {
             try
@@ -777,7 +755,6 @@ namespace SelriVel.Tools.SearchUI
         /// Tab selection must run on the UI thread, so calls from other threads are marshalled with
         /// Invoke and block until it is done.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SelectSearchTab(TabPage p_TabPage)
         {
             try
@@ -800,7 +777,6 @@ namespace SelriVel.Tools.SearchUI
         /// Removal works with a new delegate instance because delegates compare equal by target and
         /// method. Each attach must be matched by one detach, or a handler runs more than once.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void RegisterBusinessLogicEvents(bool p_register)
         {
             try
@@ -831,7 +807,6 @@ namespace SelriVel.Tools.SearchUI
         /// Business logic events can arrive from other threads, so this re-enters itself on the UI
         /// thread first.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void LoadFilters(String p_name, QueryBuilderClass p_objQueryBuilder)
         {
             if (this.InvokeRequired)
@@ -868,7 +843,6 @@ namespace SelriVel.Tools.SearchUI
         /// Replaces the filter control when a builder is given. The old control is removed from the
         /// panel and its events are detached first, so no handlers are left attached twice.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void CreateFiltersUserControl(QueryBuilderClass p_objQueryBuilder)
         {
             try

@@ -14,7 +14,6 @@ using SelriVel.UI.MailPreview;
 using SelriVel.Tools.SearchUI;
 using System.Security.Permissions;
 using CG.Controls.Grid;
-using System.Runtime.CompilerServices;
 
 namespace SelriVel.Tools.SearchUI
 {
@@ -22,7 +21,6 @@ namespace SelriVel.Tools.SearchUI
     {
         #region FOUND RESULT COUNT
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void UpdateFoundResultItemCount(int p_resultCount)
         {
             try
@@ -65,7 +63,6 @@ namespace SelriVel.Tools.SearchUI
 
         #region SEARCH INPUT CONTROLS
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         void SearchCompleted()
         {
             try
@@ -93,7 +90,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         void updateUI_searchCompleted()
         {
             try
@@ -154,7 +150,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         void UpdateUI_StoppingSearch()
         {
             try
@@ -183,7 +178,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         void UpdateUI_SearchStarted()
         {
             try
@@ -242,7 +236,6 @@ namespace SelriVel.Tools.SearchUI
         }
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void enableSearchInputControls(bool enable)
         {
             try
@@ -291,7 +284,6 @@ namespace SelriVel.Tools.SearchUI
 
         #region SEARCH RESULT TAB HANDLING
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void CreateDataTable(DataTableWithPaging p_dataTableWithPaging, Dictionary<string, ClassDataTable.GridViewHeaderDetails> p_visibleColumnsDictionary)
         {
             try
@@ -470,7 +462,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private string GetTabPageText(string tableName)
         {
             string prefix = "COMMON_TABPAGE_";
@@ -494,7 +485,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         ContextMenuStrip f_listViewForResults_OnContextMenuRequest()
         {
             if (OngettingContextMenuObj != null)
@@ -505,7 +495,6 @@ namespace SelriVel.Tools.SearchUI
             return null;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         void ListViewForResults_OnStartItemPreview(object p_item)
         {
             try
@@ -528,7 +517,6 @@ namespace SelriVel.Tools.SearchUI
 
         #region HELPER METHODS
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         void SetColumnFilterBackColor(CG.Controls.Grid.Filter.FilterBase filter)
         {
             try
@@ -548,7 +536,6 @@ namespace SelriVel.Tools.SearchUI
 
         #region OWNERDRAW HELPER METHODS
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void IncreaseFoundCount(Label p_lblFound)
         {
             try
@@ -576,7 +563,6 @@ namespace SelriVel.Tools.SearchUI
 
 
         #region GET SELECTED OBJECT
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private ArrayList getSelectedItemObjects()
         {
             ArrayList l_alSelectedIDs = null;
@@ -614,7 +600,6 @@ namespace SelriVel.Tools.SearchUI
             return l_alSelectedIDs;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private ArrayList getCurrentSelectedItemObject()
         {
             // Unlike getSelectedItemObjects, this returns an empty list rather than null when
@@ -647,7 +632,6 @@ namespace SelriVel.Tools.SearchUI
 
         #region ATTACHMENT PREVIEW HANDLING
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void StartItemPreview(object p_item)
         {
             string l_strProcessingtext = null;
@@ -742,7 +726,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ShowMailPreviewTabControl()
         {
             try
@@ -776,13 +759,11 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Dictionary<string, HighlightTokens[]> m_MailPreviewTabControl_OnGetHighlightTokens()
         {
             return m_objBusinessLogicLayer.GetHighlightTokens(MessagingItemType.MAIL);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void CreateAttachmentPreviewTabControl()
         {
             try
@@ -804,13 +785,11 @@ namespace SelriVel.Tools.SearchUI
         }
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Dictionary<string, HighlightTokens[]> m_AttachmentPreviewTabControl_OnGetHighlightTokens()
         {
             return m_objBusinessLogicLayer.GetHighlightTokens(MessagingItemType.ATTACHMENT);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ShowAttachmentPreviewTabControl(Attachment p_objAttachment)
         {
             try

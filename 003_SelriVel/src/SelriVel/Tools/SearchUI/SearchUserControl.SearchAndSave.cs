@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
 using SelriVel.Tools.SearchUI;
@@ -19,7 +18,6 @@ namespace SelriVel.Tools.SearchUI
 {
   public partial class SearchUserControl : MVPUserControlView
   {
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void RegisterEvents_FiltersUserControl(bool p_register)
     {
       try
@@ -49,7 +47,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private bool m_filterUserControl_IsInValidStringEvent(string SearchString)
     {
       bool returnValue = false;
@@ -61,7 +58,6 @@ namespace SelriVel.Tools.SearchUI
       return returnValue;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void RaiseEventToSelectFolders(object p_ObjFolderIdFilterList)
     {
       List<string> folderIDList = new List<string>();
@@ -105,7 +101,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public string GetActiveTab()
     {
       // This is null when no result tab is selected.
@@ -124,7 +119,6 @@ namespace SelriVel.Tools.SearchUI
       return activeTabTitle;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void SetDefaultColors()
     {
       try
@@ -144,7 +138,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void SearchStopped()
     {
       //Reset Complete search user control
@@ -160,7 +153,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void ResetAll()
     {
       //Reset only search results
@@ -244,7 +236,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void CheckOrUncheckTopCheckBox(bool Checked)
     {
       string functionName = "CheckOrUncheckTopCheckBox";
@@ -265,7 +256,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void ResetValues()
     {
       try
@@ -290,7 +280,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public static void LogError(string className, string functionName, Exception ex)
     {
       // Logging is silently skipped until the shared log file has been set.
@@ -304,7 +293,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public static void LogInfo(string className, string functionName, string msg)
     {
       if (MessageClass.m_objLogFile != null)
@@ -315,7 +303,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void btnLoadWordsFromFile_Click(object sender, EventArgs e)
     {
       try
@@ -331,7 +318,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void btnSearch_Click(object sender, EventArgs e)
     {
       try
@@ -356,7 +342,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private bool SaveSearchBeforeNewSearch()
     {
       try
@@ -401,7 +386,6 @@ namespace SelriVel.Tools.SearchUI
       return false;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private QueryBuilderClass StartQueryBuilding()
     {
       QueryBuilderClass objQueryBuilder = null;
@@ -445,7 +429,6 @@ namespace SelriVel.Tools.SearchUI
       return objQueryBuilder;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private string GetGlobalFilter()
     {
       string filterString = string.Empty;
@@ -477,7 +460,6 @@ namespace SelriVel.Tools.SearchUI
       return filterString;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void backgroundWorkerStartSearch_DoWork(object sender, DoWorkEventArgs e)
     {
       try
@@ -496,7 +478,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void backgroundWorkerStartSearch_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
     {
       SearchDetails objSearchDetails = null;
@@ -543,7 +524,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private SearchDetails GetSearchDetailsObject(QueryBuilderClass f_objQueryBuilder)
     {
       string functionName = "GetSearchDetailsObject";
@@ -608,7 +588,6 @@ namespace SelriVel.Tools.SearchUI
       return objSearchDetails;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private Conjunction GetConjunctionObject(string p_Conjunction)
     {
       string functionName = "GetConjunctionObject";
@@ -637,7 +616,6 @@ namespace SelriVel.Tools.SearchUI
       return objConjunction;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void GetFolderIDArray()
     {
       // This starts from null so that, when nothing handles OnGettingFolderIdArray, the query
@@ -649,7 +627,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private bool CheckSearchState()
     {
       try
@@ -732,7 +709,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void StopSearch(bool p_isCallInThread)
     {
       try
@@ -759,7 +735,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void ClearUserInput_filters()
     {
       try
@@ -776,7 +751,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void AddFilterUserControl(QueryBuilderClass p_objQueryBuilder)
     {
       try
@@ -799,7 +773,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void btnSaveResult_Click(object sender, EventArgs e)
     {
       try
@@ -812,7 +785,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private bool btnSaveResult_Click()
     {
       try
@@ -836,7 +808,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void btnSaveResultAs_Click(object sender, EventArgs e)
     {
       try
@@ -849,7 +820,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void ShowForm_AcceptSearchResultName()
     {
       try
@@ -875,7 +845,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void registerEvents_FormAcceptSearchResultName(bool p_register)
     {
       try
@@ -901,7 +870,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void m_FormAcceptSearchResultName_CancelButtonClickEvent()
     {
       try
@@ -918,7 +886,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void m_FormAcceptSearchResultName_OkButtonClickEvent(string p_name, string p_note)
     {
       try
@@ -936,7 +903,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void disable_saveButton()
     {
       try
@@ -949,7 +915,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void saveSearchResult(string p_name, string p_note)
     {
       try
@@ -975,7 +940,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void btnOpenSavedResult_Click(object sender, EventArgs e)
     {
       try
@@ -1007,7 +971,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void registerEvents_SavedSearchResultsForm(bool p_register)
     {
       try
@@ -1031,7 +994,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void m_SavedSearchResultsForm_CancelButtonClickEvent()
     {
       try

@@ -12,14 +12,12 @@ using PrinoVex.ISearch;
 using System.Drawing;
 using SelriVel.UI.MailPreview;
 using SysFramework.Widgets.SysMessagingPreviewList.TabControls;
-using System.Runtime.CompilerServices;
 
 namespace SelriVel.Tools.SearchUI
 {
     public partial class SearchUserControl : MVPUserControlView
     {
         #region Private Method
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ShowContactPreviewTabControl()
         {
             try
@@ -63,13 +61,11 @@ namespace SelriVel.Tools.SearchUI
                 LogError(CLASS_NAME, "ShowContactPreviewTabControl", ex);
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Dictionary<string, HighlightTokens[]> m_ContactPreviewTabControl_OnGetHighlightTokens()
         {
             return m_objBusinessLogicLayer.GetHighlightTokens(MessagingItemType.CONTACTITEM);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void Preview_SetProperties()
         {
             try
@@ -115,7 +111,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private object m_AttachmentPreviewTabControl_OnRequestItem(Object p_itemID)
         {
             Object messagingItem = null;
@@ -138,7 +133,6 @@ namespace SelriVel.Tools.SearchUI
             return messagingItem;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void m_MailList_OnHideProcessing(string p_itemType)
         {
             try
@@ -190,7 +184,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void m_MailList_OnShowProcessing(string p_itemType)
         {
             try
@@ -210,7 +203,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void CustomTabSearchResult_SelectedIndexChanged(object sender, EventArgs e)
         {
             try
@@ -270,7 +262,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SearchUserControl_Load(object sender, EventArgs e)
         {
             try
@@ -331,7 +322,6 @@ namespace SelriVel.Tools.SearchUI
         }
 
         public delegate void ShowOrHideTopCheckBoxDelegate(bool Visible);
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ShowOrHideTopCheckBox(bool Visible)
         {
             string Func = "ShowOrHideTopCheckBox";
@@ -355,7 +345,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void BusinessLogic_OnHideProcessing(string p_tableName)
         {
             try
@@ -372,7 +361,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void EnableResultSet(string p_tableName)
         {
             try
@@ -391,7 +379,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void enableResultSet_UI(string p_tableName)
         {
             try
@@ -409,7 +396,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void enableDisableControls(Control.ControlCollection p_controlCollection, bool p_enable)
         {
             try
@@ -435,7 +421,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void showProgressIndicatorImage(bool p_enable)
         {
             bool isVisible = false;
@@ -495,7 +480,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void BusinessLogic_OnShowProcessing(string p_tableName)
         {
             try
@@ -512,7 +496,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void DisableResultSet(string p_tableName)
         {
             try
@@ -531,7 +514,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void disableResultSet_UI(string p_tableName)
         {
             try
@@ -549,7 +531,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void DataTableUpdated(int p_start, int p_end)
         {
             try
@@ -562,7 +543,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void dataTable_UpdateIndexPositions_UI(int p_start, int p_end)
         {
             try
@@ -579,7 +559,6 @@ namespace SelriVel.Tools.SearchUI
         /// <summary>
         /// Load search by keyword results
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void LoadKeywordResults(String keyword, String path)
         {
             try
@@ -617,7 +596,6 @@ namespace SelriVel.Tools.SearchUI
 
         public delegate void Controlvisibility(bool Visible);
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ControlVisibility(bool Visible)
         {
             try
@@ -641,7 +619,6 @@ namespace SelriVel.Tools.SearchUI
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void toolStripBtn_AddKeywords_Click(object sender, EventArgs e)
         {
             KeywordForm frmObj = new KeywordForm();
@@ -658,7 +635,6 @@ namespace SelriVel.Tools.SearchUI
             frmObj.Dispose();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AdvanceSearchUserControl_SetHighlightingColorToParentControlEvent()
         {
             try
@@ -677,7 +653,6 @@ namespace SelriVel.Tools.SearchUI
         }
 
         public delegate void SetColorToSearchToolStripDelegate(Color p_Color);
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SetColorToSearchToolStrip(Color p_Color)
         {
             try
@@ -697,7 +672,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AdvanceSearchUserControl_ControlUnExpandedEvent(int ControlHeight)
         {
             try
@@ -713,7 +687,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AdvanceSearchUserControl_ControlExpandedEvent()
         {
             try
@@ -728,7 +701,6 @@ namespace SelriVel.Tools.SearchUI
 
         public delegate void SetHeightDelegate(float Height, SizeType sizeType);
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SetHeight(float Height, SizeType sizeType)
         {
             try
@@ -760,18 +732,15 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void btnSearchProgress_Click(object sender, EventArgs e)
         {
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AdvanceSearchUserControl_StopSearchClickedEvent()
         {
             stopSearchToolStripMenuItem_Click(null, null);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AdvanceSearchUserControl_StartSearchClickedEvent()
         {
             try
@@ -784,7 +753,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void StartAdvanceSearch()
         {
             // If the user declines to save, no search runs. When the worker is already busy, this
@@ -804,7 +772,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void StartPreDefinedSearch()
         {
             if (this.SaveSearchBeforeNewSearch())
@@ -820,13 +787,11 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void PreDefinedSearchUserControl_StartSearchClickedEvent()
         {
             StartPreDefinedSearch();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private List<ISearch.Filter> PreDefinedSearchUserControl_GetSearchFolderIdsForPreDefinedSearchEvent()
         {
             QueryBuilderClass qcb = new QueryBuilderClass();
@@ -851,13 +816,11 @@ namespace SelriVel.Tools.SearchUI
             return filters;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void PreDefinedSearchUserControl_StopSearchClickedEvent()
         {
             stopSearchToolStripMenuItem_Click(null, null);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void tabControl_Search_SelectedIndexChanged(object sender, EventArgs e)
         {
             try
@@ -891,7 +854,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void PreDefinedSearchUserControl_SetHighlightingColorToParentControlEvent()
         {
             try
@@ -907,7 +869,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private List<ISearch.Filter> AdvanceSearchUserControl_GetSearchFolderIDsEvent()
         {
             List<ISearch.Filter> filters = null;
@@ -934,7 +895,6 @@ namespace SelriVel.Tools.SearchUI
         /// <summary>
         /// Get Original Field Name
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private string GetOriginalFieldName(string FieldName)
         {
             String ReturnFieldName = FieldName;
@@ -962,7 +922,6 @@ namespace SelriVel.Tools.SearchUI
             return ReturnFieldName;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void checkAllItem_CheckedChanged(object sender, EventArgs e)
         {
             try
@@ -990,7 +949,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void tabControl_Search_Resize(object sender, EventArgs e)
         {
             String Func = "tabControl_Search_Resize";
@@ -1065,7 +1023,6 @@ namespace SelriVel.Tools.SearchUI
         #endregion Private Methods
 
         #region Events
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ResetCheckAllItem()
         {
             checkAllItem.Visible = true;
