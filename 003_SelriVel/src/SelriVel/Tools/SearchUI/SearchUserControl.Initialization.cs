@@ -375,16 +375,16 @@ namespace SelriVel.Tools.SearchUI
                     this.m_filterUserControl.initLocalizationStrings();
                 }
 
-                if ((object)this.m_MailPreviewTabControl != null)
+                if (this.m_MailPreviewTabControl != null)
                 {
                     this.m_MailPreviewTabControl.OnLanguageChanged(MessageClass.SELECTED_LANGUAGE);
                 }
 
-                if ((object)this.m_AttachmentPreviewTabControl != null)
+                if (this.m_AttachmentPreviewTabControl != null)
                 {
                     this.m_AttachmentPreviewTabControl.OnLanguageChanged(MessageClass.SELECTED_LANGUAGE);
                 }
-                if ((object)this.m_ContactPreviewTabControl != null)
+                if (this.m_ContactPreviewTabControl != null)
                 {
                     this.m_ContactPreviewTabControl.OnLanguageChanged(MessageClass.SELECTED_LANGUAGE);
                 }

@@ -209,11 +209,11 @@ namespace SelriVel.Tools.SearchUI
 
         splitContainer1.Panel2.Controls.Clear();
         if (m_MailPreviewTabControl != null)
-          ((SysPreviewTabControl) m_MailPreviewTabControl).SetObjectToView(null);
+          m_MailPreviewTabControl.SetObjectToView(null);
         if (m_AttachmentPreviewTabControl != null)
-          ((SysPreviewTabControl) m_AttachmentPreviewTabControl).SetObjectToView(null);
+          m_AttachmentPreviewTabControl.SetObjectToView(null);
         if (m_ContactPreviewTabControl != null)
-          ((SysPreviewTabControl) m_ContactPreviewTabControl).SetObjectToView(null);
+          m_ContactPreviewTabControl.SetObjectToView(null);
 
 
         enableSearchInputControls(true);

@@ -43,7 +43,7 @@ namespace SelriVel.Tools.SearchUI
                 // RunWorkerAsync throws if the worker is already running, so a second open request
                 // while one is in progress is logged and dropped instead.
                 if (!bgWorkerOpenSavedResult.IsBusy)
-                    bgWorkerOpenSavedResult.RunWorkerAsync((object)p_name);
+                    bgWorkerOpenSavedResult.RunWorkerAsync(p_name);
                 else
                 {
                     Exception exp = new Exception("BackgroundWorker for OpenSavedResult is busy");
