@@ -230,8 +230,7 @@ namespace SelriVel.Tools.SearchUI
                                 {
                                     break;
                                 }
-                                Control obj = CustomTabSearchResult.TabPages[i].Controls[0];
-                                TreeListViewForResults LstView = (TreeListViewForResults)obj;
+                                TreeListViewForResults LstView = (TreeListViewForResults)CustomTabSearchResult.TabPages[i].Controls[0];
                                 l_return = LstView.GetCellValue(TagValue, ColumnName, out p_found);
                             }
                         }
@@ -268,8 +267,7 @@ namespace SelriVel.Tools.SearchUI
                         {
                             if (CustomTabSearchResult.TabPages[i].Controls.Count > 0)
                             {
-                                Control obj = CustomTabSearchResult.TabPages[i].Controls[0];
-                                TreeListViewForResults LstView = (TreeListViewForResults)obj;
+                                TreeListViewForResults LstView = (TreeListViewForResults)CustomTabSearchResult.TabPages[i].Controls[0];
                                 LstView.SetCellValue(TagValue, ColumnName, ColumnValue); ;
                             }
                         }

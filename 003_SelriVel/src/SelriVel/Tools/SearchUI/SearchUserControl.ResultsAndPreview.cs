@@ -366,8 +366,7 @@ namespace SelriVel.Tools.SearchUI
 
                         // Every result tab holds its list view as its first control, because that
                         // is the only control added to it below.
-                        Control l_ctrl = l_objTabPage.Controls[0];
-                        l_listViewForResults = (ListViewForResults)l_ctrl;
+                        l_listViewForResults = (ListViewForResults)l_objTabPage.Controls[0];
 
                         if(l_listViewForResults!= null && l_listViewForResults.m_btnRemoveDuplicates !=null)
                         {

@@ -310,7 +310,6 @@ namespace SelriVel.Tools.SearchUI
         OpenFileDialog openFileDialog_objec = new OpenFileDialog();
         openFileDialog_objec.Filter = "text files (*.txt) |*.txt;";
         openFileDialog_objec.ShowDialog();
-        string fileName = openFileDialog_objec.FileName;
       }
       catch (Exception ex)
       {
@@ -536,11 +535,9 @@ namespace SelriVel.Tools.SearchUI
           objSearchDetails.objDictFilterDetails = new Dictionary<string, FieldDetails>();
           if (f_objQueryBuilder.m_filtersFromUI != null)
           {
-            Dictionary<MessagingItemType, Dictionary<FilterType, ArrayList>> m_filtersFromUI_temp =
-              f_objQueryBuilder.m_filtersFromUI;
             Dictionary<FilterType, ArrayList> objItemFilterDict = null;
             foreach (KeyValuePair<MessagingItemType, Dictionary<FilterType, ArrayList>> keyValue in
-              m_filtersFromUI_temp)
+              f_objQueryBuilder.m_filtersFromUI)
             {
               objItemFilterDict = keyValue.Value;
               foreach (KeyValuePair<FilterType, ArrayList> keyValueItemFilter in objItemFilterDict)

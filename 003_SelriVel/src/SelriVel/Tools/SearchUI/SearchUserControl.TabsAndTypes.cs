@@ -603,10 +603,9 @@ namespace SelriVel.Tools.SearchUI
                 // The delegate points back to this method, so a call from another thread runs
                 // again on the UI thread and reaches the else branch. Exceptions here are
                 // swallowed and not logged.
-                Controlvisibility objControlVisibility = new Controlvisibility(ControlVisibility);
                 if (this.InvokeRequired)
                 {
-                    this.Invoke(objControlVisibility, Visible);
+                    this.Invoke(new Controlvisibility(ControlVisibility), Visible);
                 }
                 else
                 {
@@ -951,7 +950,6 @@ namespace SelriVel.Tools.SearchUI
 
         private void tabControl_Search_Resize(object sender, EventArgs e)
         {
-            String Func = "tabControl_Search_Resize";
         }
 
         public class SearchIn

@@ -80,7 +80,6 @@ namespace SelriVel.Tools.SearchUI
         private void bgWorkerOpenSavedResult_DoWork(object sender, DoWorkEventArgs e)
         {
             String result_name = null;
-            Thread m_OpenResult;
             try
             {
                 // Any running search is stopped before the saved result is loaded, and the saved
@@ -100,7 +99,7 @@ namespace SelriVel.Tools.SearchUI
                     // displaySavedResult has finished.
                     displaySavedResult(result_name); 
                 });
-                (m_OpenResult = new Thread(t) 
+                (new Thread(t) 
                 { 
                     Name = "openResultThread" }).Start();
 
@@ -795,12 +794,11 @@ namespace SelriVel.Tools.SearchUI
                     IntPtr intPtr = GetFocus();
                     Control control = Control.FromHandle(intPtr);
                     Color color = System.Drawing.Color.Orange;
-                    System.Drawing.Color c1 = System.Drawing.Color.FromArgb(227, 239, 255);
                     try
                     {
                         // The blue border is used when the focused text box's parent doesn't have
                         // the light background; in every other case the colour stays orange.
-                        if (control is TextBox && control.Parent != null && control.Parent.BackColor != c1)
+                        if (control is TextBox && control.Parent != null && control.Parent.BackColor != m_Control_Default_Color)
                         {
                             color = System.Drawing.Color.CornflowerBlue;
                         }
