@@ -29,9 +29,9 @@ namespace SelriVel.Tools.SearchUI
 
                 // Folder IDs are gathered on a separate thread while the predefined control builds
                 // its query, so the two steps overlap instead of running one after the other.
-                Thread fileStatisticThread = new Thread(new ThreadStart(GetFolderIDArray));
-                fileStatisticThread.Name = "ThreadGetFolderId";
-                fileStatisticThread.Start();
+                Thread objThreadGetFolderId = new Thread(new ThreadStart(GetFolderIDArray));
+                objThreadGetFolderId.Name = "ThreadGetFolderId";
+                objThreadGetFolderId.Start();
 
                 if (PreDefinedSearchUserControl != null)
                 {
@@ -40,9 +40,9 @@ namespace SelriVel.Tools.SearchUI
 
                 // m_folderIdArray is read below, so the folder thread must finish first. A thread
                 // that has already ended skips the wait.
-                if (fileStatisticThread.IsAlive)
+                if (objThreadGetFolderId.IsAlive)
                 {
-                    fileStatisticThread.Join();
+                    objThreadGetFolderId.Join();
                 }
 
                 // The builder stays null when the predefined control is absent or its call throws.
@@ -187,11 +187,11 @@ namespace SelriVel.Tools.SearchUI
         /// This only collapses rows 2 and 3 of the left panel to zero height. Passing true changes
         /// nothing and does not restore their height.
         /// </summary>
-        private void visibleFilterControl(bool p)
+        private void visibleFilterControl(bool p_visible)
         {
             try
             {
-                if (!p)
+                if (!p_visible)
                 {
                     tableLayoutLeftPanel.RowStyles[2].Height = 0;
                     tableLayoutLeftPanel.RowStyles[3].Height = 0;
@@ -209,7 +209,7 @@ namespace SelriVel.Tools.SearchUI
         {
             string strMethodName = "GetCellValue";
             object l_return = null;
-            bool p_found = false;
+            bool l_found = false;
             try
             {
                 if (CustomTabSearchResult != null)
@@ -226,12 +226,12 @@ namespace SelriVel.Tools.SearchUI
                                 // The found flag is checked before the next lookup, so a match
                                 // keeps its value. When no tab matches, the return holds whatever
                                 // the last queried list produced.
-                                if (p_found)
+                                if (l_found)
                                 {
                                     break;
                                 }
                                 TreeListViewForResults LstView = (TreeListViewForResults)CustomTabSearchResult.TabPages[i].Controls[0];
-                                l_return = LstView.GetCellValue(TagValue, ColumnName, out p_found);
+                                l_return = LstView.GetCellValue(TagValue, ColumnName, out l_found);
                             }
                         }
                     }
@@ -312,7 +312,7 @@ namespace SelriVel.Tools.SearchUI
         /// Does nothing unless p_bLangChanged is true. init passes true so the texts are set once
         /// at startup.
         /// </summary>
-        public void initLocalizationStrings(String m_strSelectedLang, Boolean p_bLangChanged)
+        public void initLocalizationStrings(String p_strSelectedLang, Boolean p_bLangChanged)
         {
             try
             {
@@ -321,7 +321,7 @@ namespace SelriVel.Tools.SearchUI
 
                 // The language and tooltip are stored on MessageClass before any text is fetched,
                 // because the child controls below are handed MessageClass.SELECTED_LANGUAGE.
-                MessageClass.SELECTED_LANGUAGE = m_strSelectedLang;
+                MessageClass.SELECTED_LANGUAGE = p_strSelectedLang;
                 MessageClass.m_objToolTip = toolTip;
 
                 #region Localization For User Contols
