@@ -395,17 +395,17 @@ namespace SelriVel.Tools.SearchUI
         // Folder ids are gathered on their own thread while the filter control builds the query.
         // The Join must happen before m_folderIdArray is read, or the folder filters could be
         // added from an unfilled array.
-        Thread t1 = new Thread(GetFolderIDArray) {Name = "ThreadGetFolderId"};
-        t1.Start();
+        Thread objThreadGetFolderId = new Thread(GetFolderIDArray) {Name = "ThreadGetFolderId"};
+        objThreadGetFolderId.Start();
 
         if (m_filterUserControl != null)
         {
           objQueryBuilder = m_filterUserControl.StartQueryBuilding();
         }
 
-        if (t1.IsAlive)
+        if (objThreadGetFolderId.IsAlive)
         {
-          t1.Join();
+          objThreadGetFolderId.Join();
         }
 
         if (objQueryBuilder != null)
@@ -715,8 +715,8 @@ namespace SelriVel.Tools.SearchUI
         {
           // With p_isCallInThread set, the business layer stop runs on a separate thread so that
           // the UI thread is not blocked while the search winds down.
-          Thread t1 = new Thread(m_objBusinessLogicLayer.StopSearch) {Name = "threadStopSearch"};
-          t1.Start();
+          Thread objThreadStopSearch = new Thread(m_objBusinessLogicLayer.StopSearch) {Name = "threadStopSearch"};
+          objThreadStopSearch.Start();
         }
         else
         {
