@@ -280,13 +280,13 @@ namespace SelriVel.Tools.SearchUI
             {
                 Cursor.Current = System.Windows.Forms.Cursors.Default;
 
-                bool collapse = false;
+                bool expand = false;
                 // The button's Tag holds the current mode. Expand makes row 3 size to its content
                 // and shows the filter panel, minimize gives row 3 percent sizing and hides the
                 // panel. Any other value leaves everything unchanged except hiding pnlFilter.
                 if (text == MessageClass.m_expandQueryBuilder)
                 {
-                    collapse = true;
+                    expand = true;
                     btnExpandQueryBuilder.Tag = MessageClass.m_minimizeQueryBuilder;
                     // This assumes tableLayoutLeftPanel has at least four row styles; a smaller
                     // collection throws, and the exception is logged.
@@ -296,13 +296,13 @@ namespace SelriVel.Tools.SearchUI
                 }
                 else if (text == MessageClass.m_minimizeQueryBuilder)
                 {
-                    collapse = false;
+                    expand = false;
                     btnExpandQueryBuilder.Tag = MessageClass.m_expandQueryBuilder;
                     tableLayoutLeftPanel.RowStyles[3] = new RowStyle(SizeType.Percent);
                     btnExpandQueryBuilder.Image = MessageClass.m_expandQueryBuilderImage;
                     this.toolTip.SetToolTip(btnExpandQueryBuilder, ResourceFetcher.GetString("SEARCHUSERCONTROL_TOOLTIP_EXPANDQUERYBUILDER"));
                 }
-                pnlFilter.Visible = collapse;
+                pnlFilter.Visible = expand;
             }
             catch (Exception ex)
             {
@@ -791,8 +791,8 @@ namespace SelriVel.Tools.SearchUI
             {
                 if (sender is TextBox || sender is Button || sender is ToolStrip || sender is MenuStrip || sender is Panel)
                 {
-                    IntPtr intPtr = GetFocus();
-                    Control control = Control.FromHandle(intPtr);
+                    IntPtr focusedHandle = GetFocus();
+                    Control control = Control.FromHandle(focusedHandle);
                     Color color = System.Drawing.Color.Orange;
                     try
                     {
@@ -914,39 +914,39 @@ namespace SelriVel.Tools.SearchUI
 
         private void toolStripButtonAutoPreview_Click(object sender, EventArgs e)
         {
-            string p_tabPageName = null;
-            TreeListViewForResults m_TreeListViewForResults = null;
+            string l_tabPageName = null;
+            TreeListViewForResults l_TreeListViewForResults = null;
             try
             {
                 Cursor.Current = Cursors.WaitCursor;
-                p_tabPageName = ControlNames.tabPage + MessageClass.m_AutoPreviewTableName;
-                m_TreeListViewForResults = null;
-                if (CustomTabSearchResult.TabPages.ContainsKey(p_tabPageName))
+                l_tabPageName = ControlNames.tabPage + MessageClass.m_AutoPreviewTableName;
+                l_TreeListViewForResults = null;
+                if (CustomTabSearchResult.TabPages.ContainsKey(l_tabPageName))
                 {                    
                     // The preview list is expected to be the first control on the auto-preview
                     // tab; a control of another type makes the cast throw, and the exception is
                     // logged.
-                    m_TreeListViewForResults = (TreeListViewForResults)CustomTabSearchResult.TabPages[p_tabPageName].Controls[0];                    
+                    l_TreeListViewForResults = (TreeListViewForResults)CustomTabSearchResult.TabPages[l_tabPageName].Controls[0];                    
                 }
-                if (m_TreeListViewForResults == null)
+                if (l_TreeListViewForResults == null)
                     return;
 
                 // The flag is reset before switching. The button state changes only when
                 // Set_AutoPreview reports success, so a failed switch leaves the button as it was.
-                m_TreeListViewForResults.IsAutoPreviewOn = false;
+                l_TreeListViewForResults.IsAutoPreviewOn = false;
                 
                 // Tag must already hold an enumOnOffState, because unboxing null or another type
                 // throws here.
                 if ((enumOnOffState)toolStripButtonAutoPreview.Tag == enumOnOffState.OFF)
                 {//Set as ON
-                    if (m_TreeListViewForResults.Set_AutoPreview(true))
+                    if (l_TreeListViewForResults.Set_AutoPreview(true))
                     {
                         setState_toolStripButtonAutoPreview(enumOnOffState.ON);
                     }
                 }
                 else
                 {//Set as OFF
-                    if (m_TreeListViewForResults.Set_AutoPreview(false))
+                    if (l_TreeListViewForResults.Set_AutoPreview(false))
                     {
                         setState_toolStripButtonAutoPreview(enumOnOffState.OFF);
                     }
@@ -958,8 +958,8 @@ namespace SelriVel.Tools.SearchUI
             }
             finally
             {
-                p_tabPageName = null;
-                m_TreeListViewForResults = null;
+                l_tabPageName = null;
+                l_TreeListViewForResults = null;
                 Cursor.Current = Cursors.Default;
             }
         }
