@@ -633,7 +633,7 @@ namespace SelriVel.Tools.SearchUI
 
         private void StartItemPreview(object p_item)
         {
-            string l_strProcessingtext = null;
+            string l_strItemTypeName = null;
             try
             {
                 // The temporary files of the previously previewed mail are deleted in the
@@ -648,7 +648,7 @@ namespace SelriVel.Tools.SearchUI
                 }
                 // The type name is passed to the hide-processing handler in the finally block. It
                 // stays null if the item was null.
-                l_strProcessingtext = p_item.GetType().Name;
+                l_strItemTypeName = p_item.GetType().Name;
 
                 if (p_item is Mail)
                 {
@@ -721,7 +721,7 @@ namespace SelriVel.Tools.SearchUI
             {
                 p_item = null;
                 // Processing is hidden on every path, including the early return and errors.
-                BusinessLogic_OnHideProcessing(l_strProcessingtext);
+                BusinessLogic_OnHideProcessing(l_strItemTypeName);
             }
         }
 
@@ -811,21 +811,21 @@ namespace SelriVel.Tools.SearchUI
                     switch (p_objAttachment.Attachment_ID.m_objItemType)
                     {
                         case IPMClassType.ContactItem:
-                            SysPreviewTabControl.TabsVisibilityDetails l_tabTeVis = new SysPreviewTabControl.TabsVisibilityDetails();
-                            l_tabTeVis.ContactView = true;
-                            l_tabTeVis.ContactPropertyView = true;
-                            l_tabTeVis.AttachmentPropertiesView = m_AttachmentTabsVisibility.AttachmentPropertiesView;
-                            l_tabTeVis.AttachmentView = m_AttachmentTabsVisibility.AttachmentView;
-                            l_tabTeVis.CommentsView = m_AttachmentTabsVisibility.CommentsView;
-                            l_tabTeVis.EmailHopView = m_AttachmentTabsVisibility.EmailHopView;
-                            l_tabTeVis.HexView = m_AttachmentTabsVisibility.HexView;
-                            l_tabTeVis.HTMLView = m_AttachmentTabsVisibility.HTMLView;
-                            l_tabTeVis.MailPropertiesView = m_AttachmentTabsVisibility.MailPropertiesView;
-                            l_tabTeVis.MessageHeaderView = m_AttachmentTabsVisibility.MessageHeaderView;
-                            l_tabTeVis.MIMEView = m_AttachmentTabsVisibility.MIMEView;
-                            l_tabTeVis.NormalMailView = m_AttachmentTabsVisibility.NormalMailView;
-                            l_tabTeVis.RTFView = m_AttachmentTabsVisibility.RTFView;
-                            m_AttachmentPreviewTabControl.ShowTabs(l_tabTeVis);
+                            SysPreviewTabControl.TabsVisibilityDetails l_contactTabsVisibility = new SysPreviewTabControl.TabsVisibilityDetails();
+                            l_contactTabsVisibility.ContactView = true;
+                            l_contactTabsVisibility.ContactPropertyView = true;
+                            l_contactTabsVisibility.AttachmentPropertiesView = m_AttachmentTabsVisibility.AttachmentPropertiesView;
+                            l_contactTabsVisibility.AttachmentView = m_AttachmentTabsVisibility.AttachmentView;
+                            l_contactTabsVisibility.CommentsView = m_AttachmentTabsVisibility.CommentsView;
+                            l_contactTabsVisibility.EmailHopView = m_AttachmentTabsVisibility.EmailHopView;
+                            l_contactTabsVisibility.HexView = m_AttachmentTabsVisibility.HexView;
+                            l_contactTabsVisibility.HTMLView = m_AttachmentTabsVisibility.HTMLView;
+                            l_contactTabsVisibility.MailPropertiesView = m_AttachmentTabsVisibility.MailPropertiesView;
+                            l_contactTabsVisibility.MessageHeaderView = m_AttachmentTabsVisibility.MessageHeaderView;
+                            l_contactTabsVisibility.MIMEView = m_AttachmentTabsVisibility.MIMEView;
+                            l_contactTabsVisibility.NormalMailView = m_AttachmentTabsVisibility.NormalMailView;
+                            l_contactTabsVisibility.RTFView = m_AttachmentTabsVisibility.RTFView;
+                            m_AttachmentPreviewTabControl.ShowTabs(l_contactTabsVisibility);
                             break;
                         case IPMClassType.EmbeddedMsg:
                             m_AttachmentPreviewTabControl.ShowTabs(m_AttachmentTabsVisibility);
