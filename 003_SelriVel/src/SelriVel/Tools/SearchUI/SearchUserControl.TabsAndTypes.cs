@@ -137,18 +137,18 @@ namespace SelriVel.Tools.SearchUI
         {
             try
             {
-                // The name reads the wrong way round: true here means neither the mail preview nor
-                // the attachment preview is busy, or is not created. Only then is the host told to
-                // leave the busy state, so a still-running preview keeps it busy.
-                bool isPreviewBusy = false;
+                // True here means neither the mail preview nor the attachment preview is busy, or
+                // is not created. Only then is the host told to leave the busy state, so a
+                // still-running preview keeps it busy.
+                bool isPreviewIdle = false;
 
                 if ((m_MailPreviewTabControl == null || !m_MailPreviewTabControl.IsBusy))
                 {
-                    isPreviewBusy = true;
+                    isPreviewIdle = true;
                 }
                 else
                 {
-                    isPreviewBusy = false;
+                    isPreviewIdle = false;
                 }
 
                 // If the attachment preview is idle or absent, the result from the mail preview
@@ -156,14 +156,14 @@ namespace SelriVel.Tools.SearchUI
                 // whatever the mail preview said.
                 if ((m_AttachmentPreviewTabControl == null || !m_AttachmentPreviewTabControl.IsBusy))
                 {
-                    isPreviewBusy = isPreviewBusy;
+                    isPreviewIdle = isPreviewIdle;
                 }
                 else
                 {
-                    isPreviewBusy = false;
+                    isPreviewIdle = false;
                 }
 
-                if (isPreviewBusy)
+                if (isPreviewIdle)
                 {
                     if (OnHideProcessing != null)
                         OnHideProcessing();
@@ -572,7 +572,7 @@ namespace SelriVel.Tools.SearchUI
                     if (OnProcessKeywordStart != null)
                         OnProcessKeywordStart();
 
-                    ControlVisibility(false);
+                    EnableAddKeywordsButton(false);
                     m_objBusinessLogicLayer.ProcessKeyWordSearchResult(keyword, path);
                 }
 
@@ -587,16 +587,16 @@ namespace SelriVel.Tools.SearchUI
                 // The finally block always re-enables the add-keyword button and tells the host it
                 // has left the busy state, even if loading throws. The enter-busy call, though,
                 // happens only when the business layer exists.
-                ControlVisibility(true);
+                EnableAddKeywordsButton(true);
 
                 if (OnProcessKeywordComplete != null)
                     OnProcessKeywordComplete();
             }
         }
 
-        public delegate void Controlvisibility(bool Visible);
+        public delegate void EnableAddKeywordsButtonDelegate(bool Enable);
 
-        private void ControlVisibility(bool Visible)
+        private void EnableAddKeywordsButton(bool Enable)
         {
             try
             {
@@ -605,11 +605,11 @@ namespace SelriVel.Tools.SearchUI
                 // swallowed and not logged.
                 if (this.InvokeRequired)
                 {
-                    this.Invoke(new Controlvisibility(ControlVisibility), Visible);
+                    this.Invoke(new EnableAddKeywordsButtonDelegate(EnableAddKeywordsButton), Enable);
                 }
                 else
                 {
-                    this.toolStripBtn_AddKeywords.Enabled = Visible;
+                    this.toolStripBtn_AddKeywords.Enabled = Enable;
                 }
             }
             catch (Exception)
@@ -793,15 +793,15 @@ namespace SelriVel.Tools.SearchUI
 
         private List<ISearch.Filter> PreDefinedSearchUserControl_GetSearchFolderIdsForPreDefinedSearchEvent()
         {
-            QueryBuilderClass qcb = new QueryBuilderClass();
+            QueryBuilderClass queryBuilder = new QueryBuilderClass();
             List<ISearch.Filter> filters = null;
 
             try
             {
                 // A new query builder turns the selected folder ids into filters. On failure the
                 // method returns null.
-                qcb.AddFolderAndReaderFiltersToFiltersList(m_folderIdArray);
-                filters = qcb.m_FolderFilters;
+                queryBuilder.AddFolderAndReaderFiltersToFiltersList(m_folderIdArray);
+                filters = queryBuilder.m_FolderFilters;
             }
             catch (Exception ex)
             {
@@ -809,7 +809,7 @@ namespace SelriVel.Tools.SearchUI
             }
             finally
             {
-                qcb = null;
+                queryBuilder = null;
             }
 
             return filters;
@@ -871,13 +871,13 @@ namespace SelriVel.Tools.SearchUI
         private List<ISearch.Filter> AdvanceSearchUserControl_GetSearchFolderIDsEvent()
         {
             List<ISearch.Filter> filters = null;
-            QueryBuilderClass qcb = null;
+            QueryBuilderClass queryBuilder = null;
 
             try
             {
-                qcb = new QueryBuilderClass();
-                qcb.AddFolderAndReaderFiltersToFiltersList(m_folderIdArray);
-                filters = qcb.m_FolderFilters;
+                queryBuilder = new QueryBuilderClass();
+                queryBuilder.AddFolderAndReaderFiltersToFiltersList(m_folderIdArray);
+                filters = queryBuilder.m_FolderFilters;
             }
             catch (Exception ex)
             {
@@ -885,7 +885,7 @@ namespace SelriVel.Tools.SearchUI
             }
             finally
             {
-                qcb = null;
+                queryBuilder = null;
             }
 
             return filters;
@@ -934,13 +934,13 @@ namespace SelriVel.Tools.SearchUI
                     m_CheckAll = false;
                 }
                 TabPage mailPage = null;
-                TabPage atmtPage = null;
+                TabPage attachmentPage = null;
                 // Both lookups tolerate a missing tab and pass a null page on. Only mail and
                 // attachment results are checked or unchecked; contacts are not.
                 m_resultTabPages.TryGetValue("tabPageMail", out mailPage);
                 m_objBusinessLogicLayer.CheckOrUncheckedResults(mailPage, m_CheckAll);
-                m_resultTabPages.TryGetValue("tabPageAttachment", out atmtPage);
-                m_objBusinessLogicLayer.CheckOrUncheckedResults(atmtPage, m_CheckAll);
+                m_resultTabPages.TryGetValue("tabPageAttachment", out attachmentPage);
+                m_objBusinessLogicLayer.CheckOrUncheckedResults(attachmentPage, m_CheckAll);
             }
             catch (Exception ex)
             {
