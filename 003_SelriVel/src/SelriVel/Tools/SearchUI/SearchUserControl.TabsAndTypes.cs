@@ -9,7 +9,6 @@ using System.Threading;
 using System.Windows.Forms;
 using SysFramework.Tools.SysMVPCommon;
 using PrinoVex.ISearch;
-using System.Drawing;
 using SelriVel.UI.MailPreview;
 using SysFramework.Widgets.SysMessagingPreviewList.TabControls;
 
