@@ -542,7 +542,7 @@ namespace SelriVel.Tools.SearchUI
                 int l_intFound;
                 // If the label text is not a number, such as an empty label, counting restarts at
                 // 1. For example, "41" becomes "42".
-                if (int.TryParse(p_lblFound.Text.ToString(), out l_intFound))
+                if (int.TryParse(p_lblFound.Text, out l_intFound))
                 {
                     l_intFound++;
                 }

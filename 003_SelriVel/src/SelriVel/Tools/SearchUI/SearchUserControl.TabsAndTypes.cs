@@ -224,7 +224,7 @@ namespace SelriVel.Tools.SearchUI
                     // MessagingItemType name. Removing the prefix leaves the bare type, for
                     // example "MAIL". A shorter name would throw here, and that exception is
                     // logged below.
-                    selectedTabName = selectedTabName.Remove(0, Convert.ToString(ControlNames.tabPage).Length);
+                    selectedTabName = selectedTabName.Remove(0, ControlNames.tabPage.Length);
 
                     // The preview panel is cleared before the name is checked, so a tab with an
                     // empty suffix, or one of a type not handled below, shows no preview at all.
