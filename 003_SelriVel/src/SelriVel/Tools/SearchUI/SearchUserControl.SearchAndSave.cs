@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
 using SelriVel.Tools.SearchUI;
@@ -19,7 +18,6 @@ namespace SelriVel.Tools.SearchUI
 {
   public partial class SearchUserControl : MVPUserControlView
   {
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void RegisterEvents_FiltersUserControl(bool p_register)
     {
       try
@@ -49,7 +47,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private bool m_filterUserControl_IsInValidStringEvent(string SearchString)
     {
       bool returnValue = false;
@@ -61,7 +58,6 @@ namespace SelriVel.Tools.SearchUI
       return returnValue;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void RaiseEventToSelectFolders(object p_ObjFolderIdFilterList)
     {
       List<string> folderIDList = new List<string>();
@@ -105,7 +101,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public string GetActiveTab()
     {
       // This is null when no result tab is selected.
@@ -124,7 +119,6 @@ namespace SelriVel.Tools.SearchUI
       return activeTabTitle;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void SetDefaultColors()
     {
       try
@@ -144,7 +138,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void SearchStopped()
     {
       //Reset Complete search user control
@@ -160,7 +153,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void ResetAll()
     {
       //Reset only search results
@@ -217,11 +209,11 @@ namespace SelriVel.Tools.SearchUI
 
         splitContainer1.Panel2.Controls.Clear();
         if (m_MailPreviewTabControl != null)
-          ((SysPreviewTabControl) m_MailPreviewTabControl).SetObjectToView(null);
+          m_MailPreviewTabControl.SetObjectToView(null);
         if (m_AttachmentPreviewTabControl != null)
-          ((SysPreviewTabControl) m_AttachmentPreviewTabControl).SetObjectToView(null);
+          m_AttachmentPreviewTabControl.SetObjectToView(null);
         if (m_ContactPreviewTabControl != null)
-          ((SysPreviewTabControl) m_ContactPreviewTabControl).SetObjectToView(null);
+          m_ContactPreviewTabControl.SetObjectToView(null);
 
 
         enableSearchInputControls(true);
@@ -244,7 +236,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void CheckOrUncheckTopCheckBox(bool Checked)
     {
       string functionName = "CheckOrUncheckTopCheckBox";
@@ -265,7 +256,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public void ResetValues()
     {
       try
@@ -290,7 +280,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public static void LogError(string className, string functionName, Exception ex)
     {
       // Logging is silently skipped until the shared log file has been set.
@@ -304,7 +293,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     public static void LogInfo(string className, string functionName, string msg)
     {
       if (MessageClass.m_objLogFile != null)
@@ -315,7 +303,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void btnLoadWordsFromFile_Click(object sender, EventArgs e)
     {
       try
@@ -323,7 +310,6 @@ namespace SelriVel.Tools.SearchUI
         OpenFileDialog openFileDialog_objec = new OpenFileDialog();
         openFileDialog_objec.Filter = "text files (*.txt) |*.txt;";
         openFileDialog_objec.ShowDialog();
-        string fileName = openFileDialog_objec.FileName;
       }
       catch (Exception ex)
       {
@@ -331,7 +317,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void btnSearch_Click(object sender, EventArgs e)
     {
       try
@@ -356,7 +341,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private bool SaveSearchBeforeNewSearch()
     {
       try
@@ -401,7 +385,6 @@ namespace SelriVel.Tools.SearchUI
       return false;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private QueryBuilderClass StartQueryBuilding()
     {
       QueryBuilderClass objQueryBuilder = null;
@@ -412,17 +395,17 @@ namespace SelriVel.Tools.SearchUI
         // Folder ids are gathered on their own thread while the filter control builds the query.
         // The Join must happen before m_folderIdArray is read, or the folder filters could be
         // added from an unfilled array.
-        Thread t1 = new Thread(GetFolderIDArray) {Name = "ThreadGetFolderId"};
-        t1.Start();
+        Thread objThreadGetFolderId = new Thread(GetFolderIDArray) {Name = "ThreadGetFolderId"};
+        objThreadGetFolderId.Start();
 
         if (m_filterUserControl != null)
         {
           objQueryBuilder = m_filterUserControl.StartQueryBuilding();
         }
 
-        if (t1.IsAlive)
+        if (objThreadGetFolderId.IsAlive)
         {
-          t1.Join();
+          objThreadGetFolderId.Join();
         }
 
         if (objQueryBuilder != null)
@@ -445,7 +428,6 @@ namespace SelriVel.Tools.SearchUI
       return objQueryBuilder;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private string GetGlobalFilter()
     {
       string filterString = string.Empty;
@@ -477,7 +459,6 @@ namespace SelriVel.Tools.SearchUI
       return filterString;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void backgroundWorkerStartSearch_DoWork(object sender, DoWorkEventArgs e)
     {
       try
@@ -496,7 +477,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void backgroundWorkerStartSearch_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
     {
       SearchDetails objSearchDetails = null;
@@ -543,7 +523,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private SearchDetails GetSearchDetailsObject(QueryBuilderClass f_objQueryBuilder)
     {
       string functionName = "GetSearchDetailsObject";
@@ -556,11 +535,9 @@ namespace SelriVel.Tools.SearchUI
           objSearchDetails.objDictFilterDetails = new Dictionary<string, FieldDetails>();
           if (f_objQueryBuilder.m_filtersFromUI != null)
           {
-            Dictionary<MessagingItemType, Dictionary<FilterType, ArrayList>> m_filtersFromUI_temp =
-              f_objQueryBuilder.m_filtersFromUI;
             Dictionary<FilterType, ArrayList> objItemFilterDict = null;
             foreach (KeyValuePair<MessagingItemType, Dictionary<FilterType, ArrayList>> keyValue in
-              m_filtersFromUI_temp)
+              f_objQueryBuilder.m_filtersFromUI)
             {
               objItemFilterDict = keyValue.Value;
               foreach (KeyValuePair<FilterType, ArrayList> keyValueItemFilter in objItemFilterDict)
@@ -608,7 +585,6 @@ namespace SelriVel.Tools.SearchUI
       return objSearchDetails;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private Conjunction GetConjunctionObject(string p_Conjunction)
     {
       string functionName = "GetConjunctionObject";
@@ -637,7 +613,6 @@ namespace SelriVel.Tools.SearchUI
       return objConjunction;
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void GetFolderIDArray()
     {
       // This starts from null so that, when nothing handles OnGettingFolderIdArray, the query
@@ -649,7 +624,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private bool CheckSearchState()
     {
       try
@@ -732,7 +706,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void StopSearch(bool p_isCallInThread)
     {
       try
@@ -742,8 +715,8 @@ namespace SelriVel.Tools.SearchUI
         {
           // With p_isCallInThread set, the business layer stop runs on a separate thread so that
           // the UI thread is not blocked while the search winds down.
-          Thread t1 = new Thread(m_objBusinessLogicLayer.StopSearch) {Name = "threadStopSearch"};
-          t1.Start();
+          Thread objThreadStopSearch = new Thread(m_objBusinessLogicLayer.StopSearch) {Name = "threadStopSearch"};
+          objThreadStopSearch.Start();
         }
         else
         {
@@ -759,7 +732,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void ClearUserInput_filters()
     {
       try
@@ -776,7 +748,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void AddFilterUserControl(QueryBuilderClass p_objQueryBuilder)
     {
       try
@@ -799,7 +770,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void btnSaveResult_Click(object sender, EventArgs e)
     {
       try
@@ -812,7 +782,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private bool btnSaveResult_Click()
     {
       try
@@ -836,7 +805,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void btnSaveResultAs_Click(object sender, EventArgs e)
     {
       try
@@ -849,7 +817,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void ShowForm_AcceptSearchResultName()
     {
       try
@@ -875,7 +842,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void registerEvents_FormAcceptSearchResultName(bool p_register)
     {
       try
@@ -901,7 +867,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void m_FormAcceptSearchResultName_CancelButtonClickEvent()
     {
       try
@@ -918,7 +883,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void m_FormAcceptSearchResultName_OkButtonClickEvent(string p_name, string p_note)
     {
       try
@@ -936,7 +900,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void disable_saveButton()
     {
       try
@@ -949,7 +912,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void saveSearchResult(string p_name, string p_note)
     {
       try
@@ -975,7 +937,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void btnOpenSavedResult_Click(object sender, EventArgs e)
     {
       try
@@ -1007,7 +968,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void registerEvents_SavedSearchResultsForm(bool p_register)
     {
       try
@@ -1031,7 +991,6 @@ namespace SelriVel.Tools.SearchUI
       }
     }
 
-    [MethodImpl(MethodImplOptions.NoInlining)]
     private void m_SavedSearchResultsForm_CancelButtonClickEvent()
     {
       try

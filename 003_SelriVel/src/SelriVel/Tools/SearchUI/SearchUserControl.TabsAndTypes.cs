@@ -9,17 +9,14 @@ using System.Threading;
 using System.Windows.Forms;
 using SysFramework.Tools.SysMVPCommon;
 using PrinoVex.ISearch;
-using System.Drawing;
 using SelriVel.UI.MailPreview;
 using SysFramework.Widgets.SysMessagingPreviewList.TabControls;
-using System.Runtime.CompilerServices;
 
 namespace SelriVel.Tools.SearchUI
 {
     public partial class SearchUserControl : MVPUserControlView
     {
         #region Private Method
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ShowContactPreviewTabControl()
         {
             try
@@ -63,13 +60,11 @@ namespace SelriVel.Tools.SearchUI
                 LogError(CLASS_NAME, "ShowContactPreviewTabControl", ex);
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Dictionary<string, HighlightTokens[]> m_ContactPreviewTabControl_OnGetHighlightTokens()
         {
             return m_objBusinessLogicLayer.GetHighlightTokens(MessagingItemType.CONTACTITEM);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void Preview_SetProperties()
         {
             try
@@ -115,7 +110,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private object m_AttachmentPreviewTabControl_OnRequestItem(Object p_itemID)
         {
             Object messagingItem = null;
@@ -138,23 +132,22 @@ namespace SelriVel.Tools.SearchUI
             return messagingItem;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void m_MailList_OnHideProcessing(string p_itemType)
         {
             try
             {
-                // The name reads the wrong way round: true here means neither the mail preview nor
-                // the attachment preview is busy, or is not created. Only then is the host told to
-                // leave the busy state, so a still-running preview keeps it busy.
-                bool isPreviewBusy = false;
+                // True here means neither the mail preview nor the attachment preview is busy, or
+                // is not created. Only then is the host told to leave the busy state, so a
+                // still-running preview keeps it busy.
+                bool isPreviewIdle = false;
 
                 if ((m_MailPreviewTabControl == null || !m_MailPreviewTabControl.IsBusy))
                 {
-                    isPreviewBusy = true;
+                    isPreviewIdle = true;
                 }
                 else
                 {
-                    isPreviewBusy = false;
+                    isPreviewIdle = false;
                 }
 
                 // If the attachment preview is idle or absent, the result from the mail preview
@@ -162,14 +155,14 @@ namespace SelriVel.Tools.SearchUI
                 // whatever the mail preview said.
                 if ((m_AttachmentPreviewTabControl == null || !m_AttachmentPreviewTabControl.IsBusy))
                 {
-                    isPreviewBusy = isPreviewBusy;
+                    isPreviewIdle = isPreviewIdle;
                 }
                 else
                 {
-                    isPreviewBusy = false;
+                    isPreviewIdle = false;
                 }
 
-                if (isPreviewBusy)
+                if (isPreviewIdle)
                 {
                     if (OnHideProcessing != null)
                         OnHideProcessing();
@@ -190,7 +183,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void m_MailList_OnShowProcessing(string p_itemType)
         {
             try
@@ -210,7 +202,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void CustomTabSearchResult_SelectedIndexChanged(object sender, EventArgs e)
         {
             try
@@ -233,7 +224,7 @@ namespace SelriVel.Tools.SearchUI
                     // MessagingItemType name. Removing the prefix leaves the bare type, for
                     // example "MAIL". A shorter name would throw here, and that exception is
                     // logged below.
-                    selectedTabName = selectedTabName.Remove(0, Convert.ToString(ControlNames.tabPage).Length);
+                    selectedTabName = selectedTabName.Remove(0, ControlNames.tabPage.Length);
 
                     // The preview panel is cleared before the name is checked, so a tab with an
                     // empty suffix, or one of a type not handled below, shows no preview at all.
@@ -270,7 +261,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SearchUserControl_Load(object sender, EventArgs e)
         {
             try
@@ -331,7 +321,6 @@ namespace SelriVel.Tools.SearchUI
         }
 
         public delegate void ShowOrHideTopCheckBoxDelegate(bool Visible);
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ShowOrHideTopCheckBox(bool Visible)
         {
             string Func = "ShowOrHideTopCheckBox";
@@ -355,7 +344,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void BusinessLogic_OnHideProcessing(string p_tableName)
         {
             try
@@ -372,7 +360,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void EnableResultSet(string p_tableName)
         {
             try
@@ -391,7 +378,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void enableResultSet_UI(string p_tableName)
         {
             try
@@ -409,7 +395,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void enableDisableControls(Control.ControlCollection p_controlCollection, bool p_enable)
         {
             try
@@ -435,7 +420,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void showProgressIndicatorImage(bool p_enable)
         {
             bool isVisible = false;
@@ -495,7 +479,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void BusinessLogic_OnShowProcessing(string p_tableName)
         {
             try
@@ -512,7 +495,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void DisableResultSet(string p_tableName)
         {
             try
@@ -531,7 +513,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void disableResultSet_UI(string p_tableName)
         {
             try
@@ -549,7 +530,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void DataTableUpdated(int p_start, int p_end)
         {
             try
@@ -562,7 +542,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void dataTable_UpdateIndexPositions_UI(int p_start, int p_end)
         {
             try
@@ -579,7 +558,6 @@ namespace SelriVel.Tools.SearchUI
         /// <summary>
         /// Load search by keyword results
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void LoadKeywordResults(String keyword, String path)
         {
             try
@@ -593,7 +571,7 @@ namespace SelriVel.Tools.SearchUI
                     if (OnProcessKeywordStart != null)
                         OnProcessKeywordStart();
 
-                    ControlVisibility(false);
+                    EnableAddKeywordsButton(false);
                     m_objBusinessLogicLayer.ProcessKeyWordSearchResult(keyword, path);
                 }
 
@@ -608,31 +586,29 @@ namespace SelriVel.Tools.SearchUI
                 // The finally block always re-enables the add-keyword button and tells the host it
                 // has left the busy state, even if loading throws. The enter-busy call, though,
                 // happens only when the business layer exists.
-                ControlVisibility(true);
+                EnableAddKeywordsButton(true);
 
                 if (OnProcessKeywordComplete != null)
                     OnProcessKeywordComplete();
             }
         }
 
-        public delegate void Controlvisibility(bool Visible);
+        public delegate void EnableAddKeywordsButtonDelegate(bool Enable);
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ControlVisibility(bool Visible)
+        private void EnableAddKeywordsButton(bool Enable)
         {
             try
             {
                 // The delegate points back to this method, so a call from another thread runs
                 // again on the UI thread and reaches the else branch. Exceptions here are
                 // swallowed and not logged.
-                Controlvisibility objControlVisibility = new Controlvisibility(ControlVisibility);
                 if (this.InvokeRequired)
                 {
-                    this.Invoke(objControlVisibility, Visible);
+                    this.Invoke(new EnableAddKeywordsButtonDelegate(EnableAddKeywordsButton), Enable);
                 }
                 else
                 {
-                    this.toolStripBtn_AddKeywords.Enabled = Visible;
+                    this.toolStripBtn_AddKeywords.Enabled = Enable;
                 }
             }
             catch (Exception)
@@ -641,7 +617,6 @@ namespace SelriVel.Tools.SearchUI
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void toolStripBtn_AddKeywords_Click(object sender, EventArgs e)
         {
             KeywordForm frmObj = new KeywordForm();
@@ -658,7 +633,6 @@ namespace SelriVel.Tools.SearchUI
             frmObj.Dispose();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AdvanceSearchUserControl_SetHighlightingColorToParentControlEvent()
         {
             try
@@ -677,7 +651,6 @@ namespace SelriVel.Tools.SearchUI
         }
 
         public delegate void SetColorToSearchToolStripDelegate(Color p_Color);
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SetColorToSearchToolStrip(Color p_Color)
         {
             try
@@ -697,7 +670,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AdvanceSearchUserControl_ControlUnExpandedEvent(int ControlHeight)
         {
             try
@@ -713,7 +685,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AdvanceSearchUserControl_ControlExpandedEvent()
         {
             try
@@ -728,7 +699,6 @@ namespace SelriVel.Tools.SearchUI
 
         public delegate void SetHeightDelegate(float Height, SizeType sizeType);
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SetHeight(float Height, SizeType sizeType)
         {
             try
@@ -760,18 +730,15 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void btnSearchProgress_Click(object sender, EventArgs e)
         {
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AdvanceSearchUserControl_StopSearchClickedEvent()
         {
             stopSearchToolStripMenuItem_Click(null, null);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AdvanceSearchUserControl_StartSearchClickedEvent()
         {
             try
@@ -784,7 +751,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void StartAdvanceSearch()
         {
             // If the user declines to save, no search runs. When the worker is already busy, this
@@ -804,7 +770,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void StartPreDefinedSearch()
         {
             if (this.SaveSearchBeforeNewSearch())
@@ -820,24 +785,22 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void PreDefinedSearchUserControl_StartSearchClickedEvent()
         {
             StartPreDefinedSearch();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private List<ISearch.Filter> PreDefinedSearchUserControl_GetSearchFolderIdsForPreDefinedSearchEvent()
         {
-            QueryBuilderClass qcb = new QueryBuilderClass();
+            QueryBuilderClass queryBuilder = new QueryBuilderClass();
             List<ISearch.Filter> filters = null;
 
             try
             {
                 // A new query builder turns the selected folder ids into filters. On failure the
                 // method returns null.
-                qcb.AddFolderAndReaderFiltersToFiltersList(m_folderIdArray);
-                filters = qcb.m_FolderFilters;
+                queryBuilder.AddFolderAndReaderFiltersToFiltersList(m_folderIdArray);
+                filters = queryBuilder.m_FolderFilters;
             }
             catch (Exception ex)
             {
@@ -845,19 +808,17 @@ namespace SelriVel.Tools.SearchUI
             }
             finally
             {
-                qcb = null;
+                queryBuilder = null;
             }
 
             return filters;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void PreDefinedSearchUserControl_StopSearchClickedEvent()
         {
             stopSearchToolStripMenuItem_Click(null, null);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void tabControl_Search_SelectedIndexChanged(object sender, EventArgs e)
         {
             try
@@ -891,7 +852,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void PreDefinedSearchUserControl_SetHighlightingColorToParentControlEvent()
         {
             try
@@ -907,17 +867,16 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private List<ISearch.Filter> AdvanceSearchUserControl_GetSearchFolderIDsEvent()
         {
             List<ISearch.Filter> filters = null;
-            QueryBuilderClass qcb = null;
+            QueryBuilderClass queryBuilder = null;
 
             try
             {
-                qcb = new QueryBuilderClass();
-                qcb.AddFolderAndReaderFiltersToFiltersList(m_folderIdArray);
-                filters = qcb.m_FolderFilters;
+                queryBuilder = new QueryBuilderClass();
+                queryBuilder.AddFolderAndReaderFiltersToFiltersList(m_folderIdArray);
+                filters = queryBuilder.m_FolderFilters;
             }
             catch (Exception ex)
             {
@@ -925,7 +884,7 @@ namespace SelriVel.Tools.SearchUI
             }
             finally
             {
-                qcb = null;
+                queryBuilder = null;
             }
 
             return filters;
@@ -934,7 +893,6 @@ namespace SelriVel.Tools.SearchUI
         /// <summary>
         /// Get Original Field Name
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private string GetOriginalFieldName(string FieldName)
         {
             String ReturnFieldName = FieldName;
@@ -962,7 +920,6 @@ namespace SelriVel.Tools.SearchUI
             return ReturnFieldName;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void checkAllItem_CheckedChanged(object sender, EventArgs e)
         {
             try
@@ -976,13 +933,13 @@ namespace SelriVel.Tools.SearchUI
                     m_CheckAll = false;
                 }
                 TabPage mailPage = null;
-                TabPage atmtPage = null;
+                TabPage attachmentPage = null;
                 // Both lookups tolerate a missing tab and pass a null page on. Only mail and
                 // attachment results are checked or unchecked; contacts are not.
                 m_resultTabPages.TryGetValue("tabPageMail", out mailPage);
                 m_objBusinessLogicLayer.CheckOrUncheckedResults(mailPage, m_CheckAll);
-                m_resultTabPages.TryGetValue("tabPageAttachment", out atmtPage);
-                m_objBusinessLogicLayer.CheckOrUncheckedResults(atmtPage, m_CheckAll);
+                m_resultTabPages.TryGetValue("tabPageAttachment", out attachmentPage);
+                m_objBusinessLogicLayer.CheckOrUncheckedResults(attachmentPage, m_CheckAll);
             }
             catch (Exception ex)
             {
@@ -990,10 +947,8 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void tabControl_Search_Resize(object sender, EventArgs e)
         {
-            String Func = "tabControl_Search_Resize";
         }
 
         public class SearchIn
@@ -1065,7 +1020,6 @@ namespace SelriVel.Tools.SearchUI
         #endregion Private Methods
 
         #region Events
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ResetCheckAllItem()
         {
             checkAllItem.Visible = true;

@@ -14,7 +14,6 @@ using SelriVel.UI.MailPreview;
 using SelriVel.Tools.SearchUI;
 using System.Security.Permissions;
 using CG.Controls.Grid;
-using System.Runtime.CompilerServices;
 
 namespace SelriVel.Tools.SearchUI
 {
@@ -22,7 +21,6 @@ namespace SelriVel.Tools.SearchUI
     {
         #region FOUND RESULT COUNT
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void UpdateFoundResultItemCount(int p_resultCount)
         {
             try
@@ -65,7 +63,6 @@ namespace SelriVel.Tools.SearchUI
 
         #region SEARCH INPUT CONTROLS
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         void SearchCompleted()
         {
             try
@@ -93,7 +90,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         void updateUI_searchCompleted()
         {
             try
@@ -154,7 +150,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         void UpdateUI_StoppingSearch()
         {
             try
@@ -183,7 +178,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         void UpdateUI_SearchStarted()
         {
             try
@@ -242,7 +236,6 @@ namespace SelriVel.Tools.SearchUI
         }
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void enableSearchInputControls(bool enable)
         {
             try
@@ -291,7 +284,6 @@ namespace SelriVel.Tools.SearchUI
 
         #region SEARCH RESULT TAB HANDLING
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void CreateDataTable(DataTableWithPaging p_dataTableWithPaging, Dictionary<string, ClassDataTable.GridViewHeaderDetails> p_visibleColumnsDictionary)
         {
             try
@@ -374,8 +366,7 @@ namespace SelriVel.Tools.SearchUI
 
                         // Every result tab holds its list view as its first control, because that
                         // is the only control added to it below.
-                        Control l_ctrl = l_objTabPage.Controls[0];
-                        l_listViewForResults = (ListViewForResults)l_ctrl;
+                        l_listViewForResults = (ListViewForResults)l_objTabPage.Controls[0];
 
                         if(l_listViewForResults!= null && l_listViewForResults.m_btnRemoveDuplicates !=null)
                         {
@@ -470,7 +461,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private string GetTabPageText(string tableName)
         {
             string prefix = "COMMON_TABPAGE_";
@@ -494,7 +484,6 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         ContextMenuStrip f_listViewForResults_OnContextMenuRequest()
         {
             if (OngettingContextMenuObj != null)
@@ -505,7 +494,6 @@ namespace SelriVel.Tools.SearchUI
             return null;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         void ListViewForResults_OnStartItemPreview(object p_item)
         {
             try
@@ -528,7 +516,6 @@ namespace SelriVel.Tools.SearchUI
 
         #region HELPER METHODS
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         void SetColumnFilterBackColor(CG.Controls.Grid.Filter.FilterBase filter)
         {
             try
@@ -548,7 +535,6 @@ namespace SelriVel.Tools.SearchUI
 
         #region OWNERDRAW HELPER METHODS
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void IncreaseFoundCount(Label p_lblFound)
         {
             try
@@ -556,7 +542,7 @@ namespace SelriVel.Tools.SearchUI
                 int l_intFound;
                 // If the label text is not a number, such as an empty label, counting restarts at
                 // 1. For example, "41" becomes "42".
-                if (int.TryParse(p_lblFound.Text.ToString(), out l_intFound))
+                if (int.TryParse(p_lblFound.Text, out l_intFound))
                 {
                     l_intFound++;
                 }
@@ -576,7 +562,6 @@ namespace SelriVel.Tools.SearchUI
 
 
         #region GET SELECTED OBJECT
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private ArrayList getSelectedItemObjects()
         {
             ArrayList l_alSelectedIDs = null;
@@ -614,7 +599,6 @@ namespace SelriVel.Tools.SearchUI
             return l_alSelectedIDs;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private ArrayList getCurrentSelectedItemObject()
         {
             // Unlike getSelectedItemObjects, this returns an empty list rather than null when
@@ -647,10 +631,9 @@ namespace SelriVel.Tools.SearchUI
 
         #region ATTACHMENT PREVIEW HANDLING
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void StartItemPreview(object p_item)
         {
-            string l_strProcessingtext = null;
+            string l_strItemTypeName = null;
             try
             {
                 // The temporary files of the previously previewed mail are deleted in the
@@ -665,7 +648,7 @@ namespace SelriVel.Tools.SearchUI
                 }
                 // The type name is passed to the hide-processing handler in the finally block. It
                 // stays null if the item was null.
-                l_strProcessingtext = p_item.GetType().Name;
+                l_strItemTypeName = p_item.GetType().Name;
 
                 if (p_item is Mail)
                 {
@@ -738,11 +721,10 @@ namespace SelriVel.Tools.SearchUI
             {
                 p_item = null;
                 // Processing is hidden on every path, including the early return and errors.
-                BusinessLogic_OnHideProcessing(l_strProcessingtext);
+                BusinessLogic_OnHideProcessing(l_strItemTypeName);
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ShowMailPreviewTabControl()
         {
             try
@@ -776,13 +758,11 @@ namespace SelriVel.Tools.SearchUI
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Dictionary<string, HighlightTokens[]> m_MailPreviewTabControl_OnGetHighlightTokens()
         {
             return m_objBusinessLogicLayer.GetHighlightTokens(MessagingItemType.MAIL);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void CreateAttachmentPreviewTabControl()
         {
             try
@@ -804,13 +784,11 @@ namespace SelriVel.Tools.SearchUI
         }
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Dictionary<string, HighlightTokens[]> m_AttachmentPreviewTabControl_OnGetHighlightTokens()
         {
             return m_objBusinessLogicLayer.GetHighlightTokens(MessagingItemType.ATTACHMENT);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ShowAttachmentPreviewTabControl(Attachment p_objAttachment)
         {
             try
@@ -833,21 +811,21 @@ namespace SelriVel.Tools.SearchUI
                     switch (p_objAttachment.Attachment_ID.m_objItemType)
                     {
                         case IPMClassType.ContactItem:
-                            SysPreviewTabControl.TabsVisibilityDetails l_tabTeVis = new SysPreviewTabControl.TabsVisibilityDetails();
-                            l_tabTeVis.ContactView = true;
-                            l_tabTeVis.ContactPropertyView = true;
-                            l_tabTeVis.AttachmentPropertiesView = m_AttachmentTabsVisibility.AttachmentPropertiesView;
-                            l_tabTeVis.AttachmentView = m_AttachmentTabsVisibility.AttachmentView;
-                            l_tabTeVis.CommentsView = m_AttachmentTabsVisibility.CommentsView;
-                            l_tabTeVis.EmailHopView = m_AttachmentTabsVisibility.EmailHopView;
-                            l_tabTeVis.HexView = m_AttachmentTabsVisibility.HexView;
-                            l_tabTeVis.HTMLView = m_AttachmentTabsVisibility.HTMLView;
-                            l_tabTeVis.MailPropertiesView = m_AttachmentTabsVisibility.MailPropertiesView;
-                            l_tabTeVis.MessageHeaderView = m_AttachmentTabsVisibility.MessageHeaderView;
-                            l_tabTeVis.MIMEView = m_AttachmentTabsVisibility.MIMEView;
-                            l_tabTeVis.NormalMailView = m_AttachmentTabsVisibility.NormalMailView;
-                            l_tabTeVis.RTFView = m_AttachmentTabsVisibility.RTFView;
-                            m_AttachmentPreviewTabControl.ShowTabs(l_tabTeVis);
+                            SysPreviewTabControl.TabsVisibilityDetails l_contactTabsVisibility = new SysPreviewTabControl.TabsVisibilityDetails();
+                            l_contactTabsVisibility.ContactView = true;
+                            l_contactTabsVisibility.ContactPropertyView = true;
+                            l_contactTabsVisibility.AttachmentPropertiesView = m_AttachmentTabsVisibility.AttachmentPropertiesView;
+                            l_contactTabsVisibility.AttachmentView = m_AttachmentTabsVisibility.AttachmentView;
+                            l_contactTabsVisibility.CommentsView = m_AttachmentTabsVisibility.CommentsView;
+                            l_contactTabsVisibility.EmailHopView = m_AttachmentTabsVisibility.EmailHopView;
+                            l_contactTabsVisibility.HexView = m_AttachmentTabsVisibility.HexView;
+                            l_contactTabsVisibility.HTMLView = m_AttachmentTabsVisibility.HTMLView;
+                            l_contactTabsVisibility.MailPropertiesView = m_AttachmentTabsVisibility.MailPropertiesView;
+                            l_contactTabsVisibility.MessageHeaderView = m_AttachmentTabsVisibility.MessageHeaderView;
+                            l_contactTabsVisibility.MIMEView = m_AttachmentTabsVisibility.MIMEView;
+                            l_contactTabsVisibility.NormalMailView = m_AttachmentTabsVisibility.NormalMailView;
+                            l_contactTabsVisibility.RTFView = m_AttachmentTabsVisibility.RTFView;
+                            m_AttachmentPreviewTabControl.ShowTabs(l_contactTabsVisibility);
                             break;
                         case IPMClassType.EmbeddedMsg:
                             m_AttachmentPreviewTabControl.ShowTabs(m_AttachmentTabsVisibility);
