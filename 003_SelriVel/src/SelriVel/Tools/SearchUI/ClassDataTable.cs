@@ -49,11 +49,9 @@ namespace SelriVel.Tools.SearchUI
         /// </summary>
         internal bool InsertValuesInDataTableRow(ref DataRow p_dataRow, object p_objToInsertWithAllValues, object p_objWithPartialValues)
         {
-            object l_objRetVal = null;
-            String l_dataColumn = null;
+            String l_columnName = null;
             try
             {
-                l_objRetVal = p_objWithPartialValues;
                 if (AddCheckBoxColumn)
                 {
                     // Index 0 is the "CheckAll" column only because CreateDataTable adds it before
@@ -64,17 +62,17 @@ namespace SelriVel.Tools.SearchUI
                 bool l_isImageColumn = false;
                 foreach (DataColumn l_dataColumnItem in p_dataRow.Table.Columns)
                 {
-                    l_dataColumn = l_dataColumnItem.ColumnName;
+                    l_columnName = l_dataColumnItem.ColumnName;
                     l_isImageColumn = false;
                     try
                     {
                         object l_columnObject = null;
 
                         //For Creating an Image Column
-                        if (MessageClass.m_HeaderColNamesAndTheirImages != null && MessageClass.m_HeaderColNamesAndTheirImages.Count > 0 && MessageClass.m_HeaderColNamesAndTheirImages.ContainsKey(l_dataColumn))
+                        if (MessageClass.m_HeaderColNamesAndTheirImages != null && MessageClass.m_HeaderColNamesAndTheirImages.Count > 0 && MessageClass.m_HeaderColNamesAndTheirImages.ContainsKey(l_columnName))
                         {
                             l_isImageColumn = true;
-                            l_columnObject = MessageClass.m_HeaderColNamesAndTheirImages[l_dataColumn];
+                            l_columnObject = MessageClass.m_HeaderColNamesAndTheirImages[l_columnName];
 
                             // Icons are filled only when the partial object's runtime type is
                             // exactly Mail; a subclass does not match. For any other type the cell
@@ -83,7 +81,7 @@ namespace SelriVel.Tools.SearchUI
                             // is already true.
                             if (p_objWithPartialValues.GetType() == typeof(TORTEZA.SysMessagingItems.Mail))
                             {
-                                Object l_boolItem = tryGetPropertyValue(p_objWithPartialValues, l_dataColumn);
+                                Object l_boolItem = tryGetPropertyValue(p_objWithPartialValues, l_columnName);
                                 bool l_isTrue;
                                 // Only the literal text "True" or "False" (any case) parses; null,
                                 // an empty value or anything else leaves l_isTrue false, so the
@@ -119,11 +117,11 @@ namespace SelriVel.Tools.SearchUI
                             // from both leaves the column default in place.
                             if (p_objToInsertWithAllValues != null)
                             {
-                                l_columnObject = tryGetFieldValue(p_objToInsertWithAllValues, l_dataColumn);
+                                l_columnObject = tryGetFieldValue(p_objToInsertWithAllValues, l_columnName);
                             }
                             if (l_columnObject == null)
                             {
-                                l_columnObject = tryGetPropertyValue(l_objRetVal, l_dataColumn);
+                                l_columnObject = tryGetPropertyValue(p_objWithPartialValues, l_columnName);
                             }
                             if (l_columnObject != null)
                                 p_dataRow[l_dataColumnItem] = l_columnObject;
@@ -133,7 +131,7 @@ namespace SelriVel.Tools.SearchUI
                     {
                         // A failure in one column is logged and the loop moves on, so one bad
                         // column never drops the whole row; the method still returns true.
-                        SearchUserControl.LogError(CLASS_NAME, "InsertValuesInDataTableRow:  dataColumn: " + l_dataColumn, l_ex);
+                        SearchUserControl.LogError(CLASS_NAME, "InsertValuesInDataTableRow:  dataColumn: " + l_columnName, l_ex);
                     }
                 }
                 return true;
@@ -145,7 +143,6 @@ namespace SelriVel.Tools.SearchUI
             }
             finally
             {
-                l_objRetVal = null;
                 p_objWithPartialValues = null;
             }
         }
@@ -253,10 +250,10 @@ namespace SelriVel.Tools.SearchUI
             Object l_attribVal = null;
             try
             {
-                FieldInfo l_propInfo = p_objectToInsert.GetType().GetField(p_fieldName);
-                if (l_propInfo != null && string.Equals(p_fieldName, l_propInfo.Name, StringComparison.OrdinalIgnoreCase))
+                FieldInfo l_fieldInfo = p_objectToInsert.GetType().GetField(p_fieldName);
+                if (l_fieldInfo != null && string.Equals(p_fieldName, l_fieldInfo.Name, StringComparison.OrdinalIgnoreCase))
                 {
-                    l_attribVal = l_propInfo.GetValue(p_objectToInsert);
+                    l_attribVal = l_fieldInfo.GetValue(p_objectToInsert);
                 }
 
             }
