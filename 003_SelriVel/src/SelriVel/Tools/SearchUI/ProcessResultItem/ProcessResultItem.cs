@@ -87,7 +87,7 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
                 {
                     // Example: 10 hits with 7 unique gives the count 7, the localized label, then
                     // 3 and "]".
-                    l_count = l_count + " " + MessageClass.m_objLocalLibrary.GetString("SEARCHUSERCONTROL_LABEL_FORMATEDSTRING", MessageClass.SELECTED_LANGUAGE) + GetNumberInFormat(Convert.ToInt64(m_ResultArray.Length - TotalItemsFoundCount)) + "]"; ;
+                    l_count = l_count + " " + MessageClass.m_objLocalLibrary.GetString("SEARCHUSERCONTROL_LABEL_FORMATEDSTRING", MessageClass.SELECTED_LANGUAGE) + GetNumberInFormat(m_ResultArray.Length - TotalItemsFoundCount) + "]"; ;
 
                 }
             }
@@ -280,8 +280,8 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
                     }
                     else
                     {
-                        Dictionary<string, ClassDataTable.GridViewHeaderDetails> dictionaryY;
-                        CreateDataTable(null, null, out dictionaryY);
+                        Dictionary<string, ClassDataTable.GridViewHeaderDetails> visibleColumnsDictionary;
+                        CreateDataTable(null, null, out visibleColumnsDictionary);
                     }
 
                     if (OnShowProcessing != null)
@@ -333,7 +333,7 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
                             m_dataTable = CreateDataTable(objResult, objToAdd, out visibleColumnsDictionary);
                             // The item type's name is added to CLASS_NAME so that later log lines
                             // show which table they came from.
-                            CLASS_NAME = System.Convert.ToString(this.GetType().Name) + ", Table Name: " + objToAdd.GetType().Name;
+                            CLASS_NAME = this.GetType().Name + ", Table Name: " + objToAdd.GetType().Name;
                             if (OnDataTableCreated != null)
                             {
                                 SearchUserControl.LogInfo(CLASS_NAME, "startProcessingResultArray", "OnDataTableCreated,  tableName:" + m_dataTable.TableName);
@@ -477,7 +477,6 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
         }
         #endregion
 
-        #region REvisit
         /// <summary>
         /// The call is ignored while a load or dedupe is running. If it throws, IsInProcess is
         /// reset so that later updates still run.
@@ -737,6 +736,5 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
             l_CurrencyInfo = null;
             return ReturnValue;
         }
-        #endregion
     }
 }
