@@ -194,10 +194,7 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
                             break;
 
                         case enum_AddExtensionType.REPLACE_ANY_WAY :
-                            string strFileNameOnly = string.Empty;
-                            strFileNameOnly = Path.GetFileNameWithoutExtension(p_fileName);                            
-                            p_fileName = strFileNameOnly + ".eml";
-                            strFileNameOnly = null;
+                            p_fileName = Path.GetFileNameWithoutExtension(p_fileName) + ".eml";
                             break;
                     }                    
                 }
@@ -244,9 +241,9 @@ namespace SelriVel.Tools.SearchUI.ProcessResultItem
         {
             try
             {
-                int k = m_ResultArray.Length;
-                Control objCBO = p_TabPage.Controls[0];
-                TreeListViewForResults objTreeListView = objCBO as TreeListViewForResults;
+                int resultCount = m_ResultArray.Length;
+                Control objFirstControl = p_TabPage.Controls[0];
+                TreeListViewForResults objTreeListView = objFirstControl as TreeListViewForResults;
                 // Same flow as the mail version, but it uses the attachment row IDs. Here a
                 // failure on any row aborts the remaining rows.
                 if (objTreeListView.m_DataTableWithPaging.CheckedRows == null)
