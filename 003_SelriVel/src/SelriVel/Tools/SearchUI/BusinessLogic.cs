@@ -1753,14 +1753,12 @@ namespace SelriVel.Tools.SearchUI
 
                     if (currentWord.StartsWith("\""))
                     {
-                        #region Issue fix
                         if (!String.IsNullOrEmpty(actualWord))
                         {
                             actualWord = removeSpecialChars_forStandardAnalyzer(actualWord);
                             actualWord = "\"" + actualWord + "\"";
                             returnValue.Add(actualWord);
                         }
-                        #endregion
 
                         if (!String.IsNullOrEmpty(currentWord))
                         {
