@@ -209,7 +209,7 @@ namespace SelriVel.Tools.SearchUI
                 foreach (System.Diagnostics.Process proccess in AllProcesses)
                 {
                     #region This is used for kill Excel Processes
-                    if (proccess.ProcessName.ToString().Equals("EXCEL"))
+                    if (proccess.ProcessName.Equals("EXCEL"))
                     {
                         KillIfSubProcess(proccess);
                     }
@@ -1098,7 +1098,7 @@ namespace SelriVel.Tools.SearchUI
             if (this.m_ProcessContactResult == null)
             {
                 this.m_ProcessContactResult = new SelriVel.Tools.SearchUI.ProcessResultItem.ProcessContactResult();
-                this.m_ProcessContactResult = (SelriVel.Tools.SearchUI.ProcessResultItem.ProcessContactResult)initProcessResultItemObject(this.m_ProcessContactResult);
+                this.m_ProcessContactResult = initProcessResultItemObject(this.m_ProcessContactResult);
             }
             else
             {
@@ -2799,7 +2799,7 @@ namespace SelriVel.Tools.SearchUI
                         break;
                     }
                     string strHighLightPartString = "";
-                    int iOcurranceIndex = Convert.ToInt32(record.Key) - iRemainingPartyIndex;
+                    int iOcurranceIndex = record.Key - iRemainingPartyIndex;
 
                     if (iOcurranceIndex > 0)
                     {
@@ -2823,14 +2823,14 @@ namespace SelriVel.Tools.SearchUI
 
                     iRemainingPartyIndex += iOcurranceIndex;
                     strRemainingTextString = strRemainingTextString.Substring(iOcurranceIndex);
-                    iCounterSkipped += record.Value.ToString().Length;
+                    iCounterSkipped += record.Value.Length;
 
-                    strHighLightPartString = strRemainingTextString.Substring(0, record.Value.ToString().Length);
+                    strHighLightPartString = strRemainingTextString.Substring(0, record.Value.Length);
                     strHighLightPartString = removeEscapeSequenceChars(strHighLightPartString);
                     listReturnValue.Add(new Tokens(strHighLightPartString, true, MessageClass.m_textHighlightColor));
 
-                    iRemainingPartyIndex += record.Value.ToString().Length;
-                    strRemainingTextString = strRemainingTextString.Substring(record.Value.ToString().Length);
+                    iRemainingPartyIndex += record.Value.Length;
+                    strRemainingTextString = strRemainingTextString.Substring(record.Value.Length);
 
                     iTokenOccurence++;
 
@@ -2894,7 +2894,7 @@ namespace SelriVel.Tools.SearchUI
                         {
                             try
                             {
-                                hashtableReturnValue.Add(objMatch.Index, p_CompleteString.Substring(objMatch.Index, strTokenValue.value.ToString().Length));
+                                hashtableReturnValue.Add(objMatch.Index, p_CompleteString.Substring(objMatch.Index, strTokenValue.value.Length));
                             }
                             catch (Exception)
                             { 
@@ -2956,7 +2956,7 @@ namespace SelriVel.Tools.SearchUI
                     {
                         try
                         {
-                            string value = p_CompleteString.Substring(objMatch.Index, highlightTokens.value.Trim(new char[] { '\\' }).Trim(new char[] { '"' }).ToString().Length);
+                            string value = p_CompleteString.Substring(objMatch.Index, highlightTokens.value.Trim(new char[] { '\\' }).Trim(new char[] { '"' }).Length);
                             if (!p_returnList.Contains(value))
                             {
                                 p_returnList.Add(value);
