@@ -480,7 +480,7 @@ namespace SelriVel.Tools.SearchUI
             SearchUserControl.StartSearchParams objStartSearchParams = null;
             ArrayList processAsychSearchResultList = new ArrayList();
             ArrayList processAsychSearchResultArrayList = new ArrayList();
-            SearchEngineInterface.Result[] processAsychSearchResult1 = null;
+            SearchEngineInterface.Result[] processAsychSearchItemResult = null;
             int iItemCount = 0;
 
             try
@@ -513,17 +513,17 @@ namespace SelriVel.Tools.SearchUI
 
                             if (objQueryBuilder.m_FolderFilters != null || 0 < objQueryBuilder.m_FolderFilters.Count)
                             {
-                                processAsychSearchResult1 = null;
+                                processAsychSearchItemResult = null;
                                 SearchEngineInterface.Result[] processAsychSearchResult = null;
                                 try
                                 {
                                     this.isSearchEngineBusy.Reset();
                                     this.m_highlightingTokensDictionary = createHighlightingTokens(objQueryBuilder, SearchUserControl.SearchType.Advance, objStartSearchParams.RegexFieldNames);
-                                    iItemCount = StartItemSearch(strSearchID, objQueryBuilder, MessagingItemType.MAIL, objStartSearchParams.objSearchMode, out processAsychSearchResult, out processAsychSearchResult1);
+                                    iItemCount = StartItemSearch(strSearchID, objQueryBuilder, MessagingItemType.MAIL, objStartSearchParams.objSearchMode, out processAsychSearchResult, out processAsychSearchItemResult);
 
-                                    if (processAsychSearchResult1 != null)
+                                    if (processAsychSearchItemResult != null)
                                     {
-                                        processAsychSearchResultList.Add(processAsychSearchResult1);
+                                        processAsychSearchResultList.Add(processAsychSearchItemResult);
                                     }
 
                                     if (processAsychSearchResult != null && processAsychSearchResult.Length > 0)
@@ -601,7 +601,7 @@ namespace SelriVel.Tools.SearchUI
         private SearchEngineInterface.Result[] MergeResults(System.Collections.ArrayList TotalMailResults, bool RemoveDuplicates, bool IsAttachmentResult)
         {
             List<string> resultUniqueIdentify = new List<string>();
-            SearchEngineInterface.Result[] processResultItem = null;
+            SearchEngineInterface.Result[] mergedResults = null;
             List<ISearch.Result> resultList = new List<SearchEngineInterface.Result>();
             try
             {
@@ -637,8 +637,8 @@ namespace SelriVel.Tools.SearchUI
                     }
                     if (resultList != null)
                     {
-                        processResultItem = new SearchEngineInterface.Result[resultList.Count];
-                        resultList.CopyTo(processResultItem, 0);
+                        mergedResults = new SearchEngineInterface.Result[resultList.Count];
+                        resultList.CopyTo(mergedResults, 0);
                     }
                 }
             }
@@ -651,14 +651,14 @@ namespace SelriVel.Tools.SearchUI
                 resultUniqueIdentify = null;
                 resultList = null;                
             }
-            return processResultItem;
+            return mergedResults;
         }
 
         private SearchEngineInterface.Result[] RemoveDuplicateResults(SearchEngineInterface.Result[] TotalResults)
         {
             List<string> uniqueIDstores = new List<string>();
             List<SearchEngineInterface.Result> resultList = new List<SearchEngineInterface.Result>();
-            SearchEngineInterface.Result[] processResultItem = null;
+            SearchEngineInterface.Result[] uniqueResults = null;
             try
             {
                 foreach (SearchEngineInterface.Result currentResultItem in TotalResults)
@@ -672,8 +672,8 @@ namespace SelriVel.Tools.SearchUI
                 }
                 if (resultList != null && 0 < resultList.Count)
                 {
-                    processResultItem = new SearchEngineInterface.Result[resultList.Count];
-                    resultList.CopyTo(processResultItem, 0);
+                    uniqueResults = new SearchEngineInterface.Result[resultList.Count];
+                    resultList.CopyTo(uniqueResults, 0);
                 }
             }
             catch (Exception ex)
@@ -685,7 +685,7 @@ namespace SelriVel.Tools.SearchUI
                 uniqueIDstores = null;
                 resultList = null;
             }
-            return processResultItem;
+            return uniqueResults;
         }
 
         private string GetItemID(SearchEngineInterface.Result Item)
@@ -1357,13 +1357,13 @@ namespace SelriVel.Tools.SearchUI
         internal bool CheckWhetherStringContainsOnlySpecialChars(string searchString)
         {
             string METHOD_NAME = "CheckWhetherStringContainsOnlySpecialChars";
-            string patternSpecialChars = @"\w";
+            string patternWordChar = @"\w";
             bool returnValue = false;
             
             try
             {
-                Match matchSpecialChars = Regex.Match(searchString, patternSpecialChars, RegexOptions.IgnoreCase);
-                if (matchSpecialChars.Success)
+                Match matchWordChar = Regex.Match(searchString, patternWordChar, RegexOptions.IgnoreCase);
+                if (matchWordChar.Success)
                 {
                     returnValue = false;
                 }
@@ -1627,7 +1627,7 @@ namespace SelriVel.Tools.SearchUI
             MultimapDictionary myobjMultiMap = null;
             List<HighlightTokens> currentMultiMapList = null;
             List<HighlightTokens> globalFilterHighlightTokens = null;
-            System.Collections.ArrayList al = null;
+            System.Collections.ArrayList globalTokenValues = null;
             Dictionary<string, HighlightTokens[]> highlightTokens = new Dictionary<string, HighlightTokens[]>();
             try
             {
@@ -1644,16 +1644,16 @@ namespace SelriVel.Tools.SearchUI
                     {
                         if (m_highlightingTokensDictionary[MessagingItemType.NONE].ObjMultimapDictionary != null)
                         {
-                            if (m_highlightingTokensDictionary[MessagingItemType.NONE].ObjMultimapDictionary.TryGetValue(string.Empty, out al))
+                            if (m_highlightingTokensDictionary[MessagingItemType.NONE].ObjMultimapDictionary.TryGetValue(string.Empty, out globalTokenValues))
                             {
-                                foreach (HighlightTokens value in al)
+                                foreach (HighlightTokens value in globalTokenValues)
                                 {
                                     globalFilterHighlightTokens.Add(value);
                                 }
                             }
                             highlightTokens.Add(String.Empty, globalFilterHighlightTokens.ToArray());
                         }
-                        al = null;
+                        globalTokenValues = null;
                     }
 
                     if (m_highlightingTokensDictionary.ContainsKey(p_itemType))
@@ -1686,7 +1686,7 @@ namespace SelriVel.Tools.SearchUI
                         }
                         finally
                         {
-                            al = null;
+                            globalTokenValues = null;
                             currentMultiMapList = null;
                         }
                     }
@@ -1705,7 +1705,7 @@ namespace SelriVel.Tools.SearchUI
                 myobjMultiMap = null;
                 currentMultiMapList = null;
                 globalFilterHighlightTokens = null;
-                al = null;
+                globalTokenValues = null;
             }
             return highlightTokens;
         }
@@ -1741,7 +1741,7 @@ namespace SelriVel.Tools.SearchUI
             {
 
                 string[] listWordsTemp = p_value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                bool mp = false;
+                bool isInQuotedPhrase = false;
                 string actualWord = string.Empty;
 
                 foreach (string currentWord in listWordsTemp)
@@ -1763,15 +1763,15 @@ namespace SelriVel.Tools.SearchUI
                         if (!String.IsNullOrEmpty(currentWord))
                         {
                             actualWord = string.Empty;
-                            mp = true;
+                            isInQuotedPhrase = true;
                         }
                         else
                         {
                             actualWord = string.Empty;
-                            mp = false;
+                            isInQuotedPhrase = false;
                         }
                     }
-                    if (mp == true)
+                    if (isInQuotedPhrase == true)
                     {
                         if (!String.IsNullOrEmpty(currentWord.Trim(new char[] { '\"' })))
                         {
@@ -1796,9 +1796,9 @@ namespace SelriVel.Tools.SearchUI
                     {
                         if (!String.IsNullOrEmpty(actualWord) || !currentWord.StartsWith("\""))
                         {
-                            if (mp == true)
+                            if (isInQuotedPhrase == true)
                             {
-                                mp = false;
+                                isInQuotedPhrase = false;
                                 actualWord = actualWord.TrimEnd();
                                 if (!String.IsNullOrEmpty(actualWord))
                                 {
@@ -1995,14 +1995,14 @@ namespace SelriVel.Tools.SearchUI
         private bool IsRegexField(string FieldName, List<string> RegexFieldNames)
         {
             string METHOD_NAME = "IsRegexField";
-            bool flag = false;
+            bool isRegexField = false;
             try
             {
                 if (RegexFieldNames != null && RegexFieldNames.Count > 0)
                 {
                     if (RegexFieldNames.Contains(FieldName))
                     {
-                        flag = true;
+                        isRegexField = true;
                     }
                 }
             }
@@ -2010,7 +2010,7 @@ namespace SelriVel.Tools.SearchUI
             {
                 SearchUserControl.LogError(CLASS_NAME, METHOD_NAME, ex);
             }
-            return flag;
+            return isRegexField;
         }
 
         private RegularExpressionTemplate GetRegexTemplateObject(string RegexTemplate)
@@ -2113,7 +2113,7 @@ namespace SelriVel.Tools.SearchUI
         /// </summary>
         internal string GetHtmlBodyFromByteArr(TORTEZA.SysMessagingItems.Mail objMail)
         {
-            string strContentTemp = "";
+            string strCharSet = "";
             string HtmlBody = null;
             try
             {
@@ -2143,7 +2143,7 @@ namespace SelriVel.Tools.SearchUI
                         }
                         if (charSetlength > 0)
                         {
-                            strContentTemp = strHtmlBody.Substring(charSetStartIndex, charSetlength);
+                            strCharSet = strHtmlBody.Substring(charSetStartIndex, charSetlength);
                         }
                     }
 
@@ -2152,13 +2152,13 @@ namespace SelriVel.Tools.SearchUI
                     {
                         objEncoding = Encoding.GetEncoding(objMail.InternetCodepage);
                     }
-                    else if (strContentTemp.Contains("unicode") || strContentTemp.Trim() == "")
+                    else if (strCharSet.Contains("unicode") || strCharSet.Trim() == "")
                     {
                         objEncoding = Encoding.GetEncoding("utf-8");
                     }
                     else
                     {
-                        objEncoding = Encoding.GetEncoding(strContentTemp);
+                        objEncoding = Encoding.GetEncoding(strCharSet);
                     }
                     HtmlBody = objEncoding.GetString(objMail.ByteArrHtmlBody);
 
@@ -2873,28 +2873,28 @@ namespace SelriVel.Tools.SearchUI
 
         private SortedDictionary<int, string> getHighlightTokenPositions(string p_CompleteString, HighlightTokens[] f_HighlightTokensArray)
         {
-            SortedDictionary<int, string> hashtableReturnValue = new SortedDictionary<int, string>();
+            SortedDictionary<int, string> dictReturnValue = new SortedDictionary<int, string>();
             if (f_HighlightTokensArray != null)
             {
-                foreach (HighlightTokens strTokenValue in f_HighlightTokensArray)
+                foreach (HighlightTokens highlightToken in f_HighlightTokensArray)
                 {
                     try
                     {
-                        string tokenValueRegularExprn = strTokenValue.value;
-                        if (strTokenValue.objRegexTemplate == RegularExpressionTemplate.StartsWith)
+                        string tokenValueRegularExprn = highlightToken.value;
+                        if (highlightToken.objRegexTemplate == RegularExpressionTemplate.StartsWith)
                         {
-                            tokenValueRegularExprn = GetReqularExpression(tokenValueRegularExprn, strTokenValue.objRegexTemplate);
+                            tokenValueRegularExprn = GetReqularExpression(tokenValueRegularExprn, highlightToken.objRegexTemplate);
                         }
-                        else if (strTokenValue.objRegexTemplate == RegularExpressionTemplate.EndsWith)
+                        else if (highlightToken.objRegexTemplate == RegularExpressionTemplate.EndsWith)
                         {
-                            tokenValueRegularExprn = GetReqularExpression(tokenValueRegularExprn, strTokenValue.objRegexTemplate);
+                            tokenValueRegularExprn = GetReqularExpression(tokenValueRegularExprn, highlightToken.objRegexTemplate);
                         }
                         MatchCollection matchCollection = Regex.Matches(p_CompleteString, tokenValueRegularExprn, RegexOptions.IgnoreCase);
                         foreach (Match objMatch in matchCollection)
                         {
                             try
                             {
-                                hashtableReturnValue.Add(objMatch.Index, p_CompleteString.Substring(objMatch.Index, strTokenValue.value.Length));
+                                dictReturnValue.Add(objMatch.Index, p_CompleteString.Substring(objMatch.Index, highlightToken.value.Length));
                             }
                             catch (Exception)
                             { 
@@ -2905,26 +2905,26 @@ namespace SelriVel.Tools.SearchUI
                     {}
                 }                
             }
-            return hashtableReturnValue;
+            return dictReturnValue;
         }
 
         private SortedDictionary<int, string> getHighlightTokenPositionsForRegexSearch(string p_CompleteString, HighlightTokens[] f_HighlightTokensArray)
         {
-            SortedDictionary<int, string> hashtableReturnValue = new SortedDictionary<int, string>();
+            SortedDictionary<int, string> dictReturnValue = new SortedDictionary<int, string>();
             try
             {
                 if (f_HighlightTokensArray != null)
                 {
-                    foreach (HighlightTokens strTokenValue in f_HighlightTokensArray)
+                    foreach (HighlightTokens highlightToken in f_HighlightTokensArray)
                     {
                         try
                         {
-                            MatchCollection matchCollection = Regex.Matches(p_CompleteString, strTokenValue.value, RegexOptions.IgnoreCase);
+                            MatchCollection matchCollection = Regex.Matches(p_CompleteString, highlightToken.value, RegexOptions.IgnoreCase);
                             foreach (Match objMatch in matchCollection)
                             {
                                 try
                                 {
-                                    hashtableReturnValue.Add(objMatch.Index, p_CompleteString.Substring(objMatch.Index, objMatch.Value.Length));
+                                    dictReturnValue.Add(objMatch.Index, p_CompleteString.Substring(objMatch.Index, objMatch.Value.Length));
                                 }
                                 catch (Exception)
                                 {
@@ -2940,7 +2940,7 @@ namespace SelriVel.Tools.SearchUI
             catch (Exception)
             { 
             }
-            return hashtableReturnValue;
+            return dictReturnValue;
         }
 
         internal string[] getCaseSensitiveHighlightTokens(string p_CompleteString, HighlightTokens[] f_HighlightTokensArray)
@@ -3260,7 +3260,7 @@ namespace SelriVel.Tools.SearchUI
         private bool CheckIfStringStartWithSearchToken(string OriginalText, string SearchToken, int TokenStartIndex, int Length)
         {
             string METHOD_NAME = "CheckIfStringStartWithSearchToken";
-            string str = null;
+            string strTextUpToToken = null;
             string tagStartPattern = @"<";
             string tagEndPattern = @">";
             bool isMatch = false;
@@ -3270,30 +3270,30 @@ namespace SelriVel.Tools.SearchUI
             {
                 if (!string.IsNullOrEmpty(OriginalText))
                 {
-                    str = OriginalText.Substring(0, TokenStartIndex + Length);
-                    str = str.Replace("\r\n", "");
-                    str = Regex.Replace(str, HtmlMatchingPattern, "");
-                    int tagStartPosition = str.IndexOf(tagStartPattern);
-                    while (!string.IsNullOrEmpty(str))
+                    strTextUpToToken = OriginalText.Substring(0, TokenStartIndex + Length);
+                    strTextUpToToken = strTextUpToToken.Replace("\r\n", "");
+                    strTextUpToToken = Regex.Replace(strTextUpToToken, HtmlMatchingPattern, "");
+                    int tagStartPosition = strTextUpToToken.IndexOf(tagStartPattern);
+                    while (!string.IsNullOrEmpty(strTextUpToToken))
                     {
                         if (tagStartPosition == -1)
                         {
                             break;
                         }
-                        tagStartPosition = str.IndexOf(tagStartPattern);
-                        int tagEndPosition = str.IndexOf(tagEndPattern);
+                        tagStartPosition = strTextUpToToken.IndexOf(tagStartPattern);
+                        int tagEndPosition = strTextUpToToken.IndexOf(tagEndPattern);
                         if (tagStartPosition == -1 || tagEndPosition == -1)
                         {
                             break;
                         }
-                        str = str.Replace(str.Substring(tagStartPosition, tagEndPosition - tagStartPosition + 1), "");
-                        str = str.TrimStart();
+                        strTextUpToToken = strTextUpToToken.Replace(strTextUpToToken.Substring(tagStartPosition, tagEndPosition - tagStartPosition + 1), "");
+                        strTextUpToToken = strTextUpToToken.TrimStart();
                     }
-                    if (!string.IsNullOrEmpty(str))
+                    if (!string.IsNullOrEmpty(strTextUpToToken))
                     {
-                        str = str.Trim();
+                        strTextUpToToken = strTextUpToToken.Trim();
                         regexToCheckStartsWithMatch = GetReqularExpression(SearchToken, RegularExpressionTemplate.StartsWith);
-                        Match objMatch = Regex.Match(str, regexToCheckStartsWithMatch, RegexOptions.IgnoreCase);
+                        Match objMatch = Regex.Match(strTextUpToToken, regexToCheckStartsWithMatch, RegexOptions.IgnoreCase);
                         if (objMatch != null && objMatch.Success)
                         {
                             isMatch = true;
@@ -3311,7 +3311,7 @@ namespace SelriVel.Tools.SearchUI
                 OriginalText = null;
                 SearchToken = null;
                 regexToCheckStartsWithMatch = null;
-                str = null;
+                strTextUpToToken = null;
                 tagStartPattern = null;
                 tagEndPattern = null;
                 METHOD_NAME = null;
@@ -3322,48 +3322,48 @@ namespace SelriVel.Tools.SearchUI
         private bool CheckIfStringEndsWithSearchToken(string OriginalText, string SearchToken, int TokenStartIndex, int Length)
         {
             string METHOD_NAME = "CheckIfStringEndsWithSearchToken";
-            string str = null;
+            string strTextFromToken = null;
             string tagStartPattern = @"<";
             string tagEndPattern = @">";
             bool isMatch = false;
-            string regexToCheckStartsWithMatch = null;
+            string regexToCheckEndsWithMatch = null;
             string HtmlMatchingPattern = "&[A-za-zA-Z]+;";
             try
             {
                 if (!string.IsNullOrEmpty(OriginalText))
                 {
-                    str = OriginalText.Substring(TokenStartIndex);
-                    str = str.Replace("\r\n", "");
-                    str = Regex.Replace(str, HtmlMatchingPattern, "");
-                    int tagStartPosition = str.IndexOf(tagStartPattern);
-                    while (!string.IsNullOrEmpty(str))
+                    strTextFromToken = OriginalText.Substring(TokenStartIndex);
+                    strTextFromToken = strTextFromToken.Replace("\r\n", "");
+                    strTextFromToken = Regex.Replace(strTextFromToken, HtmlMatchingPattern, "");
+                    int tagStartPosition = strTextFromToken.IndexOf(tagStartPattern);
+                    while (!string.IsNullOrEmpty(strTextFromToken))
                     {
                         if (tagStartPosition == -1)
                         {
                             break;
                         }
-                        tagStartPosition = str.IndexOf(tagStartPattern);
-                        int tagEndPosition = str.IndexOf(tagEndPattern);
+                        tagStartPosition = strTextFromToken.IndexOf(tagStartPattern);
+                        int tagEndPosition = strTextFromToken.IndexOf(tagEndPattern);
                         if (tagStartPosition == -1 || tagEndPosition == -1)
                         {
                             break;
                         }
-                        if (str.Length - 1 == tagEndPosition)
+                        if (strTextFromToken.Length - 1 == tagEndPosition)
                         {
-                            str = str.Replace(str.Substring(tagStartPosition), "");
-                            str = str.Trim();
+                            strTextFromToken = strTextFromToken.Replace(strTextFromToken.Substring(tagStartPosition), "");
+                            strTextFromToken = strTextFromToken.Trim();
                         }
                         else
                         {
-                            str = str.Replace(str.Substring(tagStartPosition, tagEndPosition - tagStartPosition + 1), "");
-                            str = str.Trim();
+                            strTextFromToken = strTextFromToken.Replace(strTextFromToken.Substring(tagStartPosition, tagEndPosition - tagStartPosition + 1), "");
+                            strTextFromToken = strTextFromToken.Trim();
                         }
                     }
-                    if (!string.IsNullOrEmpty(str))
+                    if (!string.IsNullOrEmpty(strTextFromToken))
                     {
-                        str = str.Trim();
-                        regexToCheckStartsWithMatch = GetReqularExpression(SearchToken, RegularExpressionTemplate.EndsWith);
-                        Match objMatch = Regex.Match(str, regexToCheckStartsWithMatch, RegexOptions.IgnoreCase);
+                        strTextFromToken = strTextFromToken.Trim();
+                        regexToCheckEndsWithMatch = GetReqularExpression(SearchToken, RegularExpressionTemplate.EndsWith);
+                        Match objMatch = Regex.Match(strTextFromToken, regexToCheckEndsWithMatch, RegexOptions.IgnoreCase);
                         if (objMatch != null && objMatch.Success)
                         {
                             isMatch = true;
@@ -3380,8 +3380,8 @@ namespace SelriVel.Tools.SearchUI
                 HtmlMatchingPattern = null;
                 OriginalText = null;
                 SearchToken = null;
-                regexToCheckStartsWithMatch = null;
-                str = null;
+                regexToCheckEndsWithMatch = null;
+                strTextFromToken = null;
                 tagStartPattern = null;
                 tagEndPattern = null;
                 METHOD_NAME = null;
@@ -3398,7 +3398,7 @@ namespace SelriVel.Tools.SearchUI
             string BodyTagEnd = "</body>";
             string strTagEndCharacter = ">";
             string strTagStartCharacter = "<";
-            string str = null;
+            string strRegex = null;
             MatchedString = null;
             try
             {
@@ -3456,8 +3456,8 @@ namespace SelriVel.Tools.SearchUI
                                 }
                                 if (intDummyTokenVariable > 0)
                                 {
-                                    str = GetReqularExpression(SearchToken, p_template);
-                                    Match objMatch = Regex.Match(strTxtStringAfterBodyTag, str, RegexOptions.IgnoreCase);
+                                    strRegex = GetReqularExpression(SearchToken, p_template);
+                                    Match objMatch = Regex.Match(strTxtStringAfterBodyTag, strRegex, RegexOptions.IgnoreCase);
                                     if (objMatch != null && objMatch.Success)
                                     {
                                         int extraLenghtDueSpan = objMatch.Index;
@@ -3469,23 +3469,23 @@ namespace SelriVel.Tools.SearchUI
                                         MatchedString = objMatch.Value;
                                         int tokenOccurancePostion = iIndexOfBodyTagEndCharacter;
                                         tokenOccurancePostion = extraLenghtDueSpan + tokenOccurancePostion + 1;// +1 for remaining '>'
-                                        int bodyTagStart1 = OriginalText.IndexOf(BodyTagStart);
-                                        intReturnValue = bodyTagStart1 + tokenOccurancePostion + 1;
+                                        int bodyTagStartPosition = OriginalText.IndexOf(BodyTagStart);
+                                        intReturnValue = bodyTagStartPosition + tokenOccurancePostion + 1;
                                     }
                                 }
                             }
                             else
                             {
-                                str = GetReqularExpression(SearchToken, p_template);
-                                Match objMatch = Regex.Match(strTextStringAfterBodyTag, str, RegexOptions.IgnoreCase);
+                                strRegex = GetReqularExpression(SearchToken, p_template);
+                                Match objMatch = Regex.Match(strTextStringAfterBodyTag, strRegex, RegexOptions.IgnoreCase);
                                 if (objMatch != null && objMatch.Success)
                                 {
                                     int extraLenghtDueSpan = objMatch.Index;
                                     MatchedString = objMatch.Value;
                                     int tokenOccurancePostion = iIndexOfBodyTagEndCharacter;
                                     tokenOccurancePostion = extraLenghtDueSpan + tokenOccurancePostion + 1;// +1 for remaining '>'
-                                    int bodyTagStart1 = OriginalText.IndexOf(BodyTagStart);
-                                    intReturnValue = bodyTagStart1 + tokenOccurancePostion + 1;
+                                    int bodyTagStartPosition = OriginalText.IndexOf(BodyTagStart);
+                                    intReturnValue = bodyTagStartPosition + tokenOccurancePostion + 1;
                                 }
                             }
                         }
@@ -3522,31 +3522,31 @@ namespace SelriVel.Tools.SearchUI
                                 }
                                 if (token < strTxtStringAfterBodyTag.Length - 1)
                                 {
-                                    str = GetReqularExpression(SearchToken, p_template);
-                                    Match objMatch = Regex.Match(strTxtStringAfterBodyTag, str, RegexOptions.IgnoreCase);
+                                    strRegex = GetReqularExpression(SearchToken, p_template);
+                                    Match objMatch = Regex.Match(strTxtStringAfterBodyTag, strRegex, RegexOptions.IgnoreCase);
                                     if (objMatch != null && objMatch.Success)
                                     {
                                         int extraLenghtDueSpan = objMatch.Index;
                                         MatchedString = objMatch.Value;
                                         int tokenOccurancePostion = iIndexOfBodyTagEndCharacter;
                                         tokenOccurancePostion = extraLenghtDueSpan + tokenOccurancePostion + 1;// +1 for remaining '>'
-                                        int bodyTagStart1 = OriginalText.IndexOf(BodyTagStart);
-                                        intReturnValue = bodyTagStart1 + tokenOccurancePostion + 1;
+                                        int bodyTagStartPosition = OriginalText.IndexOf(BodyTagStart);
+                                        intReturnValue = bodyTagStartPosition + tokenOccurancePostion + 1;
                                     }
                                 }
                             }
                             else
                             {
-                                str = GetReqularExpression(SearchToken, p_template);
-                                Match objMatch = Regex.Match(strTextStringAfterBodyTag, str, RegexOptions.IgnoreCase);
+                                strRegex = GetReqularExpression(SearchToken, p_template);
+                                Match objMatch = Regex.Match(strTextStringAfterBodyTag, strRegex, RegexOptions.IgnoreCase);
                                 if (objMatch != null && objMatch.Success)
                                 {
                                     int extraLenghtDueSpan = objMatch.Index;
                                     MatchedString = objMatch.Value;
                                     int tokenOccurancePostion = iIndexOfBodyTagEndCharacter;
                                     tokenOccurancePostion = extraLenghtDueSpan + tokenOccurancePostion + 1;// +1 for remaining '>'
-                                    int bodyTagStart1 = OriginalText.IndexOf(BodyTagStart);
-                                    intReturnValue = bodyTagStart1 + tokenOccurancePostion + 1;
+                                    int bodyTagStartPosition = OriginalText.IndexOf(BodyTagStart);
+                                    intReturnValue = bodyTagStartPosition + tokenOccurancePostion + 1;
                                 }
                             }
                         }
@@ -3618,7 +3618,7 @@ namespace SelriVel.Tools.SearchUI
         internal Tokens[] GetTokensForAutoPreview(TORTEZA.SysMessagingItems.Mail p_objEmailItem)
         {
             string strBodyContentForPreview = string.Empty;
-            Tokens[] strBodyContentForSearch = null;
+            Tokens[] arrTokensForPreview = null;
             try
             {
                 if (p_objEmailItem == null)
@@ -3653,9 +3653,9 @@ namespace SelriVel.Tools.SearchUI
                 {                    
                     strBodyContentForPreview = strBodyContentForPreview.Trim();
                 }
-                strBodyContentForSearch = GetFirstOccurrence(strBodyContentForPreview);
+                arrTokensForPreview = GetFirstOccurrence(strBodyContentForPreview);
 
-                return strBodyContentForSearch;
+                return arrTokensForPreview;
             }
             catch (Exception ex)
             {
@@ -3665,65 +3665,65 @@ namespace SelriVel.Tools.SearchUI
             {
                 p_objEmailItem = null;
             }
-            return strBodyContentForSearch;
+            return arrTokensForPreview;
         }
 
         private String HTMLToPlainText(string source)
         {
-            string str = "";
+            string plainText = "";
             try
             {
-                str = source.Replace("\r", " ");
-                str = str.Replace("\n", " ");
-                str = str.Replace("\t", string.Empty);
+                plainText = source.Replace("\r", " ");
+                plainText = plainText.Replace("\n", " ");
+                plainText = plainText.Replace("\t", string.Empty);
 
-                str = System.Text.RegularExpressions.Regex.Replace(str, @"( )+", " ");
-                str = System.Text.RegularExpressions.Regex.Replace(str, @"<( )*head([^>])*>", "<head>", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                str = System.Text.RegularExpressions.Regex.Replace(str, @"(<( )*(/)( )*head( )*>)", "</head>", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                str = System.Text.RegularExpressions.Regex.Replace(str, @"(<head>).*(</head>)", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                str = System.Text.RegularExpressions.Regex.Replace(str, @"<( )*script([^>])*>", "<script>", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                str = System.Text.RegularExpressions.Regex.Replace(str, @"(<( )*(/)( )*script( )*>)", "</script>", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                str = System.Text.RegularExpressions.Regex.Replace(str, @"(<script>).*?(</script>)", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                str = System.Text.RegularExpressions.Regex.Replace(str, @"<( )*style([^>])*>", "<style>", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                str = System.Text.RegularExpressions.Regex.Replace(str, @"(<( )*(/)( )*style( )*>)", "</style>", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                str = System.Text.RegularExpressions.Regex.Replace(str, @"(<style>).*?(</style>)", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                str = System.Text.RegularExpressions.Regex.Replace(str, @"<( )*td([^>])*>", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                str = System.Text.RegularExpressions.Regex.Replace(str, @"<( )*br( )*>", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                str = System.Text.RegularExpressions.Regex.Replace(str, @"<( )*li( )*>", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                str = System.Text.RegularExpressions.Regex.Replace(str, @"<( )*div([^>])*>", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                plainText = System.Text.RegularExpressions.Regex.Replace(plainText, @"( )+", " ");
+                plainText = System.Text.RegularExpressions.Regex.Replace(plainText, @"<( )*head([^>])*>", "<head>", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                plainText = System.Text.RegularExpressions.Regex.Replace(plainText, @"(<( )*(/)( )*head( )*>)", "</head>", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                plainText = System.Text.RegularExpressions.Regex.Replace(plainText, @"(<head>).*(</head>)", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                plainText = System.Text.RegularExpressions.Regex.Replace(plainText, @"<( )*script([^>])*>", "<script>", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                plainText = System.Text.RegularExpressions.Regex.Replace(plainText, @"(<( )*(/)( )*script( )*>)", "</script>", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                plainText = System.Text.RegularExpressions.Regex.Replace(plainText, @"(<script>).*?(</script>)", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                plainText = System.Text.RegularExpressions.Regex.Replace(plainText, @"<( )*style([^>])*>", "<style>", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                plainText = System.Text.RegularExpressions.Regex.Replace(plainText, @"(<( )*(/)( )*style( )*>)", "</style>", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                plainText = System.Text.RegularExpressions.Regex.Replace(plainText, @"(<style>).*?(</style>)", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                plainText = System.Text.RegularExpressions.Regex.Replace(plainText, @"<( )*td([^>])*>", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                plainText = System.Text.RegularExpressions.Regex.Replace(plainText, @"<( )*br( )*>", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                plainText = System.Text.RegularExpressions.Regex.Replace(plainText, @"<( )*li( )*>", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                plainText = System.Text.RegularExpressions.Regex.Replace(plainText, @"<( )*div([^>])*>", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
 
-                str = System.Text.RegularExpressions.Regex.Replace(str, @"<( )*tr([^>])*>", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                str = System.Text.RegularExpressions.Regex.Replace(str, @"<( )*p([^>])*>", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                str = System.Text.RegularExpressions.Regex.Replace(str, @"<[^>]*>", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                plainText = System.Text.RegularExpressions.Regex.Replace(plainText, @"<( )*tr([^>])*>", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                plainText = System.Text.RegularExpressions.Regex.Replace(plainText, @"<( )*p([^>])*>", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                plainText = System.Text.RegularExpressions.Regex.Replace(plainText, @"<[^>]*>", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
-                str = System.Text.RegularExpressions.Regex.Replace(str, @" ", " ", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                str = System.Text.RegularExpressions.Regex.Replace(str, @"&bull;", " * ", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                str = System.Text.RegularExpressions.Regex.Replace(str, @"&lsaquo;", "<", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                str = System.Text.RegularExpressions.Regex.Replace(str, @"&rsaquo;", ">", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                str = System.Text.RegularExpressions.Regex.Replace(str, @"&trade;", "(tm)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                str = System.Text.RegularExpressions.Regex.Replace(str, @"&frasl;", "/", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                str = System.Text.RegularExpressions.Regex.Replace(str, @"&lt;", "<", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                str = System.Text.RegularExpressions.Regex.Replace(str, @"&gt;", ">", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                str = System.Text.RegularExpressions.Regex.Replace(str, @"&copy;", "(c)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                str = System.Text.RegularExpressions.Regex.Replace(str, @"&reg;", "(r)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                str = System.Text.RegularExpressions.Regex.Replace(str, @"&(.{2,6});", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                plainText = System.Text.RegularExpressions.Regex.Replace(plainText, @" ", " ", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                plainText = System.Text.RegularExpressions.Regex.Replace(plainText, @"&bull;", " * ", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                plainText = System.Text.RegularExpressions.Regex.Replace(plainText, @"&lsaquo;", "<", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                plainText = System.Text.RegularExpressions.Regex.Replace(plainText, @"&rsaquo;", ">", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                plainText = System.Text.RegularExpressions.Regex.Replace(plainText, @"&trade;", "(tm)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                plainText = System.Text.RegularExpressions.Regex.Replace(plainText, @"&frasl;", "/", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                plainText = System.Text.RegularExpressions.Regex.Replace(plainText, @"&lt;", "<", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                plainText = System.Text.RegularExpressions.Regex.Replace(plainText, @"&gt;", ">", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                plainText = System.Text.RegularExpressions.Regex.Replace(plainText, @"&copy;", "(c)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                plainText = System.Text.RegularExpressions.Regex.Replace(plainText, @"&reg;", "(r)", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                plainText = System.Text.RegularExpressions.Regex.Replace(plainText, @"&(.{2,6});", string.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
-                str = str.Replace("\r", "\n");
-                str = str.Replace("\r", " ");
-                str = str.Replace("\t", string.Empty);
-                str = System.Text.RegularExpressions.Regex.Replace(str, @"<!--([^>])*>*<([^>])*-->", " ");
-                return System.Text.RegularExpressions.Regex.Replace(str, @"<(.|\n)*?>", " ");
+                plainText = plainText.Replace("\r", "\n");
+                plainText = plainText.Replace("\r", " ");
+                plainText = plainText.Replace("\t", string.Empty);
+                plainText = System.Text.RegularExpressions.Regex.Replace(plainText, @"<!--([^>])*>*<([^>])*-->", " ");
+                return System.Text.RegularExpressions.Regex.Replace(plainText, @"<(.|\n)*?>", " ");
             }
             catch (OutOfMemoryException ex)
             {
                 SearchUserControl.LogError(CLASS_NAME, "HTMLToPlainText(source.Length = " + source.Length + ")", ex);
-                return str;
+                return plainText;
             }
             catch (Exception ex)
             {
                 SearchUserControl.LogError(CLASS_NAME, "HTMLToPlainText", ex);
-                return str;
+                return plainText;
             }
             finally
             {
