@@ -161,7 +161,7 @@ namespace SelriVel.Tools.SearchUI.Classes
         /// </summary>
         internal SearchUserControl.SearchDetails GetSearchDetailsObject()
         {
-            string FILE_NAME = "GetSearchDetailsObject";
+            string FunctionName = "GetSearchDetailsObject";
             SearchUserControl.SearchDetails objSearchDetails = null;
             SearchUserControl.FieldDetails objFieldDetails = null;
             try
@@ -205,8 +205,8 @@ namespace SelriVel.Tools.SearchUI.Classes
             }
             catch (Exception ex)
             {
-                MessageClass.m_objLogFile.Error("AdvanceSearchPresenter->" + FILE_NAME + ":: Message:'" + ex.Message + "'");
-                MessageClass.m_objLogFile.Error("AdvanceSearchPresenter->" + FILE_NAME + ":: StackTrace:'" + ex.StackTrace + "'");
+                MessageClass.m_objLogFile.Error("AdvanceSearchPresenter->" + FunctionName + ":: Message:'" + ex.Message + "'");
+                MessageClass.m_objLogFile.Error("AdvanceSearchPresenter->" + FunctionName + ":: StackTrace:'" + ex.StackTrace + "'");
             }
             finally
             {
@@ -220,7 +220,7 @@ namespace SelriVel.Tools.SearchUI.Classes
         /// </summary>
         private SearchUserControl.Conjunction GetConjunctionObj(ComboBoxItem item)
         {
-            string FILE_NAME = "GetConjunctionObj";
+            string FunctionName = "GetConjunctionObj";
             SearchUserControl.Conjunction objConj = SearchUserControl.Conjunction.NONE;
             try
             {
@@ -242,8 +242,8 @@ namespace SelriVel.Tools.SearchUI.Classes
             }
             catch (Exception ex)
             {
-                MessageClass.m_objLogFile.Error("AdvanceSearchPresenter->" + FILE_NAME + ":: Message:'" + ex.Message + "'");
-                MessageClass.m_objLogFile.Error("AdvanceSearchPresenter->" + FILE_NAME + ":: StackTrace:'" + ex.StackTrace + "'");
+                MessageClass.m_objLogFile.Error("AdvanceSearchPresenter->" + FunctionName + ":: Message:'" + ex.Message + "'");
+                MessageClass.m_objLogFile.Error("AdvanceSearchPresenter->" + FunctionName + ":: StackTrace:'" + ex.StackTrace + "'");
             }
             return objConj;
         }
@@ -908,10 +908,10 @@ namespace SelriVel.Tools.SearchUI.Classes
                     // "foo bar baz" and is split into words below.
                     Text = RemoveSpecialCharacters(Text, true);
                 }
-                object p_ProperFieldName = GetProperFieldName(SelectedFieldName , RegExpTemplate);
-                if((b_IsRegExSearch) && !RegexFieldNames.Contains(Convert.ToString(p_ProperFieldName)))
+                object ProperFieldName = GetProperFieldName(SelectedFieldName , RegExpTemplate);
+                if((b_IsRegExSearch) && !RegexFieldNames.Contains(Convert.ToString(ProperFieldName)))
                 {
-                    RegexFieldNames.Add(Convert.ToString(p_ProperFieldName));
+                    RegexFieldNames.Add(Convert.ToString(ProperFieldName));
                 }
                 if (RegExpTemplate == m_RegExpTemplate_Contains)
                 {
@@ -925,14 +925,14 @@ namespace SelriVel.Tools.SearchUI.Classes
                         for (int i = 0; i < SplittedString.Length; i++)
                         {
                             expression = GetRegularExpressionFromVal(RegExpTemplate, SplittedString[i]);
-                            objQueryBuilder.AddTextFilterToFiltersList(Convert.ToString(p_ProperFieldName), expression, origVal, conjunction.ToString(), SysMessagingItems.MessagingItemType.MAIL, SysMessagingItems.FilterType.None);
+                            objQueryBuilder.AddTextFilterToFiltersList(Convert.ToString(ProperFieldName), expression, origVal, conjunction.ToString(), SysMessagingItems.MessagingItemType.MAIL, SysMessagingItems.FilterType.None);
                             objDynamicFilterDetails = GetDynamicFilterDetailsObj(SelectedFieldName, origVal, RegExpTemplate, Conjunction);
                         }
                     }
                     else
                     {
                         expression = GetRegularExpressionFromVal(RegExpTemplate, Text);
-                        objQueryBuilder.AddTextFilterToFiltersList(Convert.ToString(p_ProperFieldName), expression, origVal, conjunction.ToString(), SysMessagingItems.MessagingItemType.MAIL, SysMessagingItems.FilterType.None);
+                        objQueryBuilder.AddTextFilterToFiltersList(Convert.ToString(ProperFieldName), expression, origVal, conjunction.ToString(), SysMessagingItems.MessagingItemType.MAIL, SysMessagingItems.FilterType.None);
                         objDynamicFilterDetails = GetDynamicFilterDetailsObj(SelectedFieldName, origVal, RegExpTemplate, Conjunction);
                     }
                    
@@ -943,7 +943,7 @@ namespace SelriVel.Tools.SearchUI.Classes
                     // Regex-template filters carry the original text with each non-alphanumeric
                     // character escaped by a backslash. The saved details keep the unescaped text.
                     origVal = EscapeSpecialCharacters(origVal);
-                    objQueryBuilder.AddTextFilterToFiltersList(Convert.ToString(p_ProperFieldName), expression, origVal, conjunction.ToString(), SysMessagingItems.MessagingItemType.MAIL, SysMessagingItems.FilterType.None);
+                    objQueryBuilder.AddTextFilterToFiltersList(Convert.ToString(ProperFieldName), expression, origVal, conjunction.ToString(), SysMessagingItems.MessagingItemType.MAIL, SysMessagingItems.FilterType.None);
                     objDynamicFilterDetails = GetDynamicFilterDetailsObj(SelectedFieldName, origText , RegExpTemplate, Conjunction);
                 }
                 if (!FieldNames.Contains(SelectedFieldName))
@@ -1005,25 +1005,25 @@ namespace SelriVel.Tools.SearchUI.Classes
             FieldName = null;
             Text = null;
             RegexTemplate = null;
-            object objInner = null;
+            object objControlValue = null;
             Conjunction = null;
             try
             {
                 Control fieldControl = RetrieveControl(m_NamingConvention_ComboBox + m_SearchFieldsCOmboBoxName + "_" + ControlID.ToString(), true);
-                objInner = RetrieveControlValue(fieldControl);
-                FieldName = ((ComboBoxItem)objInner).ItemName;
+                objControlValue = RetrieveControlValue(fieldControl);
+                FieldName = ((ComboBoxItem)objControlValue).ItemName;
 
                 Control templateControl = RetrieveControl(m_NamingConvention_ComboBox + m_RegExpTemplatesComboBoxName + "_" + ControlID.ToString(), true);
-                objInner = RetrieveControlValue(templateControl);
-                RegexTemplate = ((ComboBoxItem)objInner).ItemName;
+                objControlValue = RetrieveControlValue(templateControl);
+                RegexTemplate = ((ComboBoxItem)objControlValue).ItemName;
 
                 Control valTextBoxControl = RetrieveControl(m_NamingConvention_TextBox + m_ValTextBoxName + "_" + ControlID.ToString(), true);
-                objInner = RetrieveControlValue(valTextBoxControl);
-                Text = Convert.ToString(objInner);
+                objControlValue = RetrieveControlValue(valTextBoxControl);
+                Text = Convert.ToString(objControlValue);
 
                 Control conjunctionControl = RetrieveControl(m_NamingConvention_ComboBox + m_ConjunctionComboBoxName + "_" + ControlID.ToString(), true);
-                objInner = RetrieveControlValue(conjunctionControl);
-                Conjunction = Convert.ToString(GetNumericConjunction(((ComboBoxItem)objInner).ItemName));
+                objControlValue = RetrieveControlValue(conjunctionControl);
+                Conjunction = Convert.ToString(GetNumericConjunction(((ComboBoxItem)objControlValue).ItemName));
             }
             catch (Exception ex)
             {
@@ -1520,7 +1520,7 @@ namespace SelriVel.Tools.SearchUI.Classes
             ComboBox objComboBox = (ComboBox)sender;
             string Searc_Field_SelectedItemName = ((ComboBoxItem)objComboBox.SelectedItem).ItemName;
             bool IsAlreadyInUse = CheckIfSearchFieldIsAlreadyInUse(Searc_Field_SelectedItemName, objComboBox.Name);
-            string p_OtherSearchField = null;
+            string OtherSearchField = null;
             if (IsAlreadyInUse)
             {
                 if (PromptIfFieldInUse)
@@ -1529,8 +1529,8 @@ namespace SelriVel.Tools.SearchUI.Classes
                 }
                 for (int i = 0; i < objComboBox.Items.Count; i++)
                 {
-                    p_OtherSearchField = ((ComboBoxItem)objComboBox.Items[i]).ItemName;
-                    if (!CheckIfSearchFieldIsAlreadyInUse(p_OtherSearchField, objComboBox.Name))
+                    OtherSearchField = ((ComboBoxItem)objComboBox.Items[i]).ItemName;
+                    if (!CheckIfSearchFieldIsAlreadyInUse(OtherSearchField, objComboBox.Name))
                     {
                         objComboBox.SelectedItem = objComboBox.Items[i];
                     }
@@ -1540,18 +1540,18 @@ namespace SelriVel.Tools.SearchUI.Classes
         
         internal DialogResult UtilShowAlert(string p_strMessage, Choice p_objChoice, IconType p_objIcon)
         {
-            string FILE_NAME = "UtilShowAlert";
-            DialogResult m_objDialogResult = DialogResult.OK;
+            string FunctionName = "UtilShowAlert";
+            DialogResult objDialogResult = DialogResult.OK;
             try
             {
-                m_objDialogResult = SysUtil.ShowAlert(MessageClass.PRODUCT_NAME, p_strMessage, p_objChoice, p_objIcon);
+                objDialogResult = SysUtil.ShowAlert(MessageClass.PRODUCT_NAME, p_strMessage, p_objChoice, p_objIcon);
             }
             catch (Exception ex)
             {
-                MessageClass.m_objLogFile.Error("AdvanceSearchPresenter->" + FILE_NAME + ":: Message:'" + ex.Message + "'");
-                MessageClass.m_objLogFile.Error("AdvanceSearchPresenter->" + FILE_NAME + ":: StackTrace:'" + ex.StackTrace + "'");
+                MessageClass.m_objLogFile.Error("AdvanceSearchPresenter->" + FunctionName + ":: Message:'" + ex.Message + "'");
+                MessageClass.m_objLogFile.Error("AdvanceSearchPresenter->" + FunctionName + ":: StackTrace:'" + ex.StackTrace + "'");
             }
-            return m_objDialogResult;
+            return objDialogResult;
         }
         /// <summary>
         /// Compares against the selected field of every row except the combo named
@@ -1572,10 +1572,10 @@ namespace SelriVel.Tools.SearchUI.Classes
                     int lastControlID = GetLastUsedControlIDFromFlowLayout(m_AdvanceSearchUserControl.flowLayoutPnl_AdvanceSearch);
                     for (int i = 1; i <= lastControlID; i++)
                     {
-                        Control valTextBoxControl = RetrieveControl("comboBox_SearchFields_" + i.ToString(), true);
-                        if (valTextBoxControl.Name != ExcludeControlName)
+                        Control fieldControl = RetrieveControl("comboBox_SearchFields_" + i.ToString(), true);
+                        if (fieldControl.Name != ExcludeControlName)
                         {
-                            objControlValue = RetrieveControlValue(valTextBoxControl);
+                            objControlValue = RetrieveControlValue(fieldControl);
                             if (objControlValue != null)
                             {
                                 if (SelectedSearchField == ((ComboBoxItem)objControlValue).ItemName)
@@ -2363,7 +2363,7 @@ namespace SelriVel.Tools.SearchUI.Classes
         /// </summary>
         private void ChangeLanguageOfComboBox(ref ComboBox comboBox)
         {
-            string FILE_NAME = "ChangeLanguageOfComboBox";
+            string FunctionName = "ChangeLanguageOfComboBox";
             try
             {
                 if (comboBox.InvokeRequired)
@@ -2385,8 +2385,8 @@ namespace SelriVel.Tools.SearchUI.Classes
             }
             catch (Exception ex)
             {
-                MessageClass.m_objLogFile.Error("AdvanceSearchPresenter->" + FILE_NAME + ":: Message:'" + ex.Message + "'");
-                MessageClass.m_objLogFile.Error("AdvanceSearchPresenter->" + FILE_NAME + ":: StackTrace:'" + ex.StackTrace + "'");
+                MessageClass.m_objLogFile.Error("AdvanceSearchPresenter->" + FunctionName + ":: Message:'" + ex.Message + "'");
+                MessageClass.m_objLogFile.Error("AdvanceSearchPresenter->" + FunctionName + ":: StackTrace:'" + ex.StackTrace + "'");
             }
         }
 
@@ -2396,7 +2396,7 @@ namespace SelriVel.Tools.SearchUI.Classes
         /// </summary>
         private string GetDisplayName(ComboBox comboBox, ComboBoxItem item)
         {
-            string FILE_NAME = "GetDisplayName";
+            string FunctionName = "GetDisplayName";
             string DispalyName = null;
             try
             {
@@ -2415,12 +2415,12 @@ namespace SelriVel.Tools.SearchUI.Classes
             }
             catch (Exception ex)
             {
-                MessageClass.m_objLogFile.Error("AdvanceSearchPresenter->" + FILE_NAME + ":: Message:'" + ex.Message + "'");
-                MessageClass.m_objLogFile.Error("AdvanceSearchPresenter->" + FILE_NAME + ":: StackTrace:'" + ex.StackTrace + "'");
+                MessageClass.m_objLogFile.Error("AdvanceSearchPresenter->" + FunctionName + ":: Message:'" + ex.Message + "'");
+                MessageClass.m_objLogFile.Error("AdvanceSearchPresenter->" + FunctionName + ":: StackTrace:'" + ex.StackTrace + "'");
             }
             finally
             {
-                FILE_NAME = null;
+                FunctionName = null;
             }
             return DispalyName;
         }
