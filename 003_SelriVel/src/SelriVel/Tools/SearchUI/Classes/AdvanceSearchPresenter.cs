@@ -109,13 +109,13 @@ namespace SelriVel.Tools.SearchUI.Classes
 
         private delegate void FillComboBoxWithConunctionsDelegate(ref ComboBox comboBox);
 
-        private delegate void ChangeLanguageOfSearchFieldsDelegate(ref ComboBox comboBox);
+        private delegate void ChangeLanguageOfComboBoxDelegate(ref ComboBox comboBox);
 
         public delegate List<ISearch.Filter> GetSelectedFolderIdsDelegate();
 
         private delegate bool CheckIfSearchFieldIsAlreadyInUseDeleagte(string SelectedSearchField, string ExcludeControlName);
 
-        private delegate int GetTotalControlsControlsDelegate(Control p_control);
+        private delegate int GetTotalControlsCountDelegate(Control p_control);
 
         private delegate ArrayList QueryBuilderClassDelegate(out List<string> RegexFieldNames);
 
@@ -1271,21 +1271,21 @@ namespace SelriVel.Tools.SearchUI.Classes
         /// </summary>
         private int GetNumericConjunction(string Conjunction)
         {
-            int i = 0;
+            int numericConjunction = 0;
             try
             {
                 switch (Conjunction)
                 {
                     case Conjunction_NONE:
-                        i = 0;
+                        numericConjunction = 0;
                         break;
 
                     case Conjunction_OR:
-                        i = 1;
+                        numericConjunction = 1;
                         break;
 
                     case Conjunction_AND:
-                        i = 2;
+                        numericConjunction = 2;
                         break;
 
                 }
@@ -1295,7 +1295,7 @@ namespace SelriVel.Tools.SearchUI.Classes
                 MessageClass.m_objLogFile.Error("AdvanceSearchPresenter->GetNumericConjunction:: Message:'" + ex.Message + "'");
                 MessageClass.m_objLogFile.Error("AdvanceSearchPresenter->GetNumericConjunction:: StackTrace:'" + ex.StackTrace + "'");
             }
-            return i;
+            return numericConjunction;
         }
 
         /// <summary>
@@ -1306,7 +1306,7 @@ namespace SelriVel.Tools.SearchUI.Classes
         {
             try
             {
-                int criteriaCount = GetTotalControlsControls(m_AdvanceSearchUserControl.flowLayoutPnl_AdvanceSearch);
+                int criteriaCount = GetTotalControlsCount(m_AdvanceSearchUserControl.flowLayoutPnl_AdvanceSearch);
                 if(criteriaCount == m_SearchFields.Count)
                 {
                     UtilShowAlert(MessageClass.UTIL_MSG_ALL_FIELDS_ADDED, Choice.OK, IconType.Information);
@@ -1321,14 +1321,14 @@ namespace SelriVel.Tools.SearchUI.Classes
             }
         }
 
-        private int GetTotalControlsControls(Control p_control)
+        private int GetTotalControlsCount(Control p_control)
         {
             int totalControls = 0;
             try
             {
                 if (p_control.InvokeRequired)
                 {
-                    totalControls = (int)p_control.Invoke(new GetTotalControlsControlsDelegate(GetTotalControlsControls), new Object[] { p_control });
+                    totalControls = (int)p_control.Invoke(new GetTotalControlsCountDelegate(GetTotalControlsCount), new Object[] { p_control });
 
                 }
                 else
@@ -1341,8 +1341,8 @@ namespace SelriVel.Tools.SearchUI.Classes
             }
             catch (Exception ex)
             {
-                MessageClass.m_objLogFile.Error("AdvanceSearchPresenter->GetTotalControlsControls:: Message:'" + ex.Message + "'");
-                MessageClass.m_objLogFile.Error("AdvanceSearchPresenter->GetTotalControlsControls:: StackTrace:'" + ex.StackTrace + "'");
+                MessageClass.m_objLogFile.Error("AdvanceSearchPresenter->GetTotalControlsCount:: Message:'" + ex.Message + "'");
+                MessageClass.m_objLogFile.Error("AdvanceSearchPresenter->GetTotalControlsCount:: StackTrace:'" + ex.StackTrace + "'");
             }
             return totalControls;
         }
@@ -2368,7 +2368,7 @@ namespace SelriVel.Tools.SearchUI.Classes
             {
                 if (comboBox.InvokeRequired)
                 {
-                    comboBox.Invoke(new ChangeLanguageOfSearchFieldsDelegate(ChangeLanguageOfComboBox));
+                    comboBox.Invoke(new ChangeLanguageOfComboBoxDelegate(ChangeLanguageOfComboBox));
                 }
                 else
                 {
