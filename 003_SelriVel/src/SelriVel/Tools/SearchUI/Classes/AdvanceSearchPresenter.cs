@@ -406,8 +406,7 @@ namespace SelriVel.Tools.SearchUI.Classes
 
         private void CreateFilterControlsAndToFlowLayout()
         {
-            Control[] filterControls = null;
-            filterControls = CreateFilterControls();
+            Control[] filterControls = CreateFilterControls();
             AddControlsToFlowLayout(ref m_AdvanceSearchUserControl.flowLayoutPnl_AdvanceSearch, filterControls);
         }
 
@@ -678,8 +677,7 @@ namespace SelriVel.Tools.SearchUI.Classes
                             // The row after an AND row is pulled into the same AND group. When
                             // that row is the last one, the group is stored at once through the
                             // check below.
-                            int index = i;
-                            index = index + 1;
+                            int index = i + 1;
                             if (index <= lastControlID)
                             {
                                 AddFilterDetailsToQueryBuilderForControlID(index, 2, ref objANDQueryBuilder, ref ANDFilters, ref RegexFieldNames);
