@@ -385,10 +385,9 @@ namespace SelriVel.Tools.SearchUI.UserControls
         {
             try
             {
-                PreDefinedSearchPresenter PreDefinedSearchPresenter = (PreDefinedSearchPresenter)m_PreDefinedSearchPresenter;
                 // The cast assumes every category entry is a ComboBoxItem and that an item is
                 // selected; a null selection throws here and is only logged by the catch below.
-                PreDefinedSearchPresenter.FillComboBoxWithCategoryTempates(((ComboBoxItem)comboBox_Category.SelectedItem).ItemName, ref this.comboBox_ExpressionTemplate);
+                m_PreDefinedSearchPresenter.FillComboBoxWithCategoryTempates(((ComboBoxItem)comboBox_Category.SelectedItem).ItemName, ref this.comboBox_ExpressionTemplate);
                 // The template list is refilled on every category change, programmatic or not;
                 // only the highlight and the parent notification depend on the flag.
                 if (!m_SelectedIndexChangedProgramatically)
