@@ -478,20 +478,20 @@ namespace SelriVel.Tools.SearchUI.UserControls
                 {
                     objSearchDetails = new SearchUserControl.SearchDetails();
                     objSearchDetails.objDictFilterDetails = new Dictionary<string, SearchUserControl.FieldDetails>();
-                    foreach (AdvanceSearchPresenter.SearchField FocusedRow in this.m_PreDefinedSearchPresenter.m_searchFields)
+                    foreach (AdvanceSearchPresenter.SearchField objSearchField in this.m_PreDefinedSearchPresenter.m_searchFields)
                     {
                         objFieldDetails = new SearchUserControl.FieldDetails();
                         // Every field gets the same category, subcategory and OR conjunction,
                         // taken from the combo boxes at the time of the call.
                         objFieldDetails.Category = this.comboBox_Category.SelectedItem.ToString();
                         objFieldDetails.SubCategory = this.comboBox_ExpressionTemplate.SelectedItem.ToString();
-                        objFieldDetails.FieldName = FocusedRow.DisplayName;
+                        objFieldDetails.FieldName = objSearchField.DisplayName;
                         objFieldDetails.objConjunction = SearchUserControl.Conjunction.OR;
                         // Fields are keyed by display name; a repeated name keeps the first entry
                         // and later ones are dropped.
-                        if (!objSearchDetails.objDictFilterDetails.ContainsKey(FocusedRow.DisplayName))
+                        if (!objSearchDetails.objDictFilterDetails.ContainsKey(objSearchField.DisplayName))
                         {
-                            objSearchDetails.objDictFilterDetails.Add(FocusedRow.DisplayName, objFieldDetails);
+                            objSearchDetails.objDictFilterDetails.Add(objSearchField.DisplayName, objFieldDetails);
                         }
                     }
                 }
