@@ -304,10 +304,8 @@ namespace SelriVel.Tools.SearchUI.Classes
             {
                 if (!string.IsNullOrEmpty(str))
                 {
-                    char ch;
-                    foreach (char value in str)
+                    foreach (char ch in str)
                     {
-                        ch = value;
                         if (!Char.IsWhiteSpace(ch) && Char.IsLetterOrDigit(ch))
                         {
                             // String concatenation builds a new string for each character kept.
