@@ -159,12 +159,12 @@ namespace SelriVel.Tools.SearchUI.Classes
                                 {
                                     if (node.Attributes[Attribute_Name] != null)
                                     {
-                                        Dictionary<string, RegularExpressionDetails> temp = GetTemplatesForCategory(node);
+                                        Dictionary<string, RegularExpressionDetails> templates = GetTemplatesForCategory(node);
                                         // Names are case-sensitive keys. A category with no
                                         // visible templates is still added with an empty inner
                                         // dictionary, so it still appears in the drop-down.
-                                        dict.Add(node.Attributes[Attribute_Name].Value, temp);
-                                        temp = null;
+                                        dict.Add(node.Attributes[Attribute_Name].Value, templates);
+                                        templates = null;
 
                                     }
                                 }
