@@ -385,10 +385,9 @@ namespace SelriVel.Tools.SearchUI.UserControls
         {
             try
             {
-                PreDefinedSearchPresenter PreDefinedSearchPresenter = (PreDefinedSearchPresenter)m_PreDefinedSearchPresenter;
                 // The cast assumes every category entry is a ComboBoxItem and that an item is
                 // selected; a null selection throws here and is only logged by the catch below.
-                PreDefinedSearchPresenter.FillComboBoxWithCategoryTempates(((ComboBoxItem)comboBox_Category.SelectedItem).ItemName, ref this.comboBox_ExpressionTemplate);
+                m_PreDefinedSearchPresenter.FillComboBoxWithCategoryTempates(((ComboBoxItem)comboBox_Category.SelectedItem).ItemName, ref this.comboBox_ExpressionTemplate);
                 // The template list is refilled on every category change, programmatic or not;
                 // only the highlight and the parent notification depend on the flag.
                 if (!m_SelectedIndexChangedProgramatically)
@@ -479,20 +478,20 @@ namespace SelriVel.Tools.SearchUI.UserControls
                 {
                     objSearchDetails = new SearchUserControl.SearchDetails();
                     objSearchDetails.objDictFilterDetails = new Dictionary<string, SearchUserControl.FieldDetails>();
-                    foreach (AdvanceSearchPresenter.SearchField FocusedRow in this.m_PreDefinedSearchPresenter.m_searchFields)
+                    foreach (AdvanceSearchPresenter.SearchField objSearchField in this.m_PreDefinedSearchPresenter.m_searchFields)
                     {
                         objFieldDetails = new SearchUserControl.FieldDetails();
                         // Every field gets the same category, subcategory and OR conjunction,
                         // taken from the combo boxes at the time of the call.
                         objFieldDetails.Category = this.comboBox_Category.SelectedItem.ToString();
                         objFieldDetails.SubCategory = this.comboBox_ExpressionTemplate.SelectedItem.ToString();
-                        objFieldDetails.FieldName = FocusedRow.DisplayName;
+                        objFieldDetails.FieldName = objSearchField.DisplayName;
                         objFieldDetails.objConjunction = SearchUserControl.Conjunction.OR;
                         // Fields are keyed by display name; a repeated name keeps the first entry
                         // and later ones are dropped.
-                        if (!objSearchDetails.objDictFilterDetails.ContainsKey(FocusedRow.DisplayName))
+                        if (!objSearchDetails.objDictFilterDetails.ContainsKey(objSearchField.DisplayName))
                         {
-                            objSearchDetails.objDictFilterDetails.Add(FocusedRow.DisplayName, objFieldDetails);
+                            objSearchDetails.objDictFilterDetails.Add(objSearchField.DisplayName, objFieldDetails);
                         }
                     }
                 }
