@@ -1,5 +1,5 @@
 // Stand-in for the Office 2007 tool strip renderer whose drawing helpers (UseAntiAlias,
-// UseClearTypeGridFit, UseClipping) are in 003's Office2007Renderer/AntiAliasGraphics.cs; the
+// UseClearTypeGridFit, UseClipping) are in src/Office2007Renderer/AntiAliasGraphics.cs; the
 // renderer itself cannot be had. It draws the search panel's tool strip: a blue gradient
 // background, a rounded highlight on buttons under the mouse, pressed or checked, and etched
 // separators. Menus and drop-downs keep the professional renderer's look.
