@@ -99,6 +99,29 @@ namespace EmlReadeerTest.Tests
         }
 
         [Fact]
+        public void AnotherMailIsShownWhileTheFocusIsInsideThePreview()
+        {
+            string dir = TestMails.NewFolder();
+            string path = TestMails.Report(dir);
+            string rtf = TestMails.RichText(dir);
+            Ui.Run(() =>
+            {
+                var form = new EMLViewerProMainForm(path);
+                form.Show();
+                form.OpenFiles(new[] { rtf });
+                form.m_lvMails.Items[0].Selected = true;
+                var preview = form.m_previewTabControl;
+                Assert.True(preview.m_rtbNormalBody.Focus());
+                form.m_lvMails.Items[1].Selected = true;
+                Assert.True(preview.m_tabControl.Visible);
+                Assert.Contains("Subject: Rich text", preview.m_txtNormalHeader.Text);
+                Assert.Equal("Hello bold world", preview.m_rtbRtf.Text.Trim());
+                Assert.True(form.m_lvMails.Focus());
+                form.Close();
+            });
+        }
+
+        [Fact]
         public void AViewWhoseFlagIsOffIsNotShown()
         {
             string path = TestMails.Report(TestMails.NewFolder());

@@ -293,6 +293,11 @@ namespace SysFramework.Widgets.SysMessagingPreviewList.TabControls
                 ShowNoPreview();
                 return;
             }
+            if (m_tabControl.Contains(ActiveControl))
+            {
+                // Removing the page that holds the active control would hand it to the tab control while its selected index is stale.
+                ActiveControl = m_tabControl;
+            }
             m_tabControl.TabPages.Clear();
             m_tabControl.TabPages.AddRange(l_lstTabs.ToArray());
             m_picNoPreview.Visible = false;
